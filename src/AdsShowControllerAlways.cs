@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class AdsShowControllerAlways : AdsShowControllerBase
+{
+	public AdsShowControllerAlways(AdsShowSettings settings, int index): base(settings, index)
+	{
+		
+	}
+
+	/// <summary>
+	/// Never limited, so counting and resetting views do nothing.
+	/// </summary>
+	public override bool CanShowAd()
+	{
+		return true;
+	}
+	public override void IncrementViews(){}
+
+	public override void ResetViews(){}
+}

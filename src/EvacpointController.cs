@@ -1,0 +1,12 @@
+using UnityEngine;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities;
+
+using Extensions.ObjectPooling;
+
+/// <summary>
+/// Adds no behaviour of its own; it serves as a distinct controller type for evac points.
+/// </summary>
+public class EvacpointController : GameWorldObjectController 
+{
+}

@@ -1,0 +1,34 @@
+namespace Extensions
+{
+	public struct BitMaskPacker
+	{
+		public uint mask;
+		public int offset;
+
+		public BitMaskPacker(uint mask)
+		{
+			this.mask = mask;
+			offset = 0;
+			// offset is the lowest set bit of mask, so 0xF0 gives 4. A zero mask leaves 0.
+			for (int i = 0; i < 32; i++)
+			{
+				if ((mask & (1 << i)) != 0)
+				{
+					offset = i;
+					break;
+				}
+			}
+		}
+
+		public int UnpackVariable(int variable)
+		{
+			return (int)(variable & mask) >> offset;
+		}
+
+		public int PackVariable(int variable)
+		{
+			// With mask 0xF0, packing 3 gives 0x30 and unpacking 0x35 gives 3.
+			return (int)((variable << offset) & mask);
+		}
+	}
+}

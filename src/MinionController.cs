@@ -1,0 +1,7 @@
+/// <summary>
+/// Minion player type; adds nothing to the base controller.
+/// </summary>
+public class MinionController : PlayerController
+{
+	
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries the new state: true while aiming.
+/// </summary>
+public struct OnAimingStateChangedMessage {
+    public bool aiming;
+}

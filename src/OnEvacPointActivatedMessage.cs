@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the controller of the evacuation point that was activated.
+/// </summary>
+public struct OnEvacPointActivatedMessage {
+
+    public EvacpointController evacpointController;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// type defaults to the zero value of EGameModeType.
+/// </summary>
+public struct OnGameEndedMessage 
+{
+	public EGameModeType type;
+}

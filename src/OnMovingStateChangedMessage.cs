@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries the new state: true while moving.
+/// </summary>
+public struct OnMovingStateChangedMessage {
+    public bool moving;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries the same controller field as the add message.
+/// </summary>
+public struct OnRemoveDynamicObjectFromGameWorldMessage {
+    public GameWorldObjectController cotroller;
+}

@@ -1,0 +1,10 @@
+using System;
+using CodeStage.AntiCheat.ObscuredTypes;
+
+[Serializable]
+public class PerkRewardAd
+{
+    public EPerkType perkType;
+
+    public ObscuredInt count = 0;
+}
