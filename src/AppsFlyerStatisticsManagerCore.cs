@@ -48,7 +48,7 @@ public class AppsFlyerStatisticsManagerCore : StatisticsManagerCoreBase
     {
         get
         {
-            return StatisticFlags.APPS_FLYER;
+            return StatisticFlags.AppsFlyer;
         }
     }
 

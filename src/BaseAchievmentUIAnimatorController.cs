@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SyvaNix.Common;
-using EvtaVia;
 using Extensions;
 using UnityEngine;
 

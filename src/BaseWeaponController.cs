@@ -67,7 +67,7 @@ public class BaseWeaponController : GameObjectController
 	{
 		get
 		{
-			return this.weaponType == EWeaponType.Catapult || this.weaponType == EWeaponType.Tank;
+			return this.weaponType == EWeaponType.Catapult || this.weaponType == EWeaponType.TankRobot;
 		}
 	}
 
@@ -127,7 +127,7 @@ public class BaseWeaponController : GameObjectController
 	{
 		get
 		{
-			WeaponSFSMapObjectStaticData weaponDescription = GameLogic.Instance.worldController.GetSFSStaticData<WeaponSFSMapObjectStaticData>(EObjectType.Weapon, (int) weaponType);
+			WeaponSFSMapObjectStaticData weaponDescription = GameLogic.Instance.worldController.GetSFSStaticData<WeaponSFSMapObjectStaticData>(EObjectType.WEAPON, (int) weaponType);
 
 			return weaponDescription != null ? weaponDescription.magazineSize : 0;
 		}
@@ -137,7 +137,7 @@ public class BaseWeaponController : GameObjectController
 	{
 		get
 		{
-			WeaponSFSMapObjectStaticData weaponDescription = GameLogic.Instance.worldController.GetSFSStaticData<WeaponSFSMapObjectStaticData>(EObjectType.Weapon, (int) weaponType);
+			WeaponSFSMapObjectStaticData weaponDescription = GameLogic.Instance.worldController.GetSFSStaticData<WeaponSFSMapObjectStaticData>(EObjectType.WEAPON, (int) weaponType);
 
 			return weaponDescription != null ? weaponDescription.shootCooldown : 0;
 		}
@@ -147,7 +147,7 @@ public class BaseWeaponController : GameObjectController
 	{
 		get
 		{
-			WeaponSFSMapObjectStaticData weaponDescription = GameLogic.Instance.worldController.GetSFSStaticData<WeaponSFSMapObjectStaticData>(EObjectType.Weapon, (int) weaponType);
+			WeaponSFSMapObjectStaticData weaponDescription = GameLogic.Instance.worldController.GetSFSStaticData<WeaponSFSMapObjectStaticData>(EObjectType.WEAPON, (int) weaponType);
 
 			return weaponDescription != null ? weaponDescription.reloadCooldown : 0;
 		}

@@ -92,7 +92,7 @@ public class DeathUIManager : ScreenUIManager
 	#endregion
 
 	#region variables
-	private EPerkType buyPerkType = EPerkType.None;
+	private EPerkType buyPerkType = EPerkType.UNDEFINED;
 	private int countPerksPacks = 1;
 	private int killerId = -1;
 	#endregion
@@ -144,7 +144,7 @@ public class DeathUIManager : ScreenUIManager
 
 			EWeaponType playerWeaponType = (EWeaponType)passedParams["killerWeaponType"];
 
-			killerPrefabInstance.PrefabPath = ResourcesStrings.GetUnit3dIconPrefabPath(EPlayerRoleType.User, (ESkinType)playerModelId);
+			killerPrefabInstance.PrefabPath = ResourcesStrings.GetUnit3dIconPrefabPath(EPlayerRoleType.WOMAN, (ESkinType)playerModelId);
 
 			if (killerPrefabInstance.instanceGameObject)
 			{
@@ -209,7 +209,7 @@ public class DeathUIManager : ScreenUIManager
 			SwitchToSandboxState();
 			break;
 		case EGameModeType.FreeForAll:
-		case EGameModeType.WheelsFreeForAll:
+		case EGameModeType.KillingTram:
 			SwitchToFFAState();
 			break;
 		case EGameModeType.TeamDeathMatch:
@@ -260,7 +260,7 @@ public class DeathUIManager : ScreenUIManager
 			reviveButtonYUIAnchor2D.pixelOffset = new Vector2(reviveButtonYUIAnchor2D.pixelOffset.x, deathUIManagerSBRedesign.bottomBannerRespawnBtnAnchorOffsetY);
 			break;
 		case EGameModeType.FreeForAll:
-		case EGameModeType.WheelsFreeForAll:
+		case EGameModeType.KillingTram:
 			Vector3 redesignedScaleFFA = Vector3.one * deathUIManagerFFARedesign.scalingForBottomBanner;
 			boostsController.Set3dModelsScale(redesignedScaleFFA);
 			weaponsUIController.Set3dModelsScale(redesignedScaleFFA);
@@ -295,7 +295,7 @@ public class DeathUIManager : ScreenUIManager
 			reviveButtonYUIAnchor2D.pixelOffset = new Vector2(reviveButtonYUIAnchor2D.pixelOffset.x, deathUIManagerSBRedesign.defaultRespawnBtnAnchorOffsetY);
 			break;
 		case EGameModeType.FreeForAll:
-		case EGameModeType.WheelsFreeForAll:
+		case EGameModeType.KillingTram:
 			boostsController.Set3dModelsScale(Vector3.one);
 			weaponsUIController.Set3dModelsScale(Vector3.one);
 			for (int i = 0; i < deathUIManagerFFARedesign.scalingGroupsForBottomBanner.Length; i++)
@@ -627,7 +627,7 @@ public class DeathUIManager : ScreenUIManager
 	{
 		countdownLabel.Pause();
 
-		if (GameLogic.Instance.State == EGameLogicState.InGame && GameLogic.Instance.CachedUserPlayerController.isDead)
+		if (GameLogic.Instance.State == EGameLogicState.Gaming && GameLogic.Instance.CachedUserPlayerController.isDead)
 		{
 			const float screenChangeIntrval = 0f;
 			ScreensManager.Instance.PopToScreen("GameUI", screenChangeIntrval, 0.5f, addToStackIfNotContains: true);
@@ -641,7 +641,7 @@ public class DeathUIManager : ScreenUIManager
 			for (int i = 0; i < PerkData.Instance.PerkSlots.Count; i++)
 			{
 				PerkSlot perkSlot = PerkData.Instance.PerkSlots[i];
-				if (perkSlot.CurrentPerkType != EPerkType.None)
+				if (perkSlot.CurrentPerkType != EPerkType.UNDEFINED)
 				{
 					int perkCount = PerkData.Instance.GetPerksCount(perkSlot.CurrentPerkType);
 					if (perkCount == 0)
@@ -677,7 +677,7 @@ public class DeathUIManager : ScreenUIManager
 		{
 			Revive();
 		}
-		this.buyPerkType = EPerkType.None;
+		this.buyPerkType = EPerkType.UNDEFINED;
 	}
 
 	private void OnPerkBuyAlertViewCountChanged(int perksPacksCount)
@@ -704,7 +704,7 @@ public class DeathUIManager : ScreenUIManager
 
 				for (int i = 0; i < perksPacksCount; i++)
 				{
-					StatisticsManager.Instance.TrackEvent(StatisticsEventsNames.BuyPerkName(perkType), null, StatisticFlags.GOOGlE_ANALYTICS | StatisticFlags.MIXPANEL);	
+					StatisticsManager.Instance.TrackEvent(StatisticsEventsNames.BuyPerkName(perkType), null, StatisticFlags.GoogleEventEssential | StatisticFlags.MIXPANEL);	
 				}
 
 				Revive();
@@ -718,7 +718,7 @@ public class DeathUIManager : ScreenUIManager
 		else
 		{
 			OnInAppPurchasedAction = Revive;
-			InAppPurchaseProduct sufficientProduct = InAppPurchasesManager.GetSufficientProduct(ERewardType.Perks, new List<int>(){(int)perkType});
+			InAppPurchaseProduct sufficientProduct = InAppPurchasesManager.GetSufficientProduct(ERewardType.PERK, new List<int>(){(int)perkType});
 			if (sufficientProduct != null)
 			{
 				InAppPurchasesManager.PurchaseProductById(sufficientProduct.StoreProductId);
@@ -738,8 +738,8 @@ public class DeathUIManager : ScreenUIManager
 		string title = GameStrings.GetLocalizedString(GameStrings.WarningLoseProfitAV_Title);
 		string confirmButtonTitle = GameStrings.GetLocalizedString(GameStrings.WarningLoseProfitAV_Confirm);
 		string cancelButtonTitle = GameStrings.GetLocalizedString(GameStrings.WarningLoseProfitAV_Cancel);
-		if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.GoldEarned] == 0
-		    && GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.GrayEarned] == 0) 
+		if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.SoftMoneyProfit] == 0
+		    && GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.HardMoneyProfit] == 0) 
 		{
 			string message = GameStrings.GetLocalizedString(GameStrings.WarningLoseProfitAV_Message);
 			
@@ -750,14 +750,14 @@ public class DeathUIManager : ScreenUIManager
 		{
 			List<KeyValuePair<string, string>> randomValuesList = new List<KeyValuePair<string, string>>();
 			
-			if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.GoldEarned] != 0)
+			if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.SoftMoneyProfit] != 0)
 			{
-				randomValuesList.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.GoldEarned].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.Gold)));
+				randomValuesList.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.SoftMoneyProfit].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.SOFT)));
 			}
 			
-			if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.GrayEarned] != 0)
+			if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.HardMoneyProfit] != 0)
 			{
-				randomValuesList.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.GrayEarned].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.Cash)));
+				randomValuesList.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.HardMoneyProfit].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.HARD)));
 			}
 			
 			string topLabelTitle = GameStrings.GetLocalizedString(GameStrings.WarningLoseProfitValueTopAV_Message);

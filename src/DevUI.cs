@@ -311,7 +311,7 @@ public class DevUI : MonoBehaviour
 				if (GUILayout.Button("Set SoftMoney"))
 				{
 					UserData.Instance.SoftMoneyCount = softAmount;
-					MoneyModalWindowUIManager.Instance.UpdateMoneyCount(true, EMoneyType.SoftMoney, 0);
+					MoneyModalWindowUIManager.Instance.UpdateMoneyCount(true, EMoneyType.SOFT, 0);
 				}
 				GUILayout.EndHorizontal();
 				GUILayout.BeginHorizontal();
@@ -331,7 +331,7 @@ public class DevUI : MonoBehaviour
 				if (GUILayout.Button("Set HardMoney"))
 				{
 					UserData.Instance.HardMoneyCount = softAmount;
-					MoneyModalWindowUIManager.Instance.UpdateMoneyCount(true, EMoneyType.HardMoney, 0);
+					MoneyModalWindowUIManager.Instance.UpdateMoneyCount(true, EMoneyType.HARD, 0);
 				}
 				GUILayout.EndHorizontal();
 
@@ -362,7 +362,7 @@ public class DevUI : MonoBehaviour
 					{
 						PerkItem perkItem = PerkData.Instance.PerkItems[i];
 						
-						if (perkItem.TranslateToPerkType == EPerkType.Cash)
+						if (perkItem.TranslateToPerkType == EPerkType.UNDEFINED)
 						{
 							// Seeded once from the current count. After that the edited text
 							// persists between frames until the app reloads.
@@ -543,7 +543,7 @@ public class DevUI : MonoBehaviour
 
 				savedEnabled = GUI.enabled;
 				// Suicide is offered only while the match state is InProgress.
-				GUI.enabled = GameLogic.Instance.State == EGameLogicState.InProgress;
+				GUI.enabled = GameLogic.Instance.State == EGameLogicState.Gaming;
 				if (GUILayout.Button("Suicide"))
 				{
 					GameLogic.Instance.PlayerSuicide();

@@ -148,7 +148,7 @@ public class EndGameUIManager : ScreenUIManager
                 // The interstitial is offered only after the sandbox tutorial is fully done and
                 // the ad limits allow it. On that path SetupEndGame is deferred to the ad
                 // callbacks, so it must not also run here.
-                if (TutorialData.Instance.IsSandboxCompleted && TutorialData.Instance.GetTutorialState(ETutorialType.Sandbox) == ETutorialState.Completed && AdsData.Instance.CanShowInterstitialOrBanner && AdsData.Instance.CanShowAd(EAdType.ShowEndGamePopUp))
+                if (TutorialData.Instance.IsSandboxCompleted && TutorialData.Instance.GetTutorialState(ETutorialType.FirstLaunchWeaponSelectType) == ETutorialState.FINISHED && AdsData.Instance.CanShowInterstitialOrBanner && AdsData.Instance.CanShowAd(EAdType.ShowEndGamePopUp))
                     TryToShowInterstitialAd();
                 else
                     SetupEndGame();
@@ -188,7 +188,7 @@ public class EndGameUIManager : ScreenUIManager
         else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathMatch) {
             SwitchToTDMState();
         }
-        else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.FreeForAll || GameStatisticsData.Instance.LastGameMode == EGameModeType.FreeForAllRanked) {
+        else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.FreeForAll || GameStatisticsData.Instance.LastGameMode == EGameModeType.KillingTram) {
             SwitchToFFAState();
         }
 
@@ -196,7 +196,7 @@ public class EndGameUIManager : ScreenUIManager
 
         // Until the sandbox tutorial is completed, the level-up alert is not shown here.
         // OnContinueButton shows it instead, and its callback then opens the weapons shop.
-        if (TutorialData.Instance.GetTutorialState(ETutorialType.Sandbox) == ETutorialState.Completed)
+        if (TutorialData.Instance.GetTutorialState(ETutorialType.FirstLaunchWeaponSelectType) == ETutorialState.FINISHED)
         {
             ShowLevelUpIfNeeded();
         }
@@ -214,7 +214,7 @@ public class EndGameUIManager : ScreenUIManager
             int hpReward = UserData.Instance.MaxHP - lastMaxHealth;
             // The callback name is passed only while the sandbox tutorial is unfinished. Closing
             // the alert then leads to OnSandboxLevelUpAlert.
-            UILevelUpAlertView.ShowAlert(UserData.Instance.Level, lastUserLevel, hpReward, gameObject, TutorialData.Instance.GetTutorialState(ETutorialType.Sandbox) == ETutorialState.Completed ? null : "OnSandboxLevelUpAlert");
+            UILevelUpAlertView.ShowAlert(UserData.Instance.Level, lastUserLevel, hpReward, gameObject, TutorialData.Instance.GetTutorialState(ETutorialType.FirstLaunchWeaponSelectType) == ETutorialState.FINISHED ? null : "OnSandboxLevelUpAlert");
             // The flag is cleared so that a later call from OnContinueButton returns false and
             // navigates on.
             showLevelUp = false;
@@ -243,7 +243,7 @@ public class EndGameUIManager : ScreenUIManager
                 
             break;
         case EGameModeType.FreeForAll:
-        case EGameModeType.FreeForAllRanked:
+        case EGameModeType.KillingTram:
             continueButton.transform.localPosition = new Vector3(continueButton.transform.localPosition.x, endGameUIManagerFFARedesign.bottomBannerContinueBtnPositionY, continueButton.transform.localPosition.z);
             gameStatisticGroupTransform.localPosition = new Vector3(gameStatisticGroupTransform.localPosition.x, endGameUIManagerFFARedesign.bottomBannerFragsGroupPositionY, gameStatisticGroupTransform.localPosition.z);
             break;
@@ -263,7 +263,7 @@ public class EndGameUIManager : ScreenUIManager
                 endGameUIManagerSBRedesign.defaultTasksGroupPositionY, uiTasksWidget.CachedTransform.localPosition.z);
             break;
         case EGameModeType.FreeForAll:
-        case EGameModeType.FreeForAllRanked:
+        case EGameModeType.KillingTram:
             continueButton.transform.localPosition = new Vector3(continueButton.transform.localPosition.x, endGameUIManagerFFARedesign.defaultContinueBtnPositionY, continueButton.transform.localPosition.z);
             gameStatisticGroupTransform.localPosition = new Vector3(gameStatisticGroupTransform.localPosition.x, endGameUIManagerFFARedesign.defaultFragsGroupPositionY, gameStatisticGroupTransform.localPosition.z);
             break;
@@ -320,7 +320,7 @@ public class EndGameUIManager : ScreenUIManager
 
         if (Application.isPlaying)
         {
-            if (GameStatisticsData.Instance.RoundResult == EGameResultType.Victory)
+            if (GameStatisticsData.Instance.RoundResult == EGameResultType.Win)
             {
                 titleLabel.InitializeLabelWithTextSafely(GameStrings.GetLocalizedString(GameStrings.EndGame_YouWin));
                 titleLabel.color = victoryTitleTextColor;
@@ -371,12 +371,12 @@ public class EndGameUIManager : ScreenUIManager
                 titleLabel.color = drowTitleTextColor;
                 titleLabel.effectColor = drowTitleOutlineColor;
                 break;
-            case EGameResultType.Victory:
+            case EGameResultType.Win:
                 titleLabel.InitializeLabelWithTextSafely(GameStrings.GetLocalizedString(GameStrings.EndGame_Victory));
                 titleLabel.color = victoryTitleTextColor;
                 titleLabel.effectColor = victoryTitleOutlineColor;
                 break;
-            case EGameResultType.Defeat:
+            case EGameResultType.Lose:
                 titleLabel.InitializeLabelWithTextSafely(GameStrings.GetLocalizedString(GameStrings.EndGame_Defeat));
                 titleLabel.color = defeatTitleTextColor;
                 titleLabel.effectColor = defeatTitleOutlineColor;
@@ -556,7 +556,7 @@ public class EndGameUIManager : ScreenUIManager
                 this.opponentsTeamLeaderboardGridUIController.UpdateTeamRoundScore(GameLogic.Instance.LeaderBoardManager.GetTeamRoundScore(opponentsUserTeamId));
             }
         }
-        else if (gameMode == EGameModeType.FreeForAll || gameMode == EGameModeType.FreeForAllRanked)
+        else if (gameMode == EGameModeType.FreeForAll || gameMode == EGameModeType.KillingTram)
         {
             NGUITools.SetActive(userTeamLeaderboardGridUIController.CachedGameObject, false);
             NGUITools.SetActive(opponentsTeamLeaderboardGridUIController.CachedGameObject, false);
@@ -589,8 +589,8 @@ public class EndGameUIManager : ScreenUIManager
         {
             // If the current weapon is the tutorial's purchase weapon, the current weapon is set
             // back to the sniper, unless the purchase weapon is the sniper itself.
-            if (WeaponData.Instance.CurrentWeapon == TutorialData.Instance.BuyWeaponType && TutorialData.Instance.BuyWeaponType != EWeaponType.Sniper)
-                WeaponData.Instance.CurrentWeapon = EWeaponType.Sniper;
+            if (WeaponData.Instance.CurrentWeapon == TutorialData.Instance.BuyWeaponType && TutorialData.Instance.BuyWeaponType != EWeaponType.Railgun)
+                WeaponData.Instance.CurrentWeapon = EWeaponType.Railgun;
             
             // A pending level-up alert takes priority. Its callback then opens the weapons shop,
             // so the shop is only loaded directly when no alert was shown.
@@ -615,7 +615,7 @@ public class EndGameUIManager : ScreenUIManager
                 NGUITools.SetActive(userTeamLeaderboardGridUIController.CachedGameObject, true);
                 NGUITools.SetActive(opponentsTeamLeaderboardGridUIController.CachedGameObject, true);
             }
-            else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.FreeForAll || GameStatisticsData.Instance.LastGameMode == EGameModeType.FreeForAllRanked)
+            else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.FreeForAll || GameStatisticsData.Instance.LastGameMode == EGameModeType.KillingTram)
             {
                 NGUITools.SetActive(singleLeaderboardGridUIController.CachedGameObject, true);
             }
@@ -632,7 +632,7 @@ public class EndGameUIManager : ScreenUIManager
             NGUITools.SetActive(userTeamLeaderboardGridUIController.CachedGameObject, false);
             NGUITools.SetActive(opponentsTeamLeaderboardGridUIController.CachedGameObject, false);
         }
-        else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.FreeForAll || GameStatisticsData.Instance.LastGameMode == EGameModeType.FreeForAllRanked)
+        else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.FreeForAll || GameStatisticsData.Instance.LastGameMode == EGameModeType.KillingTram)
         {
             NGUITools.SetActive(singleLeaderboardGridUIController.CachedGameObject, false);
         }

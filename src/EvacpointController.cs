@@ -2,7 +2,6 @@ using UnityEngine;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities;
 
-using Extensions.ObjectPooling;
 
 /// <summary>
 /// Adds no behaviour of its own; it serves as a distinct controller type for evac points.

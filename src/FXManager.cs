@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Extensions.ObjectPooling;
 using SyvaNix.Common;
 
 /// <summary>

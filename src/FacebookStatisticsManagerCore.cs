@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using StatisticsManagerCore;
 using Facebook.Unity;
 using UnityEngine;
 
@@ -41,7 +40,7 @@ public class FacebookStatisticsManagerCore : StatisticsManagerCoreBase
 	{
 		get
 		{
-			return StatisticFlags.FB_ANALYTICS;
+			return StatisticFlags.FACEBOOK;
 		}
 	}
 	

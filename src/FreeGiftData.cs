@@ -107,7 +107,7 @@ public class FreeGiftData : PrefabSingletone<FreeGiftData>, IUserData
 			{
 				freeGiftReward.Claim();
 
-				if (TutorialData.Instance.GetTutorialState(ETutorialType.GetBonusClicked) == ETutorialState.Not_Shown)
+				if (TutorialData.Instance.GetTutorialState(ETutorialType.GetBonusClicked) == ETutorialState.NONE)
 				{
 					TutorialData.Instance.CompleteTutorial(ETutorialType.GetBonusClicked);
 					StartFreeGiftTimer((double)FreeGiftData.FirstFreeGiftTimeSeconds);

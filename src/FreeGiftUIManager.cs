@@ -43,7 +43,7 @@ public class FreeGiftUIManager : ScreenUIManager
 	{
 		MoneyModalWindowUIManager.Instance.Show();
 		MoneyModalWindowUIManager.Instance.ShowAddMoneyButton();
-		MoneyModalWindowUIManager.Instance.UpdateMoneyCount(false, EMoneyType.Money, 0);
+		MoneyModalWindowUIManager.Instance.UpdateMoneyCount(false, EMoneyType.SOFT, 0);
 		
 		NGUITools.SetActive(doubleButton.gameObject, true);
 		doubleButton.InitializeWidgetWithTitleSafely(GameStrings.GetLocalizedString(GameStrings.FreeGift_DoubleRewardButtonTitle));

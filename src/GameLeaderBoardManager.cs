@@ -61,7 +61,7 @@ public class GameLeaderBoardManager
     {
         // Messages arriving outside RoundStart or Gameplay are dropped, so scores sent between
         // rounds never reach the tables.
-        if (GameLogic.Instance.State != EGameLogicState.Gameplay && GameLogic.Instance.State != EGameLogicState.RoundStart)
+        if (GameLogic.Instance.State != EGameLogicState.Gaming && GameLogic.Instance.State != EGameLogicState.Waiting)
         {
             return;
         }

@@ -282,7 +282,7 @@ public class GameLogic : MonoBehaviour
 				StatisticsManager.Instance.TrackEvent("TrainingTaskIsCompleted_"  + taskIndex);
 			}
 
-			if (GameStatisticsData.Instance.LastGameMode == EGameModeType.Training && message.type == ETaskType.FinishTrainingShootAllZombies)
+			if (GameStatisticsData.Instance.LastGameMode == EGameModeType.Training && message.type == ETaskType.Kill)
 			{
 				TutorialData.Instance.TrainingGameState = ETrainingState.ShowingFinalTraining;
 			}
@@ -295,11 +295,11 @@ public class GameLogic : MonoBehaviour
 		{
 			StatisticsManager.Instance.TrackEvent("FFARespawn", null, StatisticFlags.ALL & ~(StatisticFlags.GoogleEventEssential));
 		}
-		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathmatch)
+		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathMatch)
 		{
 			StatisticsManager.Instance.TrackEvent("TDMRespawn", null, StatisticFlags.ALL & ~(StatisticFlags.GoogleEventEssential));
 		}
-		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.KingOfTheHill)
+		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.KillingTram)
 		{
 			StatisticsManager.Instance.TrackEvent("KINGRespawn", null, StatisticFlags.ALL & ~(StatisticFlags.GoogleEventEssential));
         }
@@ -840,7 +840,7 @@ public class GameLogic : MonoBehaviour
 			double minValue = connectionTestValues.Min();
 			double maxValue = connectionTestValues.Max();
 			
-			RestAPICore.SubmitConnectionTest(testHashCode, mean, standardDeviation, relativeStandardDeviation, minValue, maxValue);
+			RestAPICore.SubmitConnectionTest(testHashCode, mean, standardDeviation, relativeStandardDeviation, minValue, maxValue, this);
 		}
 	}
 
@@ -1058,11 +1058,11 @@ public class GameLogic : MonoBehaviour
 		{
 			StatisticsManager.Instance.TrackEvent("FFADeath", null, StatisticFlags.ALL & ~(StatisticFlags.GoogleEventEssential));
 		}
-		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathmatch)
+		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathMatch)
 		{
 			StatisticsManager.Instance.TrackEvent("TDMDeath", null, StatisticFlags.ALL & ~(StatisticFlags.GoogleEventEssential));
 		}
-		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.KingOfTheHill)
+		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.KillingTram)
 		{
 			StatisticsManager.Instance.TrackEvent("KINGDeath", null, StatisticFlags.ALL & ~(StatisticFlags.GoogleEventEssential));
         }
@@ -1077,7 +1077,7 @@ public class GameLogic : MonoBehaviour
 
 					switch (killerRole)
 					{
-						case EPlayerRoleType.Human:
+						case EPlayerRoleType.WOMAN:
 							{
                                 KillerId = response.GetInt("u");
 								string killerNickname = response.GetUtfString("n");
@@ -1180,20 +1180,20 @@ public class GameLogic : MonoBehaviour
 		{
 			switch (GameStatisticsData.Instance.LastGameMode)
 			{
-				case EGameModeType.TeamDeathmatch:
+				case EGameModeType.TeamDeathMatch:
 					GameStatisticsData.Instance.RoundResult = CheckTDMGameResult();
 					break;
 				case EGameModeType.FreeForAll:
 					GameStatisticsData.Instance.RoundResult = CheckFFAGameResult();
 					break;
-				case EGameModeType.KingOfTheHill:
+				case EGameModeType.KillingTram:
 					GameStatisticsData.Instance.RoundResult = CheckKINGGameResult();
 					break;
 			}
 		    
 			switch (GameStatisticsData.Instance.LastGameMode)
 			{
-				case EGameModeType.TeamDeathmatch:
+				case EGameModeType.TeamDeathMatch:
 					{
 						if (GameStatisticsData.Instance.RoundResult == EGameResultType.Win)
 						{
@@ -1206,7 +1206,7 @@ public class GameLogic : MonoBehaviour
 							if (playerPositionIndex - 1 < GameConstants.tdmSoftMoneyProfitPositions.Count)
 							{
 								float winningMultiplier = GameConstants.tdmSoftMoneyProfitPositions[playerPositionIndex - 1];
-								winningMoneyCount = Mathf.CeilToInt(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.EnemyTeamFrags] * winningMultiplier);
+								winningMoneyCount = Mathf.CeilToInt(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.UserFrags] * winningMultiplier);
 							}
 
 							// In team deathmatch the winnings only go into round statistics;
@@ -1217,7 +1217,7 @@ public class GameLogic : MonoBehaviour
 					}
 					break;
 				case EGameModeType.FreeForAll:
-				case EGameModeType.KingOfTheHill:
+				case EGameModeType.KillingTram:
 					{
 						int personalScore = LeaderBoardManager.GetUserPersonalScore(Instance.UserId);
 						// Bonus is 1 for a score of 6 or less, else 4 * floor(ln score). Example:
@@ -1240,14 +1240,14 @@ public class GameLogic : MonoBehaviour
 
 								switch (rewardType)
 								{
-									case ERewardType.Entity:
+									case ERewardType.MONEY:
 										EMoneyType entityType = (EMoneyType)rewardItem.rewardEntityType;
 										switch (entityType)
 										{
-											case EMoneyType.Soft:
+											case EMoneyType.SOFT:
 												GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.SoftMoneyProfit] += (int)rewardItem.rewardEntityCount;
 												break;
-											case EMoneyType.Hard:
+											case EMoneyType.HARD:
 												GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.HardMoneyProfit] += (int)rewardItem.rewardEntityCount;
 												break;
 										}
@@ -1271,11 +1271,11 @@ public class GameLogic : MonoBehaviour
 		{
 			StatisticsManager.Instance.TrackEvent("FFAGameOver", null, StatisticFlags.ALL & ~(StatisticFlags.GoogleEventEssential));
 		}
-		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathmatch)
+		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathMatch)
 		{
 			StatisticsManager.Instance.TrackEvent("TDMGameOver", null, StatisticFlags.ALL & ~(StatisticFlags.GoogleEventEssential));
 		}
-		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.KingOfTheHill)
+		else if (GameStatisticsData.Instance.LastGameMode == EGameModeType.KillingTram)
 		{
 			StatisticsManager.Instance.TrackEvent("KINGGameOver", null, StatisticFlags.ALL & ~(StatisticFlags.GoogleEventEssential));
 		}
@@ -1563,18 +1563,18 @@ public class GameLogic : MonoBehaviour
 
 		switch (pickupType)
 		{
-			case EPickupType.Money:
+			case EPickupType.BONUSES:
 				{
 					int amount = response.GetInt("c");
 
 					EMoneyType moneyType = (EMoneyType)mapData.entityID;
 
-					if (moneyType == EMoneyType.Soft)
+					if (moneyType == EMoneyType.SOFT)
 					{
 						GameStatisticsData.Instance.LifeSoftMoneyProfit += amount;
 						GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.SoftMoneyProfit] += amount;
 					}
-					else if (moneyType == EMoneyType.Hard)
+					else if (moneyType == EMoneyType.HARD)
 					{
 						GameStatisticsData.Instance.LifeHardMoneyProfit += amount;
 						GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.HardMoneyProfit] += amount;
@@ -1605,7 +1605,7 @@ public class GameLogic : MonoBehaviour
 			{
 				if (GameStatisticsData.Instance.LastGameMode == EGameModeType.Sandbox)
 				{
-					TasksManager.UpdateTaskProgress(ETaskType.FinishSandboxMode, 1);
+					TasksManager.UpdateTaskProgress(ETaskType.Evacuate, 1);
 					TutorialData.Instance.IsSandboxCompleted = true;
 					StatisticsManager.Instance.TrackEvent("SandboxIsCompleted");
 				}
@@ -1614,7 +1614,7 @@ public class GameLogic : MonoBehaviour
 				{
 					// Training completion also advances the FinishSandboxMode task, the same as
 					// sandbox.
-					TasksManager.UpdateTaskProgress(ETaskType.FinishSandboxMode, 1);
+					TasksManager.UpdateTaskProgress(ETaskType.Evacuate, 1);
 					TutorialData.Instance.IsTrainingGameCompleted = true;
 					StatisticsManager.Instance.TrackEvent("TrainingIsCompleted");
 				}

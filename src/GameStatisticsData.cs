@@ -96,12 +96,12 @@ public class GameStatisticsData : IUserData
 	{
 		if (sfsData.ContainsKey("tsexp")) 
 		{
-			roundStatistics[EGameRoundStatisticType.Round_Profit_Exp] = sfsData.GetInt("tsexp");
+			roundStatistics[EGameRoundStatisticType.ExperienceProfit] = sfsData.GetInt("tsexp");
 		}
 
 		if (sfsData.ContainsKey("tskp")) 
 		{
-			roundStatistics[EGameRoundStatisticType.Round_Player_Frags] = sfsData.GetInt("tskp");
+			roundStatistics[EGameRoundStatisticType.UserFrags] = sfsData.GetInt("tskp");
 		}
 
 		if (sfsData.ContainsKey("tskz")) 
@@ -111,17 +111,17 @@ public class GameStatisticsData : IUserData
 
 		if (sfsData.ContainsKey("tskt")) 
 		{
-			roundStatistics[EGameRoundStatisticType.Round_Zombie_Tier1_Frags] = sfsData.GetInt("tskt");
+			roundStatistics[EGameRoundStatisticType.TanksKills] = sfsData.GetInt("tskt");
 		}
 
 		if (sfsData.ContainsKey("tske")) 
 		{
-			roundStatistics[EGameRoundStatisticType.Round_ZombieTier2_Frags] = sfsData.GetInt("tske");
+			roundStatistics[EGameRoundStatisticType.ExcavatorKills] = sfsData.GetInt("tske");
 		}
 
 		if (sfsData.ContainsKey("tsks")) 
 		{
-			roundStatistics[EGameRoundStatisticType.Round_Zombie_Tier3_Frags] = sfsData.GetInt("tsks");
+			roundStatistics[EGameRoundStatisticType.UserKillStreak] = sfsData.GetInt("tsks");
 		}
 
 		if (sfsData.ContainsKey("tsdk")) 

@@ -666,7 +666,7 @@ public class GameStrings {
 	/// logged as an error but a key is still returned.
 	/// </summary>
 	public static string AgeQuestionnaireAlertOptions(EUserAgeType ageRange){
-		if (ageRange == EUserAgeType.Undefined) {
+		if (ageRange == EUserAgeType.NotSetUp) {
 			LogWraper.LogError("GameStrings: AgeQuestionnaireAlertOptions: Trying to get localized string for Undefined Age Range!");
 		}
 		return "AgeQuestionnaireAlertOptions" + (int)ageRange;

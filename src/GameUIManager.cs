@@ -247,7 +247,7 @@ public class GameUIManager : ScreenUIManager
 
         // The exit button is only shown in modes other than Default and Tutorial, which matches
         // the modes where OnGameEnded hides the UI and marks the first-game tutorial as seen.
-        NGUITools.SetActive(exitUIButtonExt.gameObject, GameStatisticsData.Instance.LastGameMode != EGameModeType.Default && GameStatisticsData.Instance.LastGameMode != EGameModeType.Tutorial);
+        NGUITools.SetActive(exitUIButtonExt.gameObject, GameStatisticsData.Instance.LastGameMode != EGameModeType.Sandbox && GameStatisticsData.Instance.LastGameMode != EGameModeType.Training);
 
 
         // Players that entered the world before this screen was enabled raised no add message
@@ -476,7 +476,7 @@ public class GameUIManager : ScreenUIManager
             {
                 // In the tutorial, movement stays locked until the training state reaches
                 // PlayerFirstSpawned.
-                bool inTutorialStateJoystickDisabled = GameStatisticsData.Instance.LastGameMode == EGameModeType.Tutorial && TutorialData.Instance.TrainingGameState < TrainingGameState.PlayerFirstSpawned;
+                bool inTutorialStateJoystickDisabled = GameStatisticsData.Instance.LastGameMode == EGameModeType.Training && TutorialData.Instance.TrainingGameState < ETrainingState.PlayerFirstSpawned;
                 NGUITools.SetActive(JoysticksControlls.movementJoystick.gameObject, !inTutorialStateJoystickDisabled && !controller.isDead && !controller.isEvacuated);
             }
         }
@@ -583,9 +583,9 @@ public class GameUIManager : ScreenUIManager
 
         switch (GameStatisticsData.Instance.LastGameMode)
         {
-            case EGameModeType.TeamDeathmatch:
-            case EGameModeType.Elimination:
-            case EGameModeType.King:
+            case EGameModeType.TeamDeathMatch:
+            case EGameModeType.FreeForAll:
+            case EGameModeType.KillingTram:
                 //show preview leaderboard
                 LeaderboardModalWindowUIManager.Instance.Show();
                 break;
@@ -617,7 +617,7 @@ public class GameUIManager : ScreenUIManager
 
         // The king round message only appears here if the round timer has already started;
         // otherwise it comes from OnRoundStarted.
-        if (GameStatisticsData.Instance.LastGameMode == EGameModeType.King && GameLogic.Instance.RoundTimerStarted)
+        if (GameStatisticsData.Instance.LastGameMode == EGameModeType.KillingTram && GameLogic.Instance.RoundTimerStarted)
         {
             DefaultMessageUIManager.Instance.ShowMessage(GameStrings.GetLocalizedString(GameStrings.Game_KingRoundStartMessage));
         }
@@ -653,18 +653,18 @@ public class GameUIManager : ScreenUIManager
     {
         AudioManager.StopBackgroundMusic(3.0f);
 
-        if (GameStatisticsData.Instance.LastGameMode != EGameModeType.Default &&
-            GameStatisticsData.Instance.LastGameMode != EGameModeType.Tutorial)
+        if (GameStatisticsData.Instance.LastGameMode != EGameModeType.Sandbox &&
+            GameStatisticsData.Instance.LastGameMode != EGameModeType.Training)
         {
             HideUIExceptLeaderboardUI();
         }
 
-        if (GameStatisticsData.Instance.LastGameMode != EGameModeType.Default &&
-            GameStatisticsData.Instance.LastGameMode != EGameModeType.Tutorial)
+        if (GameStatisticsData.Instance.LastGameMode != EGameModeType.Sandbox &&
+            GameStatisticsData.Instance.LastGameMode != EGameModeType.Training)
         {
-            if (TutorialData.Instance.GetTutorialState(ETutorialType.FirstGame) != ETutorialState.Seen)
+            if (TutorialData.Instance.GetTutorialState(ETutorialType.PlayFirstGameType) != ETutorialState.FINISHED)
             {
-                TutorialData.Instance.SetTutorialState(ETutorialType.FirstGame, ETutorialState.Seen);
+                TutorialData.Instance.SetTutorialState(ETutorialType.PlayFirstGameType, ETutorialState.FINISHED);
             }
 
         }
@@ -683,7 +683,7 @@ public class GameUIManager : ScreenUIManager
 
     void OnRoundStarted(OnRoundStartedMessage message)
     {
-        if (GameStatisticsData.Instance.LastGameMode == EGameModeType.King)
+        if (GameStatisticsData.Instance.LastGameMode == EGameModeType.KillingTram)
         {
             DefaultMessageUIManager.Instance.ShowMessage(GameStrings.GetLocalizedString(GameStrings.Game_KingRoundStartMessage));
         }
@@ -817,8 +817,8 @@ public class GameUIManager : ScreenUIManager
         TaskData taskData = new TaskData();
         taskData.currentValue = 0;
         taskData.maxValue = 1;
-        taskData.type = ETaskType.EvacPoint;
-        taskData.weaponType = EWeaponType.Default;
+        taskData.type = ETaskType.Evacuate;
+        taskData.weaponType = EWeaponType.None;
         TasksManager.Tasks.Add(taskData);
         tasksUIWidget.AddLocalTask(taskData);
 
@@ -934,7 +934,7 @@ public class GameUIManager : ScreenUIManager
 
         // With no coins and no rubies gained, a plain warning is shown. Otherwise only the
         // currencies actually earned are listed as amount and icon pairs.
-        if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.CoinsGained] == 0 && GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.RubiesGained] == 0)
+        if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.SoftMoneyProfit] == 0 && GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.HardMoneyProfit] == 0)
         {
             string message = GameStrings.GetLocalizedString(GameStrings.WarningLoseProfitAV_Message);
 
@@ -944,13 +944,13 @@ public class GameUIManager : ScreenUIManager
         else
         {
             List<KeyValuePair<string, string>> iconTitlePairs = new List<KeyValuePair<string, string>>();
-            if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.CoinsGained] != 0)
+            if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.SoftMoneyProfit] != 0)
             {
-                iconTitlePairs.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.CoinsGained].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.Coins)));
+                iconTitlePairs.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.SoftMoneyProfit].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.SOFT)));
             }
-            if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.RubiesGained] != 0)
+            if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.HardMoneyProfit] != 0)
             {
-                iconTitlePairs.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.RubiesGained].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.Rubies)));
+                iconTitlePairs.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.HardMoneyProfit].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.HARD)));
             }
 
             string messageTop = GameStrings.GetLocalizedString(GameStrings.WarningLoseProfitValueTopAV_Message);

@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Sfs2X;
 using Sfs2X.Entities.Data;
-using Sfs2X.Logging;
 using Sfs2X.Core;
 using Sfs2X.Util;
 using SyvaNix.Common;
-using SyvaNix.Game.Common;
 
 /// <summary>
 /// Запись с информацией об игроке.
@@ -107,7 +105,7 @@ public class GameUsersManager
         EGameLogicState state = GameLogic.Instance.State;
 
         // shit control
-        if (EGameLogicState.BATTLE != state && EGameLogicState.LOBBY != state)
+        if (EGameLogicState.Gaming != state && EGameLogicState.Waiting != state)
             return;
 
         string cmd = (string)evt.Params["cmd"];

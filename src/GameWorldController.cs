@@ -1,5 +1,4 @@
 using UnityEngine;
-using Extensions.ObjectPooling;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
@@ -143,9 +142,9 @@ public class GameWorldController : MonoBehaviour, ISFSSetupable
             {
 
                 //GAME WORLD OBJECTS
-                case EObjectType.Explosive:
-                case EObjectType.Item:
-                case EObjectType.Prop:
+                case EObjectType.ENVIRONMENT:
+                case EObjectType.PICKUP:
+                case EObjectType.OBSTACLE:
                     // Only static Explosive, Item and Prop entries are spawned here; the rest
                     // become live objects when the server later reports them.
                     if (baseMapObjectData.isStatic)
@@ -159,9 +158,9 @@ public class GameWorldController : MonoBehaviour, ISFSSetupable
 
     private bool IsStaticObject(EObjectType objectType)
     {
-        return objectType == EObjectType.Item
-                || objectType == EObjectType.Explosive
-                || objectType == EObjectType.Prop;
+        return objectType == EObjectType.PICKUP
+                || objectType == EObjectType.ENVIRONMENT
+                || objectType == EObjectType.OBSTACLE;
     }
 
     public GameWorldObjectController CreateGameWorldObject(BaseSFSMapObjectStaticData baseMapObjectData)
@@ -420,7 +419,7 @@ public class GameWorldController : MonoBehaviour, ISFSSetupable
                 mapObjectsSFSStaticData != null && mapObjectsSFSStaticData.ContainsKey(controller.staticMapDataId))
             {
                 BaseSFSMapObjectStaticData mapData = mapObjectsSFSStaticData[controller.staticMapDataId];
-                if (mapData.objectType == EObjectType.Player)
+                if (mapData.objectType == EObjectType.PLAYER)
                 {
                     PlayerController playerC = controller as PlayerController;
                     // The object type is Player, but a controller that is not a PlayerController
@@ -453,7 +452,7 @@ public class GameWorldController : MonoBehaviour, ISFSSetupable
     {
         EGameLogicState gameState = GameLogic.Instance.State;
         // Proximity updates are ignored unless the application or a game room is running.
-        if (gameState != EGameLogicState.ApplicationIsRunning && gameState != EGameLogicState.GameRoomIsRunning)
+        if (gameState != EGameLogicState.Waiting && gameState != EGameLogicState.Gaming)
         {
             return;
         }
@@ -474,7 +473,7 @@ public class GameWorldController : MonoBehaviour, ISFSSetupable
     void OnSFSEventExtensionResponse(BaseEvent evt)
     {
         EGameLogicState gameState = GameLogic.Instance.State;
-        if (gameState != EGameLogicState.GameRoomIsRunning)
+        if (gameState != EGameLogicState.Gaming)
         {
             return;
         }

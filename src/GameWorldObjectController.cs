@@ -5,7 +5,6 @@ using System.Collections;
 using System.Linq;
 using Sfs2X.Entities.Variables;
 using System.Collections.Generic;
-using Extensions.ObjectPooling;
 using Extensions;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using StatisticsManagerCore;
 using UnityEngine;
 
 public class GoogleAnalyticsStatisticsManagerCore : StatisticsManagerCoreBase 
@@ -33,7 +32,7 @@ public class GoogleAnalyticsStatisticsManagerCore : StatisticsManagerCoreBase
 	{
 		get
 		{
-			return StatisticFlags.GOOGlE_ANALYTICS;
+			return StatisticFlags.GoogleEventEssential;
 		}
 	}
 	

@@ -133,7 +133,7 @@ public class HumanAnimatorController: PlayerAnimatorController
 		{
 			if(currentWeaponController.IsHandWeapon)
 			{
-				animator.SetInteger(HumanPlayerAnimatorConstants.WeaponVariableKey,(int)EWeaponType.NONE);
+				animator.SetInteger(HumanPlayerAnimatorConstants.WeaponVariableKey,(int)EWeaponType.None);
 				animator.SetTrigger(HumanPlayerAnimatorConstants.ChangeWeaponVariableKey);
 				animator.SetLayerWeight(HumanPlayerAnimatorConstants.WeaponCareLayer,0);
 			}

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using HedgehogTeam.EasyTouch;
-using BestHTTP.JSON;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
 using SyvaNix.Common;
@@ -25,7 +23,7 @@ public class HumanPlayerController: PlayerController
 
 
 	[HideInInspector]
-	public EWeaponType				currentWeaponType = EWeaponType.NONE;
+	public EWeaponType				currentWeaponType = EWeaponType.None;
 
 	[HideInInspector]
 	public List<EPerkType>			activePerks = new List<EPerkType>{};
@@ -63,7 +61,7 @@ public class HumanPlayerController: PlayerController
 	private Timer boostCountdownTimer;
 
 	public BaseWeaponController		CurrentWeaponController{get{return HumanAnimatorController.currentWeaponController;}}
-	public bool						HasWeapon{get{return !currentWeaponType.Equals(EWeaponType.NONE);}}
+	public bool						HasWeapon{get{return !currentWeaponType.Equals(EWeaponType.None);}}
 
 	public bool						CanShoot
     {
@@ -142,7 +140,7 @@ public class HumanPlayerController: PlayerController
 		UnPackFlagsVariable(newFVariable, ref activePerks, ref isKing);
 		
 		bool weaponChanged = false;
-		if (currentWeaponType != EWeaponType.NONE)
+		if (currentWeaponType != EWeaponType.None)
 		{
 			// The weapon is rebuilt only when its type changes, so repeated updates with the same
 			// weapon keep its state.

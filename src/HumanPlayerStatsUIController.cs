@@ -226,7 +226,7 @@ public class HumanPlayerStatsUIController : PlayerStatsUIController
 							// None entries and cells without the component get a cloned cell but
 							// no setup. A repeated perk keeps only its last cell in the
 							// dictionary.
-							if (humanPlayerPerkCell && perkType != EPerkType.None)
+							if (humanPlayerPerkCell && perkType != EPerkType.UNDEFINED)
 							{
 								humanPlayerPerkCell.Setup(perkType);
 								perksControllers[perkType] = humanPlayerPerkCell;

@@ -36,7 +36,7 @@ public class InAppPurchaseProduct
 		get
 		{
 			// True when any reward in the list is of type DISABLE_AD; false for an empty list.
-			return rewardsProfit.Any(reward => reward.rewardType == ERewardType.DISABLE_AD);
+			return rewardsProfit.Any(reward => reward.rewardType == ERewardType.REMOVE_ADS);
 		}
 	}
 		

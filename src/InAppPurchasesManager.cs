@@ -100,7 +100,7 @@ public class InAppPurchasesManager : MonoBehaviour {
         }
 	}
 	
-	public static void PurchaseProductById( string productId, int count ) {
+	public static void PurchaseProductById( string productId, int count = 1 ) {
         StatisticsManager.Instance.TrackEvent(string.Format("{0}_RealPurchaseInitiated", productId));
 		if( mInitDone ) {
 			UILoadingIndicatorFactory.ShowInAppIndicator();
@@ -172,7 +172,7 @@ public class InAppPurchasesManager : MonoBehaviour {
 
 	public static InAppPurchaseProduct GetSufficientProduct(int price, EMoneyType moneyType)
 	{
-		var sufficientProduct = GetSufficientProduct(ERewardType.Money, (int)moneyType, price - UserData.Instance.GetMoneyCount(moneyType));
+		var sufficientProduct = GetSufficientProduct(ERewardType.MONEY, (int)moneyType, price - UserData.Instance.GetMoneyCount(moneyType));
 		return sufficientProduct;
 	}
 	
@@ -192,7 +192,7 @@ public class InAppPurchasesManager : MonoBehaviour {
 		if (mInitDone && mInstance != null && mInstance._products != null) {
 			products = mInstance._products
 				.Where(p => p.rewardsProfit.All(r => 
-					r.rewardType == ERewardType.Money && 
+					r.rewardType == ERewardType.MONEY && 
 						r.rewardEntityType == (int)type))
 					.OrderBy(p => p.rewardsProfit.Sum(r_ => (int)r_.rewardEntityCount))
 					.ToList();

@@ -343,7 +343,7 @@ public class JoystickTutorialUIManager : UIManager
     {
         // In training, the first zombie kill ends the aim step and starts the guided movement
         // step.
-        if (message.type == ETaskType.KilledZombie)
+        if (message.type == ETaskType.Kill)
         {
             NGUITools.SetActive(AimFingerTutorialTweenerObject, false);
 
@@ -373,7 +373,7 @@ public class JoystickTutorialUIManager : UIManager
 
         // The "done" event is tracked only on the first successful hold. Later attempts only raise
         // the state until AimingAttempts is reached.
-        if (TutorialData.Instance.GetTutorialState(ETutorialType.Aiming) == ETutorialState.NotStarted)
+        if (TutorialData.Instance.GetTutorialState(ETutorialType.Aiming) == ETutorialState.NONE)
         {
             StatisticsManager.Instance.TrackEvent("TutorialJoytick_3_Aiming_done");
         }
@@ -428,7 +428,7 @@ public class JoystickTutorialUIManager : UIManager
 
         // For the first time, the hint shows whenever an aiming weapon is held. After that, it
         // stays shown only if it is already active.
-        if (TutorialData.Instance.GetTutorialState(ETutorialType.Aiming) == ETutorialState.NotStarted)
+        if (TutorialData.Instance.GetTutorialState(ETutorialType.Aiming) == ETutorialState.NONE)
         {
             if (Player
                 && Player.CurrentWeaponController &&

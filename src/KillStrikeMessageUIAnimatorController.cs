@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Extensions;
 
 /// <summary>
 /// Kill-streak banner: two text lines, an animated kill counter and a set of AK47 sprites that

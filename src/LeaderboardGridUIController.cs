@@ -4,7 +4,6 @@ using System.Xml.Schema;
 using Extensions;
 using UnityEngine;
 using System.Collections.Generic;
-using EvtaVia;
 
 
 /// <summary>

@@ -62,13 +62,13 @@ public class LeaderboardModalWindowUIManager : ModalWindowUIManager
 
 		// Modes other than the three listed leave every grid's active state as it was.
 		switch(GameStatisticsData.Instance.LastGameMode) {
-			case EGameModeType.MULTIPLAYERVS: case EGameModeType.MULTIPLAYER:
+			case EGameModeType.KillingTram: case EGameModeType.FreeForAll:
 				NGUITools.SetActive(userTeamLeaderboardGridUIController.gameObject, false);
 				NGUITools.SetActive(opponentsTeamLeaderboardGridUIController.gameObject, false);
 				NGUITools.SetActive(singleLeaderboardGridUIController.gameObject, true);
 			break;
 
-			case EGameModeType.MULTIPLAYERTEAMS:
+			case EGameModeType.TeamDeathMatch:
 				NGUITools.SetActive(singleLeaderboardGridUIController.gameObject, false);
 				NGUITools.SetActive(userTeamLeaderboardGridUIController.gameObject, true);
 				NGUITools.SetActive(opponentsTeamLeaderboardGridUIController.gameObject, true);
@@ -130,7 +130,7 @@ public class LeaderboardModalWindowUIManager : ModalWindowUIManager
 
     private void UpdateTeamsScoresTableCounters()
     {
-        if (GameStatisticsData.Instance.LastGameMode == EGameModeType.MULTIPLAYERTEAMS)
+        if (GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathMatch)
         {
             //User team
             int userTeamId = GameLogic.Instance.LeaderBoardManager.GetUserTeamId(GameLogic.Instance.UserId);		
@@ -147,14 +147,14 @@ public class LeaderboardModalWindowUIManager : ModalWindowUIManager
 
     private void UpdateLeaderboards(bool selectUserCell = false) {
         switch(GameStatisticsData.Instance.LastGameMode) {
-            case EGameModeType.MULTIPLAYER:
-            case EGameModeType.MULTIPLAYERVS: {
+            case EGameModeType.FreeForAll:
+            case EGameModeType.KillingTram: {
                     string title = GameStrings.GetLocalizedString(GameStrings.Game_LeaderboardTitle);
                                         
                     singleLeaderboardGridUIController.UpdateWithData(title, GameLogic.Instance.LeaderBoardManager.GetUsersLeaderboardData(), selectUserCell);
                     break;
                 }
-            case EGameModeType.MULTIPLAYERTEAMS: {
+            case EGameModeType.TeamDeathMatch: {
                     int userTeamId = GameLogic.Instance.LeaderBoardManager.GetUserTeamId(GameLogic.Instance.UserId);
                     string userTeamTitle = GameStrings.GetLocalizedString(GameStrings.Game_LeaderboardUserTeamTitle);
                     userTeamLeaderboardGridUIController.UpdateWithData(userTeamTitle, GameLogic.Instance.LeaderBoardManager.GetUsersLeaderboardTeamData(userTeamId), selectUserCell);

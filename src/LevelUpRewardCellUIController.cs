@@ -1,6 +1,5 @@
 using Extensions;
 using UnityEngine;
-using EvtaVia;
 
 
 /// <summary>
@@ -35,7 +34,7 @@ public class LevelUpRewardCellUIController : MonoBehaviour
     {
         switch (rewardItem.rewardType)
         {
-            case ERewardType.CURRENCY:
+            case ERewardType.MONEY:
                 {
                     NGUITools.SetActive(model3dPrefabInstance.CachedGameObject, false);
                     // Currency and health show the amount as "+N"; weapon and perk show a fixed

@@ -112,7 +112,7 @@ public class MainLobbyUIManager : ScreenUIManager
 				// SetupLobby then waits for the interstitial's loaded, not-loaded or closed
 				// callbacks, so it runs exactly once on either path.
 				if ( AdsData.Instance.CanShowInterstitialOrBanner &&
-					 AdsData.Instance.CanShowAd(EAdType.InterstitialAdsType) &&
+					 AdsData.Instance.CanShowAd(EAdType.Interstitial) &&
 					 (previousScreen == "FreeGiftUI" || previousScreen == "WeaponsShopUI" || previousScreen == "SkinsShopUI") )
 					 
 				{
@@ -146,7 +146,7 @@ public class MainLobbyUIManager : ScreenUIManager
 	    if (TutorialData.Instance.IsSandboxCompleted && TutorialData.Instance.IsTrainingGameCompleted)
         {
             if (TutorialData.Instance.GetTutorialState(ETutorialType.FirstLaunchWeaponSelectType) ==
-                ETutorialState.Appearing)
+                ETutorialState.NONE)
             {
 				// If the tutorial purchase target is already equipped, the current weapon is set
 				// to Railgun first so the shop tutorial has something left to buy. This is skipped
@@ -163,14 +163,14 @@ public class MainLobbyUIManager : ScreenUIManager
                 return;
             }
             else if (TutorialData.Instance.GetTutorialState(ETutorialType.FirstLaunchSelectPerkType) ==
-                ETutorialState.Appearing)
+                ETutorialState.NONE)
             {
                 perksLobbyWidget.Setup();
 
                 ShopSelectPerkTutorialHint();
             }
             else if (TutorialData.Instance.GetTutorialState(ETutorialType.PlayFirstGameType) ==
-                ETutorialState.Appearing)
+                ETutorialState.NONE)
             {
                 perksLobbyWidget.Setup();
 
@@ -384,7 +384,7 @@ public class MainLobbyUIManager : ScreenUIManager
         if (TutorialData.Instance.IsSandboxCompleted && TutorialData.Instance.IsTrainingGameCompleted)
         {
             MoneyModalWindowUIManager.Instance.ShowAddMoneyButton();
-            MoneyModalWindowUIManager.Instance.UpdateMoneyCount(false, EMoneyType.Soft, 0f);
+            MoneyModalWindowUIManager.Instance.UpdateMoneyCount(false, EMoneyType.SOFT, 0f);
         }
 
         NGUITools.SetActive(settingsButton.gameObject, TutorialData.Instance.IsSandboxCompleted && TutorialData.Instance.IsTrainingGameCompleted);
@@ -401,7 +401,7 @@ public class MainLobbyUIManager : ScreenUIManager
         nicknameInput.GetComponent<Collider>().enabled = true;
         NGUITools.SetActive(humanContainer.gameObject, true);
         NGUITools.SetActive(humanModelPrefabInstance.CachedGameObject, true);
-        string prefabPath = ResourcesStrings.GetUnit3dIconPrefabPath(EPlayerRoleType.EnemyHuman,
+        string prefabPath = ResourcesStrings.GetUnit3dIconPrefabPath(EPlayerRoleType.WOMAN,
             SkinData.Instance.CurrentSkin);
         humanModelPrefabInstance.PrefabPath = prefabPath;
         HumanAnimatorController humanAC = humanModelPrefabInstance.GetComponentInChildren<HumanAnimatorController>(true);
@@ -521,7 +521,7 @@ public class MainLobbyUIManager : ScreenUIManager
 
 		// Pressing Play in a normal match mode completes the first-game tutorial step.
 		if ( startButtonGameMode != EGameModeType.Sandbox && startButtonGameMode != EGameModeType.Training && 
-			 TutorialData.Instance.GetTutorialState ( ETutorialType.PlayFirstGameType) == ETutorialState.Appearing ) {
+			 TutorialData.Instance.GetTutorialState ( ETutorialType.PlayFirstGameType) == ETutorialState.NONE ) {
 			TutorialData.Instance.CompleteTutorial ( ETutorialType.PlayFirstGameType );
 
 			TutorialUIManager.Instance.HideArrow ();
@@ -541,14 +541,14 @@ public class MainLobbyUIManager : ScreenUIManager
 		GameStatisticsData.Instance.LastGameMode = mode;
 		// The FFA and TDM branches never run from OnStartGameButton, which only sets Training,
 		// Sandbox or KillingTram.
-		if ( GameStatisticsData.Instance.LastGameMode == EGameModeType.FFA ) {
+		if ( GameStatisticsData.Instance.LastGameMode == EGameModeType.FreeForAll ) {
 			StatisticsManager.Instance.TrackEvent ("FFAStartButtonPress", null, ~StatisticFlags.FACEBOOK);
 			
 			StatisticsManager.Instance.TrackAutoCounterEvent ("TimesFFAStartButtonPress", 
 			                                                  StatisticsCounterEventsSettings.TimesFFAStartButtonPress, 
 			                                                  StatisticFlags.MIXPANEL);
 		}
-		else if ( GameStatisticsData.Instance.LastGameMode == EGameModeType.TDM ) { 
+		else if ( GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathMatch ) { 
 			StatisticsManager.Instance.TrackEvent ("TDMStartButtonPress", null, ~StatisticFlags.FACEBOOK);
 			
 			StatisticsManager.Instance.TrackAutoCounterEvent ("TimesTDMStartButtonPress", 
@@ -573,21 +573,21 @@ public class MainLobbyUIManager : ScreenUIManager
 		// The boost suggestion is skipped if a boost is already active or the mode is TDM.
 		if ( TutorialData.Instance.IsSandboxCompleted && TutorialData.Instance.IsTrainingGameCompleted &&
 			 WeaponData.Instance.StartBoostWeaponType == EWeaponType.None &&
-			 mode != EGameModeType.TDM ) {
+			 mode != EGameModeType.TeamDeathMatch ) {
 			
 	        	// The boost is offered either when its ad can be shown, or, as a fallback, when
 	        	// the DestroyFractionProductionBuildingType tutorial state is not Default.
 	        	if ( (AdsData.Instance.CanShowAd(EAdType.SuggestBoostType) && 
-					  TutorialData.Instance.GetTutorialState(ETutorialType.SuggestBoostWithVideoType) == ETutorialState.Default) ||
-					 ( TutorialData.Instance.GetTutorialState(ETutorialType.SuggestBoostWithVideoType) == ETutorialState.Default && 
-					   TutorialData.Instance.GetTutorialState(ETutorialType.DestroyFractionProductionBuildingType) != ETutorialState.Default )) {
+					  TutorialData.Instance.GetTutorialState(ETutorialType.SuggestBoostWithVideoType) == ETutorialState.NONE) ||
+					 ( TutorialData.Instance.GetTutorialState(ETutorialType.SuggestBoostWithVideoType) == ETutorialState.NONE && 
+					   TutorialData.Instance.GetTutorialState(ETutorialType.DestroyFractionProductionBuildingType) != ETutorialState.NONE )) {
 
 				startBoostRandom = EWeaponType.TankRobot;
 
 				// That tutorial state is put back to Default and the boost ad views are reset, so
 				// this fallback fires only once per change of that state.
-				if ( TutorialData.Instance.GetTutorialState(ETutorialType.DestroyFractionProductionBuildingType) != ETutorialState.Default ) {
-					TutorialData.Instance.SetTutorialState( ETutorialType.DestroyFractionProductionBuildingType , ETutorialState.Default );
+				if ( TutorialData.Instance.GetTutorialState(ETutorialType.DestroyFractionProductionBuildingType) != ETutorialState.NONE ) {
+					TutorialData.Instance.SetTutorialState( ETutorialType.DestroyFractionProductionBuildingType , ETutorialState.NONE );
 					AdsData.Instance.ResetAdViews( EAdType.SuggestBoostType ); 
 				}
 
@@ -637,7 +637,7 @@ public class MainLobbyUIManager : ScreenUIManager
 			foreach (PerkSlot perkSlot in PerkData.Instance.PerkSlots) {
 				// Looks for a slot that holds a perk type but has a count of 0. At most one buy
 				// popup is shown, for the first such slot.
-				if ( perkSlot.CurrentPerkType != EPerkType.None && 
+				if ( perkSlot.CurrentPerkType != EPerkType.UNDEFINED && 
 					 PerkData.Instance.GetPerksCount (perkSlot.CurrentPerkType) == 0 ) {
 
 					hasEmptyPerks = true;
@@ -750,7 +750,7 @@ public class MainLobbyUIManager : ScreenUIManager
 			
 				perksLobbyWidget.HidePerksTable();
 
-				if (TutorialData.Instance.IsSandboxCompleted && TutorialData.Instance.GetTutorialState(ETutorialType.FirstLaunchSelectPerkType) == ETutorialState.Appearing &&
+				if (TutorialData.Instance.IsSandboxCompleted && TutorialData.Instance.GetTutorialState(ETutorialType.FirstLaunchSelectPerkType) == ETutorialState.NONE &&
 				    perkType == TutorialData.Instance.SelectPerkType) {
 
                     TutorialData.Instance.CompleteTutorial(ETutorialType.FirstLaunchSelectPerkType);
@@ -762,7 +762,7 @@ public class MainLobbyUIManager : ScreenUIManager
 					// completed.
 					FreeGiftData.Instance.StartFreeGiftTimer(0);
 
-	                if (TutorialData.Instance.GetTutorialState(ETutorialType.PlayFirstGameType) == ETutorialState.Appearing)
+	                if (TutorialData.Instance.GetTutorialState(ETutorialType.PlayFirstGameType) == ETutorialState.NONE)
 	                {
 	                    ShowPlayGameAfterPerkSelectTutorialHint();
 	                }
@@ -779,7 +779,7 @@ public class MainLobbyUIManager : ScreenUIManager
 			}
         }
         else if (TutorialData.Instance.GetTutorialState(ETutorialType.FirstLaunchSelectPerkType) ==
-            ETutorialState.Default)
+            ETutorialState.NONE)
         {
             string closeButtonTitle = GameStrings.GetLocalizedString(GameStrings.Common_Close);
             UIPerkBuyAlertView.ShowAlert(perkType, gameObject, closeButtonTitle, null, null, null, true);
@@ -825,7 +825,7 @@ public class MainLobbyUIManager : ScreenUIManager
 				for (int i = 0; i < perksPacksCount; i++) {
 					StatisticsManager.Instance.TrackEvent (StatisticsEventsNames.BuyPerkName (perkType),
 					                                       null,
-					                                       StatisticFlags.GOOGlE_ANALYTICS | StatisticFlags.MIXPANEL);
+					                                       StatisticFlags.GoogleEventEssential | StatisticFlags.MIXPANEL);
 				}
 
 				if ( callbackOnSuccess != null ) {
@@ -848,7 +848,7 @@ public class MainLobbyUIManager : ScreenUIManager
 		}
 		else {
 
-			InAppPurchaseProduct product = InAppPurchasesManager.GetSufficientProduct(ERewardType.Perk, new List<int>() { (int)perkType }, 0);
+			InAppPurchaseProduct product = InAppPurchasesManager.GetSufficientProduct(ERewardType.PERK, new List<int>() { (int)perkType }, 0);
 
 			if( product != null ) {
 
@@ -872,13 +872,13 @@ public class MainLobbyUIManager : ScreenUIManager
 		AudioManager.PlaySfx2dClip (ResourcesStrings.sfx_buySkin, 0f, -1f);
 		
 		perksLobbyWidget.UpdatePerksTable();
-		MoneyModalWindowUIManager.Instance.UpdateMoneyCount (true, EMoneyType.Soft, 0f);
+		MoneyModalWindowUIManager.Instance.UpdateMoneyCount (true, EMoneyType.SOFT, 0f);
 		
 		// The bought perk is put into the first empty slot, and then the first slot holding that
 		// type is refreshed.
 		for (int i = 0; i < PerkData.Instance.PerkSlots.Count; i++) {
 			PerkSlot slot = PerkData.Instance.PerkSlots[i];
-			if (slot.CurrentPerkType == EPerkType.None) {
+			if (slot.CurrentPerkType == EPerkType.UNDEFINED) {
 				PerkData.Instance.ActivatePerk (slot.Id, perkType);
 				break;
 			}
@@ -910,11 +910,11 @@ public class MainLobbyUIManager : ScreenUIManager
 				// The first weapon and the first skin in a bought offer are equipped, and the
 				// preview is rebuilt.
 				for (int i = 0; i < p.rewardsProfit.Count; i++) {
-					if ( p.rewardsProfit[i].rewardType == ERewardType.Weapon && !hasWeaponInOffers ) {
+					if ( p.rewardsProfit[i].rewardType == ERewardType.WEAPON && !hasWeaponInOffers ) {
 						WeaponData.Instance.CurrentWeapon = (EWeaponType)p.rewardsProfit[i].rewardEntityType;
 						hasWeaponInOffers = true;
 					}
-					if ( p.rewardsProfit[i].rewardType == ERewardType.Skin && !hasSkinInOffers ) {
+					if ( p.rewardsProfit[i].rewardType == ERewardType.SKIN && !hasSkinInOffers ) {
 						SkinData.Instance.CurrentSkin = (ESkinType)p.rewardsProfit[i].rewardEntityType;
 						hasSkinInOffers = true;
 					}
@@ -980,7 +980,7 @@ public class MainLobbyUIManager : ScreenUIManager
 		else {
 			TryShowBottomBanner();
 		}
-		buyPerkType = EPerkType.None;
+		buyPerkType = EPerkType.UNDEFINED;
     }
 
 
@@ -997,7 +997,7 @@ public class MainLobbyUIManager : ScreenUIManager
 		else {
 			StartGameButton(startButtonGameMode);				
 		}
-		buyPerkType = EPerkType.None;
+		buyPerkType = EPerkType.UNDEFINED;
 	}
 
 	private void OnPerkBuyAlertViewCountChanged(int perksPacksCount)
@@ -1022,7 +1022,7 @@ public class MainLobbyUIManager : ScreenUIManager
 				break;
 		}	
 		
-		videoAdType = EAdType.BuyPerkByAd;
+		videoAdType = EAdType.PerkBuy;
 		videoAdPerkType = perkType;
 			
 		TryToShowRewardableVideoAd(); 
@@ -1090,7 +1090,7 @@ public class MainLobbyUIManager : ScreenUIManager
 			int emtySlotId = -1;
 			for (int i = 0; i < PerkData.Instance.PerkSlots.Count; i++) {
 				PerkSlot slot = PerkData.Instance.PerkSlots[i];
-				if (slot.CurrentPerkType == EPerkType.None) {
+				if (slot.CurrentPerkType == EPerkType.UNDEFINED) {
 					emtySlotId = slot.Id;
 					break;
 				}
@@ -1126,12 +1126,12 @@ public class MainLobbyUIManager : ScreenUIManager
 	
 	private void OnGotMoreMoneytEventAlertView(int buttonIndex)
 	{
-		MoneyModalWindowUIManager.Instance.UpdateMoneyCount (true, EMoneyType.Soft, 0f);
+		MoneyModalWindowUIManager.Instance.UpdateMoneyCount (true, EMoneyType.SOFT, 0f);
 	}
 
 	protected void OnUserConfirmiSmartNewsReview() 
 	{
-		if ( AdsData.Instance.smartNewsReviewReward.rewardType == ERewardType.Skin ) {
+		if ( AdsData.Instance.smartNewsReviewReward.rewardType == ERewardType.SKIN ) {
 			ScreensManager.Instance.ReloadScreen ();
 		}	
 	}
@@ -1188,7 +1188,7 @@ public class MainLobbyUIManager : ScreenUIManager
 
             AdsData.Instance.MoreMoneyForAdRewardItem.Claim();
 		}
-		else if ( videoAdType == EAdType.BuyPerkByAd ) {
+		else if ( videoAdType == EAdType.PerkBuy ) {
 
 			PerkItem perkItem = PerkData.Instance.GetPerk(videoAdPerkType);
 			
@@ -1231,7 +1231,7 @@ public class MainLobbyUIManager : ScreenUIManager
 				UIMessageAlertViewController.ShowTextButtonsAlert (title, message, btnTitle, null, gameObject, "OnGotMoreMoneytEventAlertView", null, 
 				                                                   true, false);
 			}
-			else if ( videoAdType == EAdType.BuyPerkByAd ) {
+			else if ( videoAdType == EAdType.PerkBuy ) {
 
 				PerkItem perkItem = PerkData.Instance.GetPerk(videoAdPerkType);
 				
@@ -1311,7 +1311,7 @@ public class MainLobbyUIManager : ScreenUIManager
 		
 		// A view is counted only for an interstitial that was actually closed, not for one that
 		// failed to load.
-		AdsData.Instance.IncrementAdViews ( EAdType.InterstitialAdsType );
+		AdsData.Instance.IncrementAdViews ( EAdType.Interstitial );
 		
 		UILoadingIndicatorFactory.Hide ();
 		

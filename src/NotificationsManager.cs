@@ -98,7 +98,7 @@ public class NotificationsManager : MonoBehaviour
                 PackOfferItem offer = PackOfferData.Instance.Offers[i];
                 if (offer.NeedLocalPushOnStartShow)
                 {
-                    if (offer.InState(EOfferState.Ready) || offer.InState(EOfferState.RepeatableDelay))
+                    if (offer.InState(EOfferState.IN_WAIT) || offer.InState(EOfferState.IN_REPEAT_WAIT))
                     {
                         string offerNotificationText = GameStrings.Offers_OfferNotification(offer.Type);
                         string offerNotification = GameStrings.GetLocalizedString(

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Extensions;
 
 /// <summary>
 /// Контроллер для обертки иконки с текстом в таблице наград предложения
@@ -29,26 +30,26 @@ public class OfferRewardCellUIController : MonoBehaviour
 
         switch (rewardItem.rewardType)
         {
-            case ERewardType.Money:
+            case ERewardType.MONEY:
                 // For money the entity type is read as an EMoneyType and the count is shown, e.g.
                 // "+500".
                 this.textUILabel.InitializeLabelWithTextSafely(string.Format("+{0}", rewardItem.rewardEntityCount));
                 this.iconUISprite.spriteName = ResourcesStrings.GetRenderedMoneySpriteName((EMoneyType)rewardItem.rewardEntityType);
                 break;
-            case ERewardType.Weapon:
+            case ERewardType.WEAPON:
                 this.textUILabel.InitializeLabelWithTextSafely(GameStrings.GetLocalizedWeaponTitle((EWeaponType)rewardItem.rewardEntityType));
                 this.iconUISprite.spriteName = ResourcesStrings.GetRenderedWeaponSpriteName((EWeaponType)rewardItem.rewardEntityType);
                 break;
-            case ERewardType.Skin:
+            case ERewardType.SKIN:
                 this.textUILabel.InitializeLabelWithTextSafely(GameStrings.GetLocalizedSkinTitle((ESkinType)rewardItem.rewardEntityType));
                 this.iconUISprite.spriteName = ResourcesStrings.GetRenderedSkinSpriteName((ESkinType)rewardItem.rewardEntityType);
                 break;
-            case ERewardType.Perk:
+            case ERewardType.PERK:
                 // Perks all share one generic title instead of a title for each perk.
                 this.textUILabel.InitializeLabelWithTextSafely(GameStrings.GetLocalizedString(GameStrings.LevelUp_NewAV));
                 this.iconUISprite.spriteName = ResourcesStrings.GetPerkIconSpriteName((EPerkType)rewardItem.rewardEntityType);
                 break;
-            case ERewardType.NoAds:
+            case ERewardType.REMOVE_ADS:
                 this.textUILabel.InitializeLabelWithTextSafely(GameStrings.GetLocalizedString(GameStrings.Common_NoAds_Title));
                 this.iconUISprite.atlas = this.commonAtlas;
                 this.iconUISprite.spriteName = ResourcesStrings.NoAdsRewardItem;

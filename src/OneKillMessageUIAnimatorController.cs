@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Extensions;
 
 /// <summary>
 /// Single-kill banner: appears with a scale pop, drifts up, and fades out after fadeOutDelay

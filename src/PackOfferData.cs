@@ -201,7 +201,7 @@ public class PackOfferData : PrefabSingletone<PackOfferData>, IUserData
     /// </summary>
     void OnGameEnd(OnGameEndedMessage message)
     {
-        if (message.type == EGameModeType.SANDBOX) return;
+        if (message.type == EGameModeType.Sandbox) return;
         for (int i = 0; i < offers.Length; i++)
         {
             offers[i].IncrementNotSandboxGames();
@@ -231,7 +231,7 @@ public class PackOfferData : PrefabSingletone<PackOfferData>, IUserData
     {
         MessageSystem.SendValueMessage(new OnGameEndedMessage() 
         { 
-            type = EGameModeType.CAREER
+            type = EGameModeType.KillingTram
         });
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Prime31;
-using GameConstants;
+using static GameConstants;
 
 
 public static class PlayerPrefsManager

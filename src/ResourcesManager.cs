@@ -102,25 +102,25 @@ public class ResourcesManager : MonoBehaviour
             
             switch (PlayerPrefsManager.CurrentLocale)
             {
-                case GameConstants.ELocale.ENGLISH:
+                case GameConstants.ELocale.English:
                     langRootPath = "En/";
                     break;
-                case GameConstants.ELocale.RUSSIA:
+                case GameConstants.ELocale.Russian:
                     langRootPath = "Ru/";
                     break;
-                case GameConstants.ELocale.ARAB:
+                case GameConstants.ELocale.Arabic:
                     langRootPath = "Ar/";
                     break;
-                case GameConstants.ELocale.THAI:
+                case GameConstants.ELocale.Thai:
                     langRootPath = "Th/";
                     break;
-                case GameConstants.ELocale.LATIN_AMERICAN:
+                case GameConstants.ELocale.Spanish:
                     langRootPath = "Es/";
                     break;
-                case GameConstants.ELocale.PORTUGAL:
+                case GameConstants.ELocale.Portuguese:
                     langRootPath = "Pt/";
                     break;
-                case GameConstants.ELocale.GERMAN:
+                case GameConstants.ELocale.German:
                     langRootPath = "De/";
                     break;
                 // An unhandled locale leaves the language segment empty, so the lookup variants

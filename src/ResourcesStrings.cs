@@ -1,4 +1,5 @@
 using System.Text;
+using SyvaNix.Common;
 
 
 public class ResourcesStrings

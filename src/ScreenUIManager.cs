@@ -140,7 +140,7 @@ public class ScreenUIManager : UIManager
 
         if (!string.IsNullOrEmpty(texturePath))
         {
-            UIImageAlertViewController.ShowTextButtonsAlert(texturePath, alertTitle, alertMessage, alertConfirmButtonTitle, null, ScreensManager.Instance.gameObject, "ReloadScene", null, true);
+            UISpriteAlertViewController.ShowTextButtonsAlert(texturePath, alertTitle, alertMessage, alertConfirmButtonTitle, null, ScreensManager.Instance.gameObject, "ReloadScene", null, true);
         }
         else
         {
@@ -361,7 +361,7 @@ public class ScreenUIManager : UIManager
             {
                 productId = lastPurchased.StoreProductId;
             }
-            StatisticsManager.Instance.TrackEvent("SkipAgePopup", productId, StatisticFlags.GOOGlE_ANALYTICS | StatisticFlags.MIXPANEL);
+            StatisticsManager.Instance.TrackEvent("SkipAgePopup", productId, StatisticFlags.GoogleEventEssential | StatisticFlags.MIXPANEL);
         }
         else if (button == 0)
         {
@@ -376,7 +376,7 @@ public class ScreenUIManager : UIManager
     {
         // Only defined EUserAgeType values other than AGE_UNKNOWN are stored. Anything else is
         // logged and the age stays unset, so the questionnaire can appear again.
-        if (System.Enum.IsDefined(typeof(EUserAgeType), index) && index != ((int)EUserAgeType.AGE_UNKNOWN))
+        if (System.Enum.IsDefined(typeof(EUserAgeType), index) && index != ((int)EUserAgeType.NotSetUp))
         {
             UserData.Instance.AgeRange = (EUserAgeType)index;
             string productId = null;
@@ -384,7 +384,7 @@ public class ScreenUIManager : UIManager
             {
                 productId = lastPurchased.StoreProductId;
             }
-            StatisticsManager.Instance.TrackEvent(StatisticsEventsNames.AgeRange(UserData.Instance.AgeRange), productId, StatisticFlags.GOOGlE_ANALYTICS | StatisticFlags.MIXPANEL);
+            StatisticsManager.Instance.TrackEvent(StatisticsEventsNames.AgeRange(UserData.Instance.AgeRange), productId, StatisticFlags.GoogleEventEssential | StatisticFlags.MIXPANEL);
         }
         else
         {

@@ -235,7 +235,7 @@ public class ScreensManager : MonoBehaviour
 		}
 	}
 	
-	public void PopToScreen(string screenName, float fadeDelay = 0f, float fadeLength = DEFAULT_FADE_LENGTH, bool manualFadeout = false)
+	public void PopToScreen(string screenName, float fadeDelay = 0f, float fadeLength = DEFAULT_FADE_LENGTH, bool manualFadeout = false, bool addToStackIfNotContains = false)
 	{
 		// LastOrDefault picks the topmost entry with that name, so lower duplicates stay in place.
 		ScreenDescription descr = (screensStack == null ? null : screensStack.LastOrDefault(screenDescriptor_ => screenDescriptor_.Name.Equals(screenName)));
@@ -245,8 +245,8 @@ public class ScreensManager : MonoBehaviour
 		if(descr == null)
 		{
 			// The target is not in the stack, so the current top is replaced by it rather than
-			// stacked under it.
-			if(screensStack.Count > 0)
+			// stacked under it, unless addToStackIfNotContains keeps the current top below it.
+			if(screensStack.Count > 0 && !addToStackIfNotContains)
 			{
 				screensStack.RemoveRange(screensStack.Count - 1, 1);
 			}

@@ -228,7 +228,7 @@ public class SkinsShopUIManager : ScreenUIManager
             anchor.container = cell;
             
             uiSkinShopProductCell.cell3dModelPrefabInstance = model3d.GetComponentInChildren<PrefabInstance>();
-            uiSkinShopProductCell.cell3dModelPrefabInstance.PrefabPath = ResourcesStrings.GetUnit3dIconPrefabPath(EPlayerRoleType.HERO, skin);
+            uiSkinShopProductCell.cell3dModelPrefabInstance.PrefabPath = ResourcesStrings.GetUnit3dIconPrefabPath(EPlayerRoleType.WOMAN, skin);
             var touchDragRotation = uiSkinShopProductCell.cell3dModelPrefabInstance.GetComponentInChildren<TouchDragRotation>(true);
             if (touchDragRotation != null)
             {
@@ -305,7 +305,7 @@ public class SkinsShopUIManager : ScreenUIManager
                 }
                 else
                 {
-                    var noAdsProduct = InAppPurchasesManager.GetSufficientProduct(ERewardType.UNIT_ITEM, new List<int>{(int)selectedCell.skin}, 0);
+                    var noAdsProduct = InAppPurchasesManager.GetSufficientProduct(ERewardType.SKIN, new List<int>{(int)selectedCell.skin}, 0);
                     if (noAdsProduct != null)
                     {
                         purchaseButton.InitializeWidgetWithTitleSafely(noAdsProduct.storePriceLabel);
@@ -388,7 +388,7 @@ public class SkinsShopUIManager : ScreenUIManager
         }
         else
         {
-            var inAppPurchaseProduct = InAppPurchasesManager.GetSufficientProduct(ERewardType.UNIT_ITEM, new List<int>{(int)skin});
+            var inAppPurchaseProduct = InAppPurchasesManager.GetSufficientProduct(ERewardType.SKIN, new List<int>{(int)skin});
             if (inAppPurchaseProduct != null)
             {
                 InAppPurchasesManager.PurchaseProductById(inAppPurchaseProduct.StoreProductId);
@@ -412,7 +412,7 @@ public class SkinsShopUIManager : ScreenUIManager
     {
         base.OnInAppPurchaseCompleted(purchaseProduct);
         // Only purchases that grant an unlock item refresh the shop's cells and buttons.
-        if (purchaseProduct.rewardsProfit.Any(r => r.rewardType == ERewardType.UNIT_ITEM))
+        if (purchaseProduct.rewardsProfit.Any(r => r.rewardType == ERewardType.SKIN))
         {
             ProcessSkinPurchaseCompleted();
             UpdateNoAdsUI(purchaseProduct);
@@ -422,7 +422,7 @@ public class SkinsShopUIManager : ScreenUIManager
 
     protected void OnUserConfirmiSmartNewsReview()
     {
-        if (AdsData.Instance.smartNewsReviewReward.rewardType == ERewardType.UNIT_ITEM)
+        if (AdsData.Instance.smartNewsReviewReward.rewardType == ERewardType.SKIN)
         {
             // The refresh is delayed by one second and called by its method name, which must stay
             // exactly as written.

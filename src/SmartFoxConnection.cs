@@ -80,7 +80,7 @@ public class SmartFoxConnection : MonoBehaviour
 
 			errorDomain	= (int)EErrorDomains.APPLICATION_LOGIC;
 
-			errorCode	= (int)EErrorLogicCodes.BAD_APPLICATION_VERSION;
+			errorCode	= (int)ESFSErrorCodes.BadAppVersion;
 
 		}
 
@@ -90,7 +90,7 @@ public class SmartFoxConnection : MonoBehaviour
 
 			errorDomain	= (int)EErrorDomains.APPLICATION_LOGIC;
 
-			errorCode	= (int)EErrorLogicCodes.SERVER_WORKS_SCHEDULED;
+			errorCode	= (int)ESFSErrorCodes.ServerWorksScheduled;
 
 		}
 
@@ -198,7 +198,7 @@ public class SmartFoxConnection : MonoBehaviour
 
 	{
 
-		ReachabilityChecker.Check("http://connectivity-check.example", onReachable, onNotReachable);
+		ReachabilityChecker.Check(ConnectionConfigManager.Config.InternetConnectionCheckURL, onReachable, onNotReachable);
 
 	}
 

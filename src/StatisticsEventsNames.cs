@@ -14,10 +14,10 @@ internal static class StatisticsEventsNames
     /// </summary>
     public static Dictionary<EUserAgeType, string> AgeRangeDict = new Dictionary<EUserAgeType, string>
         {
-            {EUserAgeType.Less17, "ageGroup17less"},
-            {EUserAgeType.Between18and24, "ageGroup18_24"},
-            {EUserAgeType.Between25and34, "ageGroup25_34"},
-            {EUserAgeType.Older35, "ageGroup35older"}
+            {EUserAgeType.AGE_0_14, "ageGroup17less"},
+            {EUserAgeType.AGE_15_19, "ageGroup18_24"},
+            {EUserAgeType.AGE_20_30, "ageGroup25_34"},
+            {EUserAgeType.AGE_30_plus, "ageGroup35older"}
         };
 
     /// <summary>
@@ -26,9 +26,9 @@ internal static class StatisticsEventsNames
     /// </summary>
     public static Dictionary<EPerkType, string> PerkNamesDict = new Dictionary<EPerkType, string>
         {
-            {EPerkType.ArmorCons, "buyArmorPackCons"},
-            {EPerkType.HealRegenCons, "buyRegenPackCons"},
-            {EPerkType.DamageCons, "buyDamagePackCons"},
+            {EPerkType.SuperArmor, "buyArmorPackCons"},
+            {EPerkType.SuperHealthRegen, "buyRegenPackCons"},
+            {EPerkType.SuperPowerIncrease, "buyDamagePackCons"},
             {EPerkType.ArmorPerm, "buyArmorPackCons"},
             {EPerkType.HealRegenPerm, "buyRegenPackCons"},
             {EPerkType.DamagePerm, "buyDamagePackCons"}
@@ -40,7 +40,7 @@ internal static class StatisticsEventsNames
     {
         // Undefined logs an error and yields an empty string instead of throwing. Any other value
         // missing from AgeRangeDict throws KeyNotFoundException.
-        if (ageRange == EUserAgeType.Undefined)
+        if (ageRange == EUserAgeType.NotSetUp)
         {
             LogWraper.LogError("Trying to get localized string for Undefined Age Range!");
             return string.Empty;
@@ -53,7 +53,7 @@ internal static class StatisticsEventsNames
     {
         // Same rule as AgeRange: Undefined gives an empty string, and a type absent from
         // PerkNamesDict throws KeyNotFoundException.
-        if (type == EPerkType.Undefined)
+        if (type == EPerkType.UNDEFINED)
         {
             LogWraper.LogError("Trying to get localized string for Undefined EPerkType!");
             return string.Empty;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public partial class StatisticsManager : MonoBehaviour
 {
     //=======their part = "BASIC"=========================
-    public void TrackEvent(string eventName, object info, StatisticFlags staticsFlag = StatisticFlags.ALL)
+    public void TrackEvent(string eventName, object info = null, StatisticFlags staticsFlag = StatisticFlags.ALL)
     {
         ApplyDisabledStatictics(ref staticsFlag);
 

@@ -20,7 +20,7 @@ public class TestOffers : MonoBehaviour
 	[ContextMenu ("Send EndGame")]
 	public void SendEndGame ()
 	{
-		MessageSystem.SendValueMessage (new OnGameEndedMessage { type = EGameModeType.Object });
+		MessageSystem.SendValueMessage (new OnGameEndedMessage { type = EGameModeType.KillingTram });
 	}
 	
 	[ContextMenu ("Clear prefs about offers")]

@@ -14,7 +14,7 @@ public class TestRest : MonoBehaviour
     void Start()
     {
         // Start runs before the first OnGUI, so every button targets the develop server.
-        ConnectionConfigManager.Setup(EServerInstanceType.EServerInstanceType_DEVELOP);
+        ConnectionConfigManager.Setup(EServerInstanceType.DEVELOP);
     }
 
     string GetUUID()

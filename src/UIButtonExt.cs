@@ -1,4 +1,5 @@
 using UnityEngine;
+using Extensions;
 
 [ExecuteInEditMode]
 public class UIButtonExt : UIButton, ITitleIcon
@@ -79,6 +80,14 @@ public class UIButtonExt : UIButton, ITitleIcon
     public void SetActive(bool active)
     {
         NGUITools.SetActive(this.gameObject, active);
+    }
+
+    /// <summary>
+    /// Shows the button; alerts call it by name through Invoke to let it appear after a delay.
+    /// </summary>
+    public void Show()
+    {
+        SetActive(true);
     }
 
     public void SetActiveIcon(bool active)

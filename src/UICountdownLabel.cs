@@ -1,4 +1,5 @@
 using UnityEngine;
+using Extensions;
 
 /// <summary>
 /// Counts down from a number by showing a scale pop for each value.

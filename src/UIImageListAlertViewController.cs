@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 
 using UnityEngine;
+using Extensions;
 
 /// <summary>
 /// Shows a message above a grid of item pictures. The grid is built from the prefab's first item

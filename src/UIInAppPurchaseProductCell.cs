@@ -38,7 +38,7 @@ public class UIInAppPurchaseProductCell : MonoBehaviour
 
 		purchasePriceLabel.InitializeLabelWithTextSafely( inAppPurchaseProduct.storePriceLabel );
 
-		RewardItem moneyReward = inAppPurchaseProduct.rewardsProfit.Find( item => item.rewardType == ERewardType.Money );
+		RewardItem moneyReward = inAppPurchaseProduct.rewardsProfit.Find( item => item.rewardType == ERewardType.MONEY );
 
 		if ( moneyReward != null && purchaseCurrencyIcon )
 		{

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Extensions;
 using SyvaNix.Common;
 using System.Collections;
 
@@ -92,7 +93,7 @@ public class UILeaderboardTimerWidget : CachedMonoBehaviour
 
         switch (GameStatisticsData.Instance.LastGameMode)
         {
-            case EGameModeType.Team:
+            case EGameModeType.TeamDeathMatch:
                 NGUITools.SetActive(userTeamUICounter.gameObject, true);
                 NGUITools.SetActive(opponentTeamUICounter.gameObject, true);
                 // In Team mode the position counter sits under this widget. In single modes it
@@ -102,8 +103,8 @@ public class UILeaderboardTimerWidget : CachedMonoBehaviour
                 UpdateTeamsScoresCounters();
                 break;
 
-            case EGameModeType.SingleRace:
-            case EGameModeType.SinglePhysics:
+            case EGameModeType.FreeForAll:
+            case EGameModeType.KillingTram:
                 NGUITools.SetActive(userTeamUICounter.gameObject, false);
                 NGUITools.SetActive(opponentTeamUICounter.gameObject, false);
                 userPositionUICounter.CachedTransform.parent = firstRowUIAlignemt2D.CachedTransform;
@@ -211,7 +212,7 @@ public class UILeaderboardTimerWidget : CachedMonoBehaviour
             {
                 switch (GameStatisticsData.Instance.LastGameMode)
                 {
-                    case EGameModeType.Team:
+                    case EGameModeType.TeamDeathMatch:
                         // A round result other than these three leaves the result label untouched.
                         switch (GameStatisticsData.Instance.RoundResult)
                         {
@@ -223,18 +224,18 @@ public class UILeaderboardTimerWidget : CachedMonoBehaviour
                                 ShowResultRoundAnimation(GameStrings.GetLocalizedString(GameStrings.Game_RoundResultTitle_TDM_Win), resultRoundTDMWinColor);
                                 break;
 
-                            case EGameResultType.Defeat:
+                            case EGameResultType.Lose:
                                 ShowResultRoundAnimation(GameStrings.GetLocalizedString(GameStrings.Game_RoundResultTitle_TDM_Defeat), resultRoundTDMDefeatColor);
                                 break;
 
                         }
                         break;
 
-                    case EGameModeType.SingleRace:
+                    case EGameModeType.FreeForAll:
                         ShowResultRoundAnimation(GameStrings.GetLocalizedString(GameStrings.Game_RoundResultTitle_FFA), resultRoundFFAColor);
                         break;
 
-                    case EGameModeType.SinglePhysics:
+                    case EGameModeType.KillingTram:
                         ShowResultRoundAnimation(GameStrings.GetLocalizedString(GameStrings.Game_RoundResultTitle_KING), resultRoundKINGColor);
                         break;
                 }
@@ -286,7 +287,7 @@ public class UILeaderboardTimerWidget : CachedMonoBehaviour
     {
         // The notice is shown unless some team other than the player's has at least one
         // leaderboard record. Null or empty TeamsIds counts as no opponent.
-        if (GameStatisticsData.Instance.LastGameMode == EGameModeType.Team)
+        if (GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathMatch)
         {
             int userTeamId = GameLogic.Instance.LeaderBoardManager.GetUserTeamId(GameLogic.Instance.UserId);
             bool needShowWaitingForОpponent = true;
@@ -329,7 +330,7 @@ public class UILeaderboardTimerWidget : CachedMonoBehaviour
         {
             NGUITools.SetActive(waitingForОpponentUILabel.cachedGameObject, true);
             // Team mode waits for an opponent; other modes wait for the round to start.
-            waitingForОpponentUILabel.InitializeLabelWithTextSafely(GameStatisticsData.Instance.LastGameMode == EGameModeType.Team ? GameStrings.GetLocalizedString(GameStrings.Game_LeaderboardWaitingForОpponent) : GameStrings.GetLocalizedString(GameStrings.Game_LeaderboardWaitingForRoundStart));
+            waitingForОpponentUILabel.InitializeLabelWithTextSafely(GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathMatch ? GameStrings.GetLocalizedString(GameStrings.Game_LeaderboardWaitingForОpponent) : GameStrings.GetLocalizedString(GameStrings.Game_LeaderboardWaitingForRoundStart));
         }
     }
 
@@ -348,7 +349,7 @@ public class UILeaderboardTimerWidget : CachedMonoBehaviour
 
     public void UpdateTeamsScoresCounters()
     {
-        if (GameStatisticsData.Instance.LastGameMode == EGameModeType.Team)
+        if (GameStatisticsData.Instance.LastGameMode == EGameModeType.TeamDeathMatch)
         {
             int userId = GameLogic.Instance.CachedUserPlayerController.userId;
             int userTeamId = GameLogic.Instance.LeaderBoardManager.GetUserTeamId(userId);
@@ -386,7 +387,7 @@ public class UILeaderboardTimerWidget : CachedMonoBehaviour
         {
             switch (GameStatisticsData.Instance.LastGameMode)
             {
-                case EGameModeType.Team:
+                case EGameModeType.TeamDeathMatch:
                     int userTeamId = GameLogic.Instance.LeaderBoardManager.GetUserTeamId(localUserId);
                     // The counter fills {0}. Second place in a team of 4 reads "2/4". Single modes
                     // divide by MaxUsersPosition.
@@ -394,8 +395,8 @@ public class UILeaderboardTimerWidget : CachedMonoBehaviour
                     userPositionUICounter.SetCount(userLeaderBoardPosition, 0, 0);
                     break;
 
-                case EGameModeType.SingleRace:
-                case EGameModeType.SinglePhysics:
+                case EGameModeType.FreeForAll:
+                case EGameModeType.KillingTram:
                     userPositionUICounter.stringFormat = "{0}/" + GameLogic.Instance.LeaderBoardManager.MaxUsersPosition;
                     userPositionUICounter.SetCount(userLeaderBoardPosition, 0, 0);
                     break;

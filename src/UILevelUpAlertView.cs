@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 
 using UnityEngine;
+using Extensions;
 
 
 /// <summary>
@@ -139,7 +140,7 @@ public class UILevelUpAlertView : UIAlertViewControllerBase
             {
                 // create and add new rewardItem
                 RewardItem rewardItem = new RewardItem();
-                rewardItem.rewardType = ERewardType.ERT_WeaponUnlock;
+                rewardItem.rewardType = ERewardType.WEAPON;
                 rewardItem.rewardEntityType = (int)weaponItem.WeaponType;
                 rewardItem.rewardEntityCount = 0;
 
@@ -152,7 +153,7 @@ public class UILevelUpAlertView : UIAlertViewControllerBase
 
         // This works on a copy, so PerkData's list is untouched. Only perks whose
         // TranslateToPerkType is Unknown remain.
-        perkItems.RemoveAll(pi => pi.TranslateToPerkType != EPerkType.Unknown);
+        perkItems.RemoveAll(pi => pi.TranslateToPerkType != EPerkType.UNDEFINED);
 
         for (int i = 0; i < perkItems.Count; i++)
         {
@@ -164,7 +165,7 @@ public class UILevelUpAlertView : UIAlertViewControllerBase
                 // create and add new rewardItem
                 RewardItem rewardItem = new RewardItem();
 
-                rewardItem.rewardType = ERewardType.ERT_PerkUnlock;
+                rewardItem.rewardType = ERewardType.PERK;
                 // The reward is keyed by PerkType, not TranslateToPerkType.
                 rewardItem.rewardEntityType = (int)perkItem.PerkType;
                 rewardItem.rewardEntityCount = 0;
@@ -176,7 +177,7 @@ public class UILevelUpAlertView : UIAlertViewControllerBase
         //add health
         RewardItem healthReward = new RewardItem();
         // Health is always added, even when maxHealthDelta is zero.
-        healthReward.rewardType = ERewardType.ERT_HealthIncrease;
+        healthReward.rewardType = ERewardType.LIVES;
         healthReward.rewardEntityCount = maxHealthDelta;
         levelUpRewards.Add(healthReward);
 

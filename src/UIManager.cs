@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SyvaNix;
 using SyvaNix.Common;
-using I2.Loc;
 using UnityEngine;
 
 /// <summary>
@@ -219,7 +218,7 @@ public class UIManager : CachedMonoBehaviour
         }
     }
 
-    protected void FadeGameObject(GameObject target, bool fade, bool fromBeginning, bool toBeginning, float duration, float delay, EventDelegate onFinished)
+    protected void FadeGameObject(GameObject target, bool fade, bool fromBeginning, bool toBeginning, float duration, float delay = 0f, EventDelegate onFinished = null)
     {
         var alphaTween = UITweener.Begin<UIMultiAlphaTween>(target, duration);
         alphaTween.delay = delay;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 
 using UnityEngine;
+using Extensions;
 
 
 /// <summary>
@@ -12,10 +13,22 @@ public class UIMessageAlertViewController : UIAlertViewControllerBase
 {
 	//Inspector parameters
 	public UILabel messageLabel;
+	// Dims what lies behind the alert when an alert asks for a semi background.
+	public UIWidget semiBackgroundWidget;
+
+	private bool closeOnSemiBackgroundClick;
 	
 	override protected void DoAwake()
 	{
 		base.DoAwake();
+
+		// A click on the semi background comes here, as the buttons' clicks go to OnButton.
+		if (Application.isPlaying && semiBackgroundWidget != null)
+		{
+			UIButtonMessage buttonMessage = semiBackgroundWidget.gameObject.AddComponent<UIButtonMessage>();
+			buttonMessage.functionName = "OnSemiBackgroundClick";
+			buttonMessage.target = gameObject;
+		}
 	}
 	
 	override protected void DoUpdate()
@@ -27,13 +40,14 @@ public class UIMessageAlertViewController : UIAlertViewControllerBase
 									string title_, string message_,  
 									KeyValuePair<string,string> confirmationBtnTitleIconPair_, KeyValuePair<string,string>[] otherBtnTitleIconPairs_, 
 									GameObject alertEventsTarget_, string alertCallbackMethod_, string alertUpdateMethod_ = null, 
-                                    bool showTitleIcon_ = true, bool destroyAfterScreenSwitchOff = false)
+                                    bool showTitleIcon_ = true, bool destroyAfterScreenSwitchOff = false,
+                                    bool semiBackground = false, bool semiBackgroundClosePopup = false)
 	{
 		//prepare and show alert using Factory
 		UIAlertViewFactory.Instance.PrepareToShow();
 		// The order must match the parameters of Show. destroyAfterScreenSwitchOff goes to the
 		// factory only.
-		object[] showDataParams = new object[] { title_, message_, confirmationBtnTitleIconPair_, otherBtnTitleIconPairs_, showTitleIcon_};
+		object[] showDataParams = new object[] { title_, message_, confirmationBtnTitleIconPair_, otherBtnTitleIconPairs_, showTitleIcon_, semiBackground, semiBackgroundClosePopup};
         UIAlertViewFactory.Instance.ShowAlertGeneric<UIMessageAlertViewController>(
 			showDataParams, 
 			alertEventsTarget_, alertCallbackMethod_, alertUpdateMethod_,
@@ -47,8 +61,9 @@ public class UIMessageAlertViewController : UIAlertViewControllerBase
 	/// </summary>
 	public static void ShowTextButtonsAlert(
 											string title_, string message_, 
-											string confirmationBtnTitle_, string[] otherBtnsTitles_, 
-											GameObject alertEventsTarget_, string alertCallbackMethod_, string alertUpdateMethod_ = null, bool showTitleIcon_ = true, bool destroyAfterScreenSwitchOff = false)
+											string confirmationBtnTitle_, string[] otherBtnsTitles_ = null, 
+											GameObject alertEventsTarget_ = null, string alertCallbackMethod_ = null, string alertUpdateMethod_ = null, bool showTitleIcon_ = true, bool destroyAfterScreenSwitchOff = false,
+											bool semiBackground = false, bool semiBackgroundClosePopup = false)
 	{
 		//prepare params to required type - Pair<btnTitle,btnIconSpriteName>
 		//								  - Pair<btnTitle,btnIconSpriteName>[]
@@ -68,7 +83,7 @@ public class UIMessageAlertViewController : UIAlertViewControllerBase
 					title_, message_, 
 					confirmationBtnTitleIconPair, otherBtnTitleIconPairs, 
 					alertEventsTarget_, alertCallbackMethod_, alertUpdateMethod_,
-                    showTitleIcon_, destroyAfterScreenSwitchOff
+                    showTitleIcon_, destroyAfterScreenSwitchOff, semiBackground, semiBackgroundClosePopup
 		);
 	}
 	
@@ -107,7 +122,7 @@ public class UIMessageAlertViewController : UIAlertViewControllerBase
 	
 	public void Show(string title_, string message_, 
 		KeyValuePair<string,string> confirmationBtnTitleIconPair_, KeyValuePair<string,string>[] otherBtnTitleIconPairs_,
-        bool showTitleIcon_)
+        bool showTitleIcon_, bool semiBackground_ = false, bool semiBackgroundClosePopup_ = false)
 	{
 		// With ExecuteInEditMode the component also runs in the editor. Outside play mode, Show
 		// logs a warning and returns without touching the label or the base alert.
@@ -119,6 +134,12 @@ public class UIMessageAlertViewController : UIAlertViewControllerBase
 		
 		messageLabel.InitializeLabelWithTextSafely(message_);
 
+		if (semiBackgroundWidget != null)
+		{
+			NGUITools.SetActive(semiBackgroundWidget.gameObject, semiBackground_);
+		}
+		closeOnSemiBackgroundClick = semiBackground_ && semiBackgroundClosePopup_;
+
         base.Show(title_, confirmationBtnTitleIconPair_, otherBtnTitleIconPairs_, showTitleIcon_);
     }
     
@@ -126,5 +147,17 @@ public class UIMessageAlertViewController : UIAlertViewControllerBase
 	protected override void Reposition()
 	{
 		base.Reposition();
+	}
+
+	/// <summary>
+	/// With semiBackgroundClosePopup a click on the semi background closes the alert and answers
+	/// as the confirmation button does.
+	/// </summary>
+	private void OnSemiBackgroundClick(GameObject sender)
+	{
+		if (closeOnSemiBackgroundClick && confirmationButton != null)
+		{
+			OnButton(confirmationButton.gameObject);
+		}
 	}
 }

@@ -40,8 +40,8 @@ public class UIMoney : MonoBehaviour
 
     public void UpdateWithCurrentValues()
     {
-        UpdateMoney(EMoneyType.Soft, false);
-        UpdateMoney(EMoneyType.Hard, false);
+        UpdateMoney(EMoneyType.SOFT, false);
+        UpdateMoney(EMoneyType.HARD, false);
     }
 
     public void UpdateMoney(EMoneyType type, bool animated, float delay = 0f)
@@ -51,12 +51,12 @@ public class UIMoney : MonoBehaviour
 
         switch (type)
         {
-            case EMoneyType.Soft:
+            case EMoneyType.SOFT:
                 targetCounter = softMoneyCounter;
                 count = UserData.Instance.SoftMoneyCount;
                 break;
 
-            case EMoneyType.Hard:
+            case EMoneyType.HARD:
                 targetCounter = hardMoneyCounter;
                 count = UserData.Instance.HardMoneyCount;
                 break;

@@ -47,10 +47,10 @@ public class UIOfferWidget : CachedMonoBehaviour
 	/// </summary>
 	private Dictionary<EOffersType, string> offersSpriteNames = new Dictionary<EOffersType, string>()
 	{
-		{ EOffersType.COINS_INSTEAD_STARS, "Offer_1" },
-		{ EOffersType.SOCIAL_CURRENCY_INSTEAD_STARS, "Offer_2" },
-		{ EOffersType.COINS_INSTEAD_PREMIUM_CURRENCY, "Offer_3" },
-		{ EOffersType.SOCIAL_CURRENCY_INSTEAD_PREMIUM_CURRENCY, "Offer_4" }
+		{ EOffersType.STARTER_PACK, "Offer_1" },
+		{ EOffersType.GAME_IS_INCRASING, "Offer_2" },
+		{ EOffersType.GAME_IS_POPULAR_IN_OTHER_COUNTRIES, "Offer_3" },
+		{ EOffersType.GOLD_PACK, "Offer_4" }
 	};
 
 	private Timer offerTimer;

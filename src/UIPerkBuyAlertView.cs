@@ -357,7 +357,7 @@ public class UIPerkBuyAlertView : UIAlertViewControllerBase
 	                             string _closeButtonTitle,
 	                             string alertCallbackMethod_,
 	                             string alertChangePacksCountCallbackMethod,
-	                             string alertAdWatchCallbackMethod,
+	                             string alertAdWatchCallbackMethod = null,
 	                             bool showIsOver = true)
 	{
 		// Must run before ShowAlertGeneric, as in every ShowAlert here.

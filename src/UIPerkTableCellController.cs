@@ -95,7 +95,7 @@ public class UIPerkTableCellController : CachedMonoBehaviour
 				NGUITools.SetActive(requiredLevelUILabel.cachedGameObject, false);
 
 				// The plus button stays hidden until the perk tutorial has been shown.
-				if (TutorialData.Instance.GetTutorialState(ETutorialType.PLAYER_PERK) == ETutorialState.NEVER_SHOWED)
+				if (TutorialData.Instance.GetTutorialState(ETutorialType.FirstLaunchSelectPerkType) == ETutorialState.NONE)
 				{
 					NGUITools.SetActive(plusUIButtonExt.gameObject, false);
 				}

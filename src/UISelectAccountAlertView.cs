@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Extensions;
 
 /// <summary>
 /// Choose-account dialog: two account buttons with nickname and level plus one extra button; needs

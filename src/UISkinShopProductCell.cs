@@ -9,7 +9,7 @@ public class UISkinShopProductCell : MonoBehaviour
     [HideInInspector]
     public Transform                cell3dTransform = null;
     [HideInInspector]
-    public ESkinType                skin = ESkinType.None;
+    public ESkinType                skin = ESkinType.NONE;
 
     [HideInInspector]
     public PrefabInstance           cell3dModelPrefabInstance = null;

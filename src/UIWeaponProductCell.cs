@@ -1,4 +1,5 @@
 using UnityEngine;
+using Extensions;
 
 /// <summary>
 /// One weapon shop cell. Setup resets it for reuse. Callers then apply a price, premium, used,

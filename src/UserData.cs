@@ -124,11 +124,11 @@ public class UserData : MonoBehaviour
 		int count = 0;
 		switch(moneyType)
 		{
-			case EMoneyType.HardMoney:
+			case EMoneyType.HARD:
 				count = HardMoneyCount;
 				break;
 			
-			case EMoneyType.SoftMoney:
+			case EMoneyType.SOFT:
 				count = SoftMoneyCount;
 				break;
 			
@@ -160,11 +160,11 @@ public class UserData : MonoBehaviour
 	public bool HasEnoughMoneyFor(ShopItem shopItem)
 	{
 		// The price is cast to int, so any fractional part is dropped before the comparison.
-		if (shopItem.moneyType == EMoneyType.SoftMoney && SoftMoneyCount >= (int)shopItem.price)
+		if (shopItem.moneyType == EMoneyType.SOFT && SoftMoneyCount >= (int)shopItem.price)
 		{
 			return true;
 		}
-		else if (shopItem.moneyType == EMoneyType.HardMoney && HardMoneyCount >= (int)shopItem.price)
+		else if (shopItem.moneyType == EMoneyType.HARD && HardMoneyCount >= (int)shopItem.price)
 		{
 			return true;
 		}
@@ -177,7 +177,7 @@ public class UserData : MonoBehaviour
 			return;
 			
 		StatisticsManager.Instance.TrackEvent("InGamePurchase", shopItem.title);
-		if (shopItem.reward != null && shopItem.reward.rewardType == ERewardType.StartBoostWeapon)
+		if (shopItem.reward != null && shopItem.reward.rewardType == ERewardType.WEAPON_BOOST)
 		{
 			// The reward entity type is read as a weapon type only for start boost rewards.
 			StatisticsManager.Instance.TrackEvent(string.Format("{0}_StartWeaponPurchase", ((EWeaponType)shopItem.reward.rewardEntityType).ToString()));

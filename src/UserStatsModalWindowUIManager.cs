@@ -1,6 +1,5 @@
 using UnityEngine;
 using SyvaNix;
-using I2.Loc;
 
 public class UserStatsModalWindowUIManager : ModalWindowUIManager
 {

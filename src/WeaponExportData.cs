@@ -26,7 +26,7 @@ public class WeaponExportData : BaseExportData
 	{
 		JSONObject sourceObject = base.GetJsonObject();
 
-		if (weaponType == EWeaponType.Undefined)
+		if (weaponType == EWeaponType.None)
 		{			
 			LogWraper.LogError("ERROR: WeaponExportData: weaponType is undefined in object: " + name);
 		}

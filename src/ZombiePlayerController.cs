@@ -25,7 +25,7 @@ public class ZombiePlayerController : PlayerController
 	{
 		// Rescheduling happens only here, so the loop ends once the level is not started or the
 		// object is inactive.
-		if (GameLogic.Instance.State == EGameLogicState.LEVEL_STARTED && base.gameObject.activeInHierarchy)
+		if (GameLogic.Instance.State == EGameLogicState.Gaming && base.gameObject.activeInHierarchy)
 		{
 			AudioManager.PlaySfxClip(GetRandomIdleSFX(), base.transform);
 			Invoke("PlayRandomIdleSFX", Random.Range(minIdleSFXDelay, maxIdleSFXDelay));

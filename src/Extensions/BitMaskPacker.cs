@@ -20,6 +20,11 @@ namespace Extensions
 			}
 		}
 
+		// The masks of an array are joined into one: { 0x0F, 0xF0 } works as 0xFF.
+		public BitMaskPacker(uint[] masks) : this(System.Linq.Enumerable.Aggregate(masks, 0u, (joined, m) => joined | m))
+		{
+		}
+
 		public int UnpackVariable(int variable)
 		{
 			return (int)(variable & mask) >> offset;

@@ -3,14 +3,14 @@ using UnityEngine;
 
 namespace Extensions
 {
-    public class WidgetsInitializationExtensions
+    public static class WidgetsInitializationExtensions
     {
         /// <summary>
         /// Safely initializes the label.
         /// </summary>
         /// <param name="label">nullable parameter</param>
         /// <param name="text">Text.</param>
-        public static void InitializeLabelWithTextSafely ( UILabel label, string text)
+        public static void InitializeLabelWithTextSafely (this UILabel label, string text)
         {
             // Null or empty text clears the label and hides it. A null label is ignored in both
             // branches.
@@ -56,19 +56,19 @@ namespace Extensions
             }
         }
 
-        public static void InitializeWidgetWithTitleSafely (ITitleIcon widget, string title)
+        public static void InitializeWidgetWithTitleSafely (this ITitleIcon widget, string title)
         {
 			// The empty icon name makes the icon part hidden.
 			InitializeWidgetWithTitleAndIconSafely(widget, new KeyValuePair<string, string>(title, string.Empty));
         }
 
-		public static void InitializeWidgetWithIconSafely (ITitleIcon widget, string iconSpriteName)
+		public static void InitializeWidgetWithIconSafely (this ITitleIcon widget, string iconSpriteName)
 		{
 			// The empty title makes the title part hidden.
 			InitializeWidgetWithTitleAndIconSafely(widget, new KeyValuePair<string, string>(string.Empty, iconSpriteName));
 		}
 
-		public static void InitializeWidgetWithIngameCurrencyPriceSafely (ITitleIcon widget, int price, string currencySprite)
+		public static void InitializeWidgetWithIngameCurrencyPriceSafely (this ITitleIcon widget, int price, string currencySprite)
 		{
             // A zero or negative price shows the localized free text with no currency icon.
             if (price > 0)
@@ -84,7 +84,7 @@ namespace Extensions
 		/// A null widget does nothing. The widget is shown if either string is non-empty, and each
 		/// part is shown only when its own string is non-empty.
 		/// </summary>
-		public static void InitializeWidgetWithTitleAndIconSafely (ITitleIcon widget, KeyValuePair<string, string> titleIconPair)
+		public static void InitializeWidgetWithTitleAndIconSafely (this ITitleIcon widget, KeyValuePair<string, string> titleIconPair)
 		{
 			if(widget != null)
 			{

@@ -604,7 +604,7 @@ public class SocialManager : MonoBehaviour
     /// logout from sn
     /// </summary>
     /// <param name="target">Social target which user is logging into</param>
-    public static void Logout(ESocialTarget target, bool complete)
+    public static void Logout(ESocialTarget target, bool complete = true)
     {
         // The logout event and the pref reset below always run, even when the target has no
         // manager and nothing is actually logged out.

@@ -1,0 +1,78 @@
+// The start: builds the first scene as the engine would load it — "Root" with ScreensManager, the screens named as
+// its constants (each with its screen manager), GameLogic and the windows the code finds under Root.
+using System;
+using UnityEngine;
+
+namespace Host
+{
+	public static class FirstScene
+	{
+		public const string Name = "Main";
+
+		private static readonly string[][] Screens =
+		{
+			new string[] { ScreensManager.InitScreenUIScreenName, "InitScreenUIManager" },
+			new string[] { ScreensManager.MainLobbyUIScreenName, "MainLobbyUIManager" },
+			new string[] { ScreensManager.WeaponsShopUIScreenName, "WeaponsShopUIManager" },
+			new string[] { ScreensManager.SkinsShopUIScreenName, "SkinsShopUIManager" },
+			new string[] { ScreensManager.FreeGiftUIScreenName, "FreeGiftUIManager" },
+			new string[] { ScreensManager.SettingsUIScreenName, "SettingsUIManager" },
+			new string[] { ScreensManager.EndGameUIScreenName, "EndGameUIManager" },
+			new string[] { ScreensManager.DeathUIScreenName, "DeathUIManager" },
+			new string[] { ScreensManager.GameUIScreenName, "GameUIManager" },
+			new string[] { ScreensManager.GameLoadingUIScreenName, "GameLoadingUIManager" },
+		};
+
+		/// <summary>Objects under Root that the code finds there (GameObject.Find("Root").GetComponentInChildren).</summary>
+		private static readonly string[] RootChildren =
+		{
+			"GameLogic", "TutorialUIManager", "LeaderboardModalWindowUIManager", "UserStatsModalWindowUIManager", "MoneyModalWindowUIManager",
+		};
+
+		public static void Build()
+		{
+			GameObject root = new GameObject("Root");
+			GameObject cameraObject = AddChild(root, "Camera");
+			cameraObject.AddComponent<Camera>();
+			cameraObject.AddComponent<UICamera>();
+
+			ScreensManager screensManager = root.AddComponent<ScreensManager>();
+			foreach (string[] screen in Screens)
+			{
+				GameObject screenObject = AddChild(root, screen[0]);
+				AddComponent(screenObject, screen[1]);
+				screensManager.screens.Add(screenObject);
+			}
+			screensManager.startScreen = screensManager.screens[0];
+
+			foreach (string typeName in RootChildren)
+			{
+				GameObject child = AddChild(root, typeName);
+				AddComponent(child, typeName);
+				if (typeName == "GameLogic")
+				{
+					// The game screen activates it when a match starts.
+					child.SetActive(false);
+				}
+			}
+		}
+
+		private static GameObject AddChild(GameObject parent, string name)
+		{
+			GameObject child = new GameObject(name);
+			child.transform.SetParent(parent.transform, false);
+			return child;
+		}
+
+		private static void AddComponent(GameObject target, string typeName)
+		{
+			Type type = typeof(ScreensManager).Assembly.GetType(typeName);
+			if (type == null)
+			{
+				Debug.LogWarning("The scene's component " + typeName + " is not in the build");
+				return;
+			}
+			target.AddComponent(type);
+		}
+	}
+}

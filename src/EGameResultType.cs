@@ -1,0 +1,7 @@
+public enum EGameResultType
+{
+	None = 0,
+	Win = 1,
+	Lose = 2,
+	Draw = 3
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Sent when the surroundings (an explosion) killed the own player; it carries nothing.
+/// </summary>
+public struct OnPlayerKilledByEnvironmentMessage
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Sent when the own player starts sprinting; it carries nothing.
+/// </summary>
+public struct OnSprintButtonPressedMessage
+{
+}

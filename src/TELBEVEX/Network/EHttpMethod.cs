@@ -1,0 +1,9 @@
+namespace TELBEVEX.Network
+{
+	public enum EHttpMethod
+	{
+		Undefined = 0,
+		POST,
+		GET
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// An event that TimeEventScheduler fires at its time; handlers receive the one that fired.
+/// </summary>
+public class TimeEvent
+{
+}

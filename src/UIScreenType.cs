@@ -1,0 +1,7 @@
+/// <summary>
+/// Names equal the screen object names.
+/// </summary>
+public enum UIScreenType
+{
+	DeathUI
+}

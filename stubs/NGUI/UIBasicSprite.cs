@@ -1,0 +1,127 @@
+// Replaces NGUI: UIBasicSprite, the shared state of sprites and textures (type, fill, flip) and fitting to a box.
+using UnityEngine;
+
+public abstract class UIBasicSprite : UIWidget
+{
+	public enum Type
+	{
+		Simple,
+		Sliced,
+		Tiled,
+		Filled,
+		Advanced,
+	}
+
+	public enum Flip
+	{
+		Nothing,
+		Horizontally,
+		Vertically,
+		Both,
+	}
+
+	#region Serialized state
+
+	[SerializeField] protected Type mType = Type.Simple;
+	[SerializeField] protected float mFillAmount = 1f;
+	[SerializeField] protected Flip mFlip = Flip.Nothing;
+
+	#endregion
+
+	#region Properties
+
+	public Type type
+	{
+		get { return mType; }
+		set { mType = value; }
+	}
+
+	/// <summary>
+	/// The filled part, 0..1 (shown when the type is Filled).
+	/// </summary>
+	public float fillAmount
+	{
+		get { return mFillAmount; }
+		set { mFillAmount = Mathf.Clamp01(value); }
+	}
+
+	public Flip flip
+	{
+		get { return mFlip; }
+		set { mFlip = value; }
+	}
+
+	/// <summary>
+	/// The picture's own size in pixels, zero when it is not known (no art is loaded).
+	/// </summary>
+	protected virtual Vector2 nativeSize
+	{
+		get { return Vector2.zero; }
+	}
+
+	#endregion
+
+	#region Fitting
+
+	/// <summary>
+	/// Resizes the widget to the picture's proportions inside its current box.
+	/// </summary>
+	public void ScaleToFit()
+	{
+		ScaleToFit(localSize, false);
+	}
+
+	/// <summary>
+	/// As ScaleToFit(); with allowUpscale the picture may grow past its own size to fill the box.
+	/// </summary>
+	public void ScaleToFit(bool allowUpscale)
+	{
+		ScaleToFit(localSize, allowUpscale);
+	}
+
+	/// <summary>
+	/// Resizes the widget to the picture's proportions inside the given box.
+	/// </summary>
+	public void ScaleToFit(Vector2 box)
+	{
+		ScaleToFit(box, false);
+	}
+
+	/// <summary>
+	/// The largest size of the picture's proportions that fits the box (not past the picture's own
+	/// size unless allowUpscale). A picture of unknown size fills the box.
+	/// </summary>
+	protected void ScaleToFit(Vector2 box, bool allowUpscale)
+	{
+		Vector2 native = nativeSize;
+		if (native.x <= 0f || native.y <= 0f)
+		{
+			width = Mathf.RoundToInt(box.x);
+			height = Mathf.RoundToInt(box.y);
+			return;
+		}
+		float scale = Mathf.Min(box.x / native.x, box.y / native.y);
+		if (!allowUpscale && scale > 1f)
+		{
+			scale = 1f;
+		}
+		width = Mathf.RoundToInt(native.x * scale);
+		height = Mathf.RoundToInt(native.y * scale);
+	}
+
+	/// <summary>
+	/// Whole-pixel position and unit scale, then the picture's own size where it is known.
+	/// </summary>
+	public override void MakePixelPerfect()
+	{
+		base.MakePixelPerfect();
+		Vector2 native = nativeSize;
+		if (native.x > 0f && native.y > 0f && (mType == Type.Simple || mType == Type.Filled))
+		{
+			width = Mathf.RoundToInt(native.x);
+			height = Mathf.RoundToInt(native.y);
+		}
+	}
+
+	#endregion
+}

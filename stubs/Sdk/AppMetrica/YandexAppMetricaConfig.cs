@@ -1,0 +1,4 @@
+// Stand-in for the Yandex AppMetrica analytics SDK: its configuration.
+public struct YandexAppMetricaConfig
+{
+}

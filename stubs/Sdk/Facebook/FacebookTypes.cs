@@ -1,0 +1,23 @@
+// Stand-in for the Facebook SDK: its delegates and enums.
+namespace Facebook.Unity
+{
+	public delegate void InitDelegate();
+
+	public delegate void HideUnityDelegate(bool isUnityShown);
+
+	public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+	public enum HttpMethod
+	{
+		GET,
+		POST,
+		DELETE,
+	}
+
+	public enum OGActionType
+	{
+		SEND,
+		ASKFOR,
+		TURN,
+	}
+}

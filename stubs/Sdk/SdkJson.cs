@@ -1,0 +1,74 @@
+// Stand-in for the outside SDKs' JSON helpers: JSON text to dictionaries and lists, through System.Text.Json.
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace SdkStandIns
+{
+	public static class SdkJson
+	{
+		/// <summary>
+		/// An object gives Dictionary&lt;string, object&gt;, an array List&lt;object&gt;, a whole number long, any
+		/// other number double; null for text that is not JSON.
+		/// </summary>
+		public static object Parse(string json)
+		{
+			if (string.IsNullOrEmpty(json))
+			{
+				return null;
+			}
+			try
+			{
+				using (JsonDocument document = JsonDocument.Parse(json))
+				{
+					return ToObject(document.RootElement);
+				}
+			}
+			catch (JsonException)
+			{
+				return null;
+			}
+		}
+
+		private static object ToObject(JsonElement element)
+		{
+			switch (element.ValueKind)
+			{
+				case JsonValueKind.Object:
+					Dictionary<string, object> dictionary = new Dictionary<string, object>();
+					foreach (JsonProperty property in element.EnumerateObject())
+					{
+						dictionary[property.Name] = ToObject(property.Value);
+					}
+					return dictionary;
+
+				case JsonValueKind.Array:
+					List<object> list = new List<object>();
+					foreach (JsonElement item in element.EnumerateArray())
+					{
+						list.Add(ToObject(item));
+					}
+					return list;
+
+				case JsonValueKind.String:
+					return element.GetString();
+
+				case JsonValueKind.Number:
+					long whole;
+					if (element.TryGetInt64(out whole))
+					{
+						return whole;
+					}
+					return element.GetDouble();
+
+				case JsonValueKind.True:
+					return true;
+
+				case JsonValueKind.False:
+					return false;
+
+				default:
+					return null;
+			}
+		}
+	}
+}

@@ -1,0 +1,32 @@
+// Stand-in for the SmartFox client API: ISFSArray (enumerating it yields the plain values).
+using System.Collections;
+
+namespace Sfs2X.Entities.Data
+{
+	public interface ISFSArray : IEnumerable
+	{
+		int Count { get; }
+
+		int Size();
+
+		int GetInt(int index);
+
+		ISFSObject GetSFSObject(int index);
+
+		void AddNull();
+
+		void AddBool(bool val);
+
+		void AddInt(int val);
+
+		void AddFloat(float val);
+
+		void AddUtfString(string val);
+
+		void AddIntArray(int[] val);
+
+		void AddSFSArray(ISFSArray val);
+
+		void AddSFSObject(ISFSObject val);
+	}
+}

@@ -1,0 +1,142 @@
+// Stand-in for the Unity engine: Application, an Android player, with its log event.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		public static event LogCallback logMessageReceived;
+
+		internal static bool s_QuitRequested;
+
+		#region Platform
+
+		public static RuntimePlatform platform
+		{
+			get { return RuntimePlatform.Android; }
+		}
+
+		public static bool isEditor
+		{
+			get { return false; }
+		}
+
+		public static bool isPlaying
+		{
+			get { return true; }
+		}
+
+		public static SystemLanguage systemLanguage
+		{
+			get { return SystemLanguage.English; }
+		}
+
+		public static NetworkReachability internetReachability
+		{
+			get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+		}
+
+		public static string version
+		{
+			get { return "1.0"; }
+		}
+
+		public static string identifier
+		{
+			get { return "com.game.client"; }
+		}
+
+		#endregion
+
+		#region Paths
+
+		public static string persistentDataPath
+		{
+			get
+			{
+				string path = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+				if (string.IsNullOrEmpty(path))
+				{
+					path = Path.Combine(Path.GetTempPath(), "game-data");
+				}
+				Directory.CreateDirectory(path);
+				return path;
+			}
+		}
+
+		public static string dataPath
+		{
+			get { return AppContext.BaseDirectory; }
+		}
+
+		#endregion
+
+		#region Player
+
+		public static int targetFrameRate { get; set; } = -1;
+
+		public static bool runInBackground { get; set; }
+
+		public static void OpenURL(string url)
+		{
+			Debug.Log("Application.OpenURL: " + url);
+		}
+
+		public static void Quit()
+		{
+			Debug.Log("Application.Quit");
+			s_QuitRequested = true;
+		}
+
+		#endregion
+
+		internal static void RaiseLog(string condition, string stackTrace, LogType type)
+		{
+			LogCallback handler = logMessageReceived;
+			if (handler != null)
+			{
+				handler(condition, stackTrace, type);
+			}
+		}
+	}
+
+	public enum LogType
+	{
+		Error = 0,
+		Assert = 1,
+		Warning = 2,
+		Log = 3,
+		Exception = 4
+	}
+
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		IPhonePlayer = 8,
+		Android = 11
+	}
+
+	public enum SystemLanguage
+	{
+		Arabic = 1,
+		Belarusian = 3,
+		English = 10,
+		German = 15,
+		Portuguese = 28,
+		Russian = 30,
+		Spanish = 34,
+		Thai = 36,
+		Ukrainian = 38,
+		Unknown = 42
+	}
+
+	public enum NetworkReachability
+	{
+		NotReachable = 0,
+		ReachableViaCarrierDataNetwork = 1,
+		ReachableViaLocalAreaNetwork = 2
+	}
+}

@@ -1,0 +1,103 @@
+// Stand-in for the Unity engine: MonoBehaviour with coroutines and Invoke.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		#region Life cycle state
+
+		internal bool m_Awoken;
+		internal bool m_OnEnableSent;
+		internal bool m_Started;
+		internal bool m_StartPending;
+
+		#endregion
+
+		public bool useGUILayout { get; set; } = true;
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+
+		#region Coroutines
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			return CoroutineScheduler.Start(this, routine, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName)
+		{
+			return StartCoroutine(methodName, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			IEnumerator routine = Messaging.CallForEnumerator(this, methodName, value);
+			if (routine == null)
+			{
+				return null;
+			}
+			return CoroutineScheduler.Start(this, routine, methodName);
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			CoroutineScheduler.Stop(this, routine);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			CoroutineScheduler.Stop(this, routine);
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			CoroutineScheduler.Stop(this, methodName);
+		}
+
+		public void StopAllCoroutines()
+		{
+			CoroutineScheduler.StopAll(this);
+		}
+
+		#endregion
+
+		#region Invoke
+
+		public void Invoke(string methodName, float time)
+		{
+			InvokeScheduler.Add(this, methodName, time, -1f);
+		}
+
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			InvokeScheduler.Add(this, methodName, time, repeatRate);
+		}
+
+		public void CancelInvoke()
+		{
+			InvokeScheduler.Cancel(this, null);
+		}
+
+		public void CancelInvoke(string methodName)
+		{
+			InvokeScheduler.Cancel(this, methodName);
+		}
+
+		public bool IsInvoking()
+		{
+			return InvokeScheduler.IsInvoking(this, null);
+		}
+
+		public bool IsInvoking(string methodName)
+		{
+			return InvokeScheduler.IsInvoking(this, methodName);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>Starts the program as the host does — same scene, same commands — on a fresh device and data folder.</summary>
+	public sealed class GameSession : IDisposable
+	{
+		private static readonly object Gate = new object();
+		private static bool backendStarted = false;
+
+		public readonly Host.Player Player = new Host.Player();
+		public readonly StringWriter Log = new StringWriter();
+		public readonly string DataDir;
+
+		public GameSession(string deviceId = null, string dataDir = null)
+		{
+			lock (Gate)
+			{
+				if (!backendStarted)
+				{
+					Environment.SetEnvironmentVariable("GAME_REST_PORT", FreePort().ToString());
+					backendStarted = true;
+				}
+			}
+			DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+			Environment.SetEnvironmentVariable("GAME_DEVICE_ID", deviceId ?? "test-" + Guid.NewGuid().ToString("N"));
+			EngineHost.Reset();
+			Application.logMessageReceived += OnLog;
+			Player.Start();
+		}
+
+		public void Wait(float seconds)
+		{
+			Player.Wait(seconds);
+		}
+
+		public void Run(params string[] commands)
+		{
+			foreach (string command in commands)
+			{
+				Player.Execute(command, Log);
+			}
+		}
+
+		public string Screen()
+		{
+			return Player.DescribeScreen();
+		}
+
+		public string CurrentScreen
+		{
+			get { return ScreensManager.Instance.CurrentScreenName; }
+		}
+
+		/// <summary>Runs frames until the screen is reached or the game time runs out.</summary>
+		public bool WaitForScreen(string screenName, float maxSeconds = 30f)
+		{
+			for (float t = 0f; t < maxSeconds; t += 0.5f)
+			{
+				Player.Wait(0.5f);
+				if (ScreensManager.Instance != null && ScreensManager.Instance.CurrentScreenName == screenName)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public void Dispose()
+		{
+			Application.logMessageReceived -= OnLog;
+			EngineHost.Reset();
+		}
+
+		private void OnLog(string condition, string stackTrace, LogType type)
+		{
+			Log.WriteLine(condition);
+		}
+
+		private static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+	}
+}
