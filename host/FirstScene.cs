@@ -27,11 +27,13 @@ namespace Host
 		private static readonly string[] RootChildren =
 		{
 			"GameLogic", "TutorialUIManager", "LeaderboardModalWindowUIManager", "UserStatsModalWindowUIManager", "MoneyModalWindowUIManager",
+			"DefaultMessageUIManager", "OneKillAchievementMessageUIManager", "ComboAchievementMessageUIManager", "KillStrikeAchievementMessageUIManager",
 		};
 
 		public static void Build()
 		{
 			GameObject root = new GameObject("Root");
+			root.AddComponent<UIRoot>();
 			GameObject cameraObject = AddChild(root, "Camera");
 			cameraObject.AddComponent<Camera>();
 			cameraObject.AddComponent<UICamera>();

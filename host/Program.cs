@@ -16,6 +16,10 @@ namespace Host
 			Application.logMessageReceived += (condition, stackTrace, type) =>
 			{
 				Console.WriteLine(type == LogType.Log ? condition : "[" + type + "] " + condition);
+				if (type == LogType.Exception && Environment.GetEnvironmentVariable("GAME_STACK_TRACES") == "1")
+				{
+					Console.WriteLine(stackTrace);
+				}
 			};
 			Player player = new Player();
 			player.Start();

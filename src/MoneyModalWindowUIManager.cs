@@ -107,16 +107,13 @@ public class MoneyModalWindowUIManager : ModalWindowUIManager
 
 	#region API
 	/// <summary>
-	/// Shows the money bar; a window that was hidden shows the current balances. The sender (the
-	/// lobby passes null) is not used.
+	/// Shows the money bar with the current balances. The sender (the lobby passes null) is not
+	/// used.
 	/// </summary>
 	public void Show(GameObject sender = null)
 	{
-		if (!NGUITools.GetActive(gameObject))
-		{
-			NGUITools.SetActive(gameObject, true);
-			money.UpdateWithCurrentValues();
-		}
+		NGUITools.SetActive(gameObject, true);
+		money.UpdateWithCurrentValues();
 	}
 
 	/// <summary>

@@ -169,7 +169,6 @@ public class UIAlertViewControllerBase : UIManager
 		for (int i = otherButtons.Count; i < otherBtnTitleIconPairs.Length; i++)
 		{
 			GameObject buttonGameObject = NGUITools.AddChild(buttonsParent, confirmationButton.gameObject);
-			buttonGameObject.name = "Button" + (i + 1).ToString();
 			buttonGameObject.transform.localPosition = confirmationButton.transform.localPosition;
 			buttonGameObject.transform.localScale = confirmationButton.transform.localScale;
 			otherButtons.Add(buttonGameObject.GetComponent<UIButtonExt>());
@@ -218,6 +217,8 @@ public class UIAlertViewControllerBase : UIManager
 		for (int i = 0; i < otherBtnTitleIconPairs.Length && i < otherButtons.Count; i++)
 		{
 			activeButtons.Add(otherButtons[i]);
+			// Named after its answer index, e.g. "Button2" for the cancel of the account choice.
+			otherButtons[i].name = "Button" + (activeButtons.Count - 1).ToString();
 		}
 	}
 

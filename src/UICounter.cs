@@ -4,6 +4,7 @@ using UnityEngine;
 /// Shows an int on the UILabel of its own object through stringFormat, counting from the shown
 /// value to the target over a given time after a delay.
 /// </summary>
+[RequireComponent(typeof(UILabel))]
 public class UICounter : CachedMonoBehaviour
 {
 	/// <summary>

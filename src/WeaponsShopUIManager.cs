@@ -371,8 +371,8 @@ public class WeaponsShopUIManager : ScreenUIManager
 
 		MoneyModalWindowUIManager.Instance.UpdateMoneyCount();
 		UpdateActionButton();
-		UpdateTutorialHint();
 		AudioManager.PlaySfx2dClip(ResourcesStrings.sfx_buySkin);
+		UpdateTutorialHint();
 	}
 
 	protected override void OnInAppPurchaseCompleted(InAppPurchaseProduct purchaseProduct)

@@ -22,6 +22,7 @@ public class UIAnchor : MonoBehaviour
 	/// The object whose widget gives the rectangle (the screen, in the UI root's units, when
 	/// there is none).
 	/// </summary>
+	[NoPlaceholder]
 	public GameObject container;
 
 	public Side side = Side.Center;

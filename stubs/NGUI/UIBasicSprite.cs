@@ -64,52 +64,6 @@ public abstract class UIBasicSprite : UIWidget
 	#region Fitting
 
 	/// <summary>
-	/// Resizes the widget to the picture's proportions inside its current box.
-	/// </summary>
-	public void ScaleToFit()
-	{
-		ScaleToFit(localSize, false);
-	}
-
-	/// <summary>
-	/// As ScaleToFit(); with allowUpscale the picture may grow past its own size to fill the box.
-	/// </summary>
-	public void ScaleToFit(bool allowUpscale)
-	{
-		ScaleToFit(localSize, allowUpscale);
-	}
-
-	/// <summary>
-	/// Resizes the widget to the picture's proportions inside the given box.
-	/// </summary>
-	public void ScaleToFit(Vector2 box)
-	{
-		ScaleToFit(box, false);
-	}
-
-	/// <summary>
-	/// The largest size of the picture's proportions that fits the box (not past the picture's own
-	/// size unless allowUpscale). A picture of unknown size fills the box.
-	/// </summary>
-	protected void ScaleToFit(Vector2 box, bool allowUpscale)
-	{
-		Vector2 native = nativeSize;
-		if (native.x <= 0f || native.y <= 0f)
-		{
-			width = Mathf.RoundToInt(box.x);
-			height = Mathf.RoundToInt(box.y);
-			return;
-		}
-		float scale = Mathf.Min(box.x / native.x, box.y / native.y);
-		if (!allowUpscale && scale > 1f)
-		{
-			scale = 1f;
-		}
-		width = Mathf.RoundToInt(native.x * scale);
-		height = Mathf.RoundToInt(native.y * scale);
-	}
-
-	/// <summary>
 	/// Whole-pixel position and unit scale, then the picture's own size where it is known.
 	/// </summary>
 	public override void MakePixelPerfect()

@@ -2,6 +2,7 @@
 using System;
 using UnityEngine;
 
+[RequireComponent(typeof(BoxCollider))]
 public class UIButtonColor : MonoBehaviour
 {
 	public enum State
@@ -17,6 +18,7 @@ public class UIButtonColor : MonoBehaviour
 	/// <summary>
 	/// The object whose widget takes the state colours (this object when not set).
 	/// </summary>
+	[NoPlaceholder]
 	public GameObject tweenTarget;
 
 	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);

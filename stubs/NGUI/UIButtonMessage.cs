@@ -16,6 +16,7 @@ public class UIButtonMessage : MonoBehaviour
 	/// <summary>
 	/// The receiver (this object when not set).
 	/// </summary>
+	[NoPlaceholder]
 	public GameObject target;
 	public string functionName;
 	public Trigger trigger = Trigger.OnClick;

@@ -6,6 +6,7 @@ public class UIDragScrollView : MonoBehaviour
 	/// <summary>
 	/// The dragged view (the nearest one above this object when not set).
 	/// </summary>
+	[NoPlaceholder]
 	public UIScrollView scrollView;
 
 	protected virtual void Start()

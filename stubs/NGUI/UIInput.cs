@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+[RequireComponent(typeof(BoxCollider))]
 public class UIInput : MonoBehaviour
 {
 	public delegate char OnValidate(string text, int charIndex, char addedChar);

@@ -95,4 +95,10 @@ namespace UnityEngine
 		{
 		}
 	}
+
+	/// <summary>The stand-in's own marker: a serialized reference that the scene leaves empty (null means "this object"), so it gets no placeholder.</summary>
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class NoPlaceholderAttribute : Attribute
+	{
+	}
 }

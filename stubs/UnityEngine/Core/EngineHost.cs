@@ -34,7 +34,7 @@ namespace UnityEngine
 			EngineLoop.Frame(deltaTime);
 		}
 
-		/// <summary>Destroys every object and clears the engine state (time, queues, loaded assets, prefs in memory). Scene builders stay registered.</summary>
+		/// <summary>Destroys every object and clears the engine state (time, queues, loaded assets); PlayerPrefs are saved to their file and read again on next use. Scene builders stay registered.</summary>
 		public static void Reset()
 		{
 			EngineLoop.Reset();

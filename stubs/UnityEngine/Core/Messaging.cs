@@ -159,8 +159,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			object result = Call(target, method, null);
-			StartIfRoutine(target, result);
+			Call(target, method, null);
 			return true;
 		}
 
@@ -185,7 +184,7 @@ namespace UnityEngine
 					continue;
 				}
 				received = true;
-				Call(behaviour, method, passValue ? new object[] { value } : null);
+				StartIfRoutine(behaviour, Call(behaviour, method, passValue ? new object[] { value } : null));
 			}
 			return received;
 		}

@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal bool m_Awoken;
 		internal bool m_OnEnableSent;
 		internal bool m_Started;
-		internal bool m_StartPending;
 
 		#endregion
 

@@ -12,22 +12,20 @@ namespace UnityEngine
 		const string k_FileName = "PlayerPrefs.json";
 
 		static Dictionary<string, object> s_Values;
+		static string s_FilePath;
 
+		/// <summary>The values, read from the data folder on first use; they are saved back to that same file.</summary>
 		static Dictionary<string, object> Values
 		{
 			get
 			{
 				if (s_Values == null)
 				{
-					s_Values = Read();
+					s_FilePath = Path.Combine(Application.persistentDataPath, k_FileName);
+					s_Values = Read(s_FilePath);
 				}
 				return s_Values;
 			}
-		}
-
-		static string FilePath
-		{
-			get { return Path.Combine(Application.persistentDataPath, k_FileName); }
 		}
 
 		#region Get and set
@@ -121,13 +119,12 @@ namespace UnityEngine
 					entries[pair.Key] = new[] { "string", (string)pair.Value };
 				}
 			}
-			File.WriteAllText(FilePath, JsonSerializer.Serialize(entries));
+			File.WriteAllText(s_FilePath, JsonSerializer.Serialize(entries));
 		}
 
-		static Dictionary<string, object> Read()
+		static Dictionary<string, object> Read(string path)
 		{
 			Dictionary<string, object> values = new Dictionary<string, object>();
-			string path = FilePath;
 			if (!File.Exists(path))
 			{
 				return values;
@@ -151,10 +148,12 @@ namespace UnityEngine
 			return values;
 		}
 
-		/// <summary>Forgets the values in memory, so that the next access reads the file again (EngineHost.Reset).</summary>
+		/// <summary>Saves and forgets the values, so that the next access reads the (maybe other) data folder again (EngineHost.Reset).</summary>
 		internal static void Unload()
 		{
+			Save();
 			s_Values = null;
+			s_FilePath = null;
 		}
 
 		#endregion

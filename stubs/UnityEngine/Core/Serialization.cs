@@ -490,7 +490,7 @@ namespace UnityEngine
 			{
 				if (typeof(Object).IsAssignableFrom(f.FieldType))
 				{
-					if ((Object)f.GetValue(target) == null)
+					if ((Object)f.GetValue(target) == null && !f.IsDefined(typeof(NoPlaceholderAttribute), true))
 					{
 						Object placeholder = MakePlaceholder(owner, f.Name, f.FieldType, depth);
 						if (placeholder != null)

@@ -32,7 +32,18 @@ namespace UnityEngine.Networking
 			{
 				cancel.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
 			}
-			return Task.Run(() => Run(method, url, body, headers, cancel.Token));
+			EngineHost.WebRequestStarted();
+			return Task.Run(async () =>
+			{
+				try
+				{
+					return await Run(method, url, body, headers, cancel.Token);
+				}
+				finally
+				{
+					EngineHost.WebRequestFinished();
+				}
+			});
 		}
 
 		static async Task<WebResult> Run(string method, string url, byte[] body, IDictionary<string, string> headers, CancellationToken token)
