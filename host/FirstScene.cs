@@ -51,9 +51,9 @@ namespace Host
 			{
 				GameObject child = AddChild(root, typeName);
 				AddComponent(child, typeName);
-				if (typeName == "GameLogic")
+				if (typeName == "GameLogic" || typeName.EndsWith("ModalWindowUIManager"))
 				{
-					// The game screen activates it when a match starts.
+					// The game screen activates GameLogic when a match starts; the windows show themselves.
 					child.SetActive(false);
 				}
 			}

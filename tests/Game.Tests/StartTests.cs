@@ -1,0 +1,36 @@
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>J1: start-up to the lobby, and the screen switching it rests on.</summary>
+	public class StartTests
+	{
+		[Fact]
+		public void FirstStartSignsInByDeviceAndShowsTheNicknameInTheLobby()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.True(game.WaitForScreen("MainLobbyUI"), game.Log.ToString());
+				Assert.Contains("nicknameInput/label: Player", game.Screen());
+			}
+		}
+
+		[Fact]
+		public void ReturningPlayerSeesLevelAndMoneyInTheLobby()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				TutorialData.Instance.FinishTutorial();
+				FreeGiftData.Instance.ClaimFreeGift();
+				UserData.Instance.SoftMoneyCount = 250;
+				ScreensManager.Instance.ReloadScene();
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				string screen = game.Screen();
+				Assert.Contains("Player", screen);
+				Assert.Contains("Level 1", screen);
+				Assert.Contains("250", screen);
+			}
+		}
+	}
+}
