@@ -147,18 +147,41 @@ namespace Host
 			return text.ToString();
 		}
 
+		/// <summary>
+		/// A finger put on the joystick (its centre on the screen, through the UI camera above it) that drags to
+		/// the screen point and stays there until released; touching a held joystick again drags its finger on.
+		/// Each joystick has its own finger, so both sticks can be held at once.
+		/// </summary>
 		public void Touch(GameObject joystick, Vector2 position)
 		{
-			Input.SetTouches(new UnityEngine.Touch { fingerId = 0, position = position, phase = TouchPhase.Began });
-			joystick.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			int fingerId = joystick.GetInstanceID();
+			List<UnityEngine.Touch> touches = new List<UnityEngine.Touch>(Input.touches);
+			int index = touches.FindIndex(t => t.fingerId == fingerId);
+			if (index < 0)
+			{
+				Camera camera = joystick.GetComponentInParent<Camera>();
+				Vector2 down = camera != null ? (Vector2)camera.WorldToScreenPoint(joystick.transform.position) : position;
+				touches.Add(new UnityEngine.Touch { fingerId = fingerId, position = down, phase = TouchPhase.Began });
+				index = touches.Count - 1;
+				Input.SetTouches(touches.ToArray());
+				joystick.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+				Wait(FrameLength);
+			}
+			touches[index] = new UnityEngine.Touch { fingerId = fingerId, position = position, deltaPosition = position - touches[index].position, phase = TouchPhase.Moved };
+			Input.SetTouches(touches.ToArray());
 			Wait(FrameLength);
-			Input.SetTouches(new UnityEngine.Touch { fingerId = 0, position = position, phase = TouchPhase.Stationary });
+			touches[index] = new UnityEngine.Touch { fingerId = fingerId, position = position, phase = TouchPhase.Stationary };
+			Input.SetTouches(touches.ToArray());
 		}
 
+		/// <summary>The joystick's finger leaves the screen.</summary>
 		public void Release(GameObject joystick)
 		{
+			int fingerId = joystick.GetInstanceID();
 			joystick.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-			Input.SetTouches();
+			List<UnityEngine.Touch> touches = new List<UnityEngine.Touch>(Input.touches);
+			touches.RemoveAll(t => t.fingerId == fingerId);
+			Input.SetTouches(touches.ToArray());
 		}
 
 		/// <summary>An active object by name or path; else the first active object of that name anywhere.</summary>

@@ -198,7 +198,7 @@ public class SmartFoxConnection : MonoBehaviour
 
 	{
 
-		ReachabilityChecker.Check(ConnectionConfigManager.Config.InternetConnectionCheckURL, onReachable, onNotReachable);
+		ReachabilityChecker.Check(GameConstants.RouterConfig.InternetConnectionCheckURL, onReachable, onNotReachable);
 
 	}
 
