@@ -8,6 +8,7 @@ namespace Host
 	public static class FirstScene
 	{
 		public const string Name = "Main";
+		private const string ScreensPath = "Scenes/Main/";
 
 		private static readonly string[][] Screens =
 		{
@@ -34,22 +35,35 @@ namespace Host
 		{
 			GameObject root = new GameObject("Root");
 			root.AddComponent<UIRoot>();
+			// NGUI's layout: the UI camera under the UI root, the screens and windows under the camera.
 			GameObject cameraObject = AddChild(root, "Camera");
-			cameraObject.AddComponent<Camera>();
+			Camera camera = cameraObject.AddComponent<Camera>();
+			camera.orthographic = true;
+			camera.orthographicSize = 1f;
 			cameraObject.AddComponent<UICamera>();
 
 			ScreensManager screensManager = root.AddComponent<ScreensManager>();
 			foreach (string[] screen in Screens)
 			{
-				GameObject screenObject = AddChild(root, screen[0]);
-				AddComponent(screenObject, screen[1]);
+				// A screen whose content a job needs (cell templates) is described in Resources/Scenes/Main/<screen>.
+				GameObject screenObject;
+				if (Resources.Load<TextAsset>(ScreensPath + screen[0]) != null)
+				{
+					screenObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(ScreensPath + screen[0]), cameraObject.transform);
+					screenObject.name = screen[0];
+				}
+				else
+				{
+					screenObject = AddChild(cameraObject, screen[0]);
+					AddComponent(screenObject, screen[1]);
+				}
 				screensManager.screens.Add(screenObject);
 			}
 			screensManager.startScreen = screensManager.screens[0];
 
 			foreach (string typeName in RootChildren)
 			{
-				GameObject child = AddChild(root, typeName);
+				GameObject child = AddChild(typeName == "GameLogic" ? root : cameraObject, typeName);
 				AddComponent(child, typeName);
 				if (typeName == "GameLogic" || typeName.EndsWith("ModalWindowUIManager"))
 				{

@@ -87,6 +87,10 @@ namespace Host
 						string[] touchArgs = rest.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 						Touch(FindObject(touchArgs[0]), new Vector2(ParseFloat(touchArgs[1]), ParseFloat(touchArgs[2])));
 						break;
+					case "drag":
+						string[] dragArgs = SplitObjectArgs(rest, 3);
+						Drag(FindObject(dragArgs[0]), new Vector2(ParseFloat(dragArgs[1]), ParseFloat(dragArgs[2])));
+						break;
 					case "release":
 						Release(FindObject(rest));
 						break;
@@ -113,7 +117,7 @@ namespace Host
 		/// <summary>What a bound button or NGUI event delivers: the object's SendMessage with no or one argument.</summary>
 		public void Send(string commandArgs, TextWriter output)
 		{
-			string[] args = commandArgs.Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			string[] args = SplitObjectArgs(commandArgs, 3);
 			GameObject target = FindObject(args[0]);
 			if (target == null)
 			{
@@ -175,6 +179,19 @@ namespace Host
 		}
 
 		/// <summary>The joystick's finger leaves the screen.</summary>
+		/// <summary>A finger pressed on the object, moved by the delta over a few frames, and lifted.</summary>
+		public void Drag(GameObject target, Vector2 delta)
+		{
+			const int steps = 5;
+			UICamera.Press(target, true);
+			for (int i = 0; i < steps; i++)
+			{
+				UICamera.Drag(target, delta / steps);
+				Wait(FrameLength);
+			}
+			UICamera.Press(target, false);
+		}
+
 		public void Release(GameObject joystick)
 		{
 			int fingerId = joystick.GetInstanceID();
@@ -212,6 +229,20 @@ namespace Host
 				Thread.Sleep(2);
 				waited += 2;
 			}
+		}
+
+		/// <summary>The object's name or path first (in quotes when it holds spaces), then the rest split by spaces.</summary>
+		private static string[] SplitObjectArgs(string text, int count)
+		{
+			if (!text.StartsWith("\""))
+			{
+				return text.Split(new char[] { ' ' }, count, StringSplitOptions.RemoveEmptyEntries);
+			}
+			int close = text.IndexOf('"', 1);
+			List<string> args = new List<string>();
+			args.Add(text.Substring(1, close - 1));
+			args.AddRange(text.Substring(close + 1).Split(new char[] { ' ' }, count - 1, StringSplitOptions.RemoveEmptyEntries));
+			return args.ToArray();
 		}
 
 		private static object ParseArgument(GameObject target, string arg)

@@ -117,7 +117,7 @@ public class FreeGiftData : PrefabSingletone<FreeGiftData>, IUserData
 					StartFreeGiftTimer((double)FreeGiftData.FreeGiftTimeSeconds);
 				}
 
-				return freeGiftReward;
+				return new RewardItem(freeGiftReward);
 			}
 
 			return null;

@@ -973,13 +973,13 @@ public class MainLobbyUIManager : ScreenUIManager
         {
             currentPerkSlotId = perksLobbyWidget.SelectedSlotId;
 			TryPurchasePerks(buyPerkType, countPerksPacks, null);
-			// The pack count goes back to 1 after each purchase, so the next popup starts at a
-			// single pack.
-			countPerksPacks = 1;
         }
 		else {
 			TryShowBottomBanner();
 		}
+		// The pack count goes back to 1 after each answer, so the next popup starts at a single
+		// pack.
+		countPerksPacks = 1;
 		buyPerkType = EPerkType.UNDEFINED;
     }
 
@@ -992,11 +992,11 @@ public class MainLobbyUIManager : ScreenUIManager
 			TryPurchasePerks(buyPerkType, countPerksPacks, () => {
 				StartGameButton(startButtonGameMode);				
 			});
-			countPerksPacks = 1;
 		}
 		else {
 			StartGameButton(startButtonGameMode);				
 		}
+		countPerksPacks = 1;
 		buyPerkType = EPerkType.UNDEFINED;
 	}
 

@@ -178,6 +178,26 @@ namespace Backend
 			}
 		}
 
+		/// <summary>
+		/// The level bounds are totals of experience: reaching the next bound starts the next level, whose
+		/// bound lies as far on again.
+		/// </summary>
+		public void AddExperience(int accountId, int experience)
+		{
+			lock (sync)
+			{
+				Account account = accounts[accountId];
+				account.Experience += experience;
+				while (account.Experience >= account.NextLevelExperience)
+				{
+					int levelExperience = account.NextLevelExperience - account.CurrentLevelExperience;
+					account.CurrentLevelExperience = account.NextLevelExperience;
+					account.NextLevelExperience += levelExperience;
+					account.Level++;
+				}
+			}
+		}
+
 		public Dictionary<string, object> SetNickname(int accountId, string nickname)
 		{
 			lock (sync)

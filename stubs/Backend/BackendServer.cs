@@ -109,6 +109,18 @@ namespace Backend
 			return store.CheckAccessToken(accessToken, out accountId) == ETokenState.Valid;
 		}
 
+		/// <summary>
+		/// Adds a round's experience to the account of this access token (the game server stand-in's call).
+		/// </summary>
+		public void AddExperience(string accessToken, int experience)
+		{
+			int accountId;
+			if (store.CheckAccessToken(accessToken, out accountId) == ETokenState.Valid)
+			{
+				store.AddExperience(accountId, experience);
+			}
+		}
+
 		#region Serving
 
 		private void Serve()

@@ -39,6 +39,7 @@ namespace GameServer
 		/// <summary>Other MMO items that appear with the player: "mapId", "x", "y", "variables".</summary>
 		internal List<JsonElement> Items = new List<JsonElement>();
 
+		/// <summary>The tasks of Init by game mode name: {"Sandbox": [{"id", "value", "weaponType"}], ...}.</summary>
 		internal JsonElement Tasks;
 
 		/// <summary>Keys of the "d" response to a suicide.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the game server: one match in an MMO room (Init, the user's player item and its variables, death and revive, round end).
+// Stand-in for the game server: one match in an MMO room (Init, the user's player item and its variables, shots and reloads, death and revive, round end).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -36,6 +36,7 @@ namespace GameServer
 		private readonly MapData map;
 		private readonly MMORoom room;
 		private readonly int level;
+		private readonly string gameMode;
 
 		private float roundStartTime = -1f;
 		private bool over;
@@ -59,15 +60,20 @@ namespace GameServer
 		private int weaponType;
 		private int flags;
 
+		private bool shooting;
+		private int shotsLeft;
+		private float nextShotTime;
+
 		#endregion
 
-		internal Match(SmartFox client, User user, MapData map, MMORoom room, int level)
+		internal Match(SmartFox client, User user, MapData map, MMORoom room, int level, string gameMode)
 		{
 			this.client = client;
 			this.user = user;
 			this.map = map;
 			this.room = room;
 			this.level = level;
+			this.gameMode = gameMode;
 		}
 
 		internal MMORoom Room
@@ -88,10 +94,14 @@ namespace GameServer
 		#region Requests
 
 		/// <summary>
-		/// The round ends when its time has passed.
+		/// A held trigger fires at the weapon's rate; the round ends when its time has passed.
 		/// </summary>
 		internal void Update(float now)
 		{
+			if (!over && shooting)
+			{
+				Shoot(now);
+			}
 			if (!over && roundStartTime >= 0f && map.RoundTime > 0 && (now - roundStartTime) * 1000f >= map.RoundTime)
 			{
 				GameOver();
@@ -116,6 +126,14 @@ namespace GameServer
 					break;
 				case "game.Aim":
 					Aim(data.GetFloat("x"), data.GetFloat("y"), now);
+					shooting = data.GetBool("s") && aiming && !IsDead;
+					if (shooting)
+					{
+						Shoot(now);
+					}
+					break;
+				case "game.WeaponReload":
+					Reload(now);
 					break;
 				case "game.Sprint":
 					Sprint(data.GetBool("a"), now);
@@ -193,7 +211,9 @@ namespace GameServer
 			response.PutSFSArray("ul", users);
 			response.PutIntArray("tids", new int[] { TeamId });
 
-			response.PutSFSArray("tasks", map.Tasks.ValueKind == JsonValueKind.Array ? SFSJson.ToSFSArray(map.Tasks) : new SFSArray());
+			JsonElement tasks = default(JsonElement);
+			bool hasTasks = map.Tasks.ValueKind == JsonValueKind.Object && gameMode != null && map.Tasks.TryGetProperty(gameMode, out tasks);
+			response.PutSFSArray("tasks", hasTasks ? SFSJson.ToSFSArray(tasks) : new SFSArray());
 
 			client.OnExtensionResponse("Init", response, room);
 		}
@@ -211,6 +231,7 @@ namespace GameServer
 			y = map.SpawnY;
 			lastMoveTime = now;
 			health = map.Health;
+			shotsLeft = Magazine;
 
 			MMOItem playerItem = new MMOItem(PlayerItemId);
 			playerItem.AOIEntryPoint = new Vec3D(x, y, 0f);
@@ -299,18 +320,27 @@ namespace GameServer
 			SendPlayerVariables("p", "v");
 		}
 
+		/// <summary>
+		/// A response the host sends as this server: the match follows it (a death kills the user's
+		/// player, a game over ends the round).
+		/// </summary>
+		internal void Scripted(string command, float now)
+		{
+			switch (command)
+			{
+				case "d":
+					Die(now);
+					break;
+				case "go":
+					over = true;
+					break;
+			}
+		}
+
 		private void Suicide(float now)
 		{
-			if (!spawned || IsDead)
+			if (!Die(now))
 				return;
-
-			Advance(now);
-			dirX = 0f;
-			dirY = 0f;
-			sprinting = false;
-			health = 0;
-			flags |= DeadFlag;
-			SendPlayerVariables("p", "v", "d", "f");
 
 			SFSObject death = map.Death.ValueKind == JsonValueKind.Object ? SFSJson.ToSFSObject(map.Death) : new SFSObject();
 			if (!death.ContainsKey("pfr"))
@@ -322,6 +352,25 @@ namespace GameServer
 				death.PutInt("zfr", 0);
 			}
 			client.OnExtensionResponse("d", death, room);
+		}
+
+		/// <summary>
+		/// Stops the living user's player with no health and the dead bit; false if it is not alive.
+		/// </summary>
+		private bool Die(float now)
+		{
+			if (!spawned || IsDead)
+				return false;
+
+			Advance(now);
+			dirX = 0f;
+			dirY = 0f;
+			sprinting = false;
+			shooting = false;
+			health = 0;
+			flags |= DeadFlag;
+			SendPlayerVariables("p", "v", "d", "f");
+			return true;
 		}
 
 		private void Revive(ISFSObject data, float now)
@@ -338,10 +387,51 @@ namespace GameServer
 			sprinting = false;
 			lastMoveTime = now;
 			health = map.Health;
+			shotsLeft = Magazine;
+			nextShotTime = now;
 			flags &= ~DeadFlag;
 
 			client.OnExtensionResponse("Revive", new SFSObject(), room);
 			SendPlayerVariables("p", "v", "d", "f");
+		}
+
+		/// <summary>
+		/// One shot when the weapon is ready: "sh" with the shot's cooldown, then the rounds left; an
+		/// empty magazine is reloaded.
+		/// </summary>
+		private void Shoot(float now)
+		{
+			if (!spawned || IsDead || shotsLeft <= 0 || now < nextShotTime)
+				return;
+
+			shotsLeft--;
+			int shootTime = WeaponValue("shootTime");
+			nextShotTime = now + shootTime / 1000f;
+			SFSObject response = new SFSObject();
+			response.PutInt("t", shootTime);
+			client.OnExtensionResponse("sh", response, room);
+			SendPlayerVariables("d");
+			if (shotsLeft == 0)
+			{
+				Reload(now);
+			}
+		}
+
+		/// <summary>
+		/// Refills a magazine that is not full: "WeaponReload" with the reload time, then the full count.
+		/// </summary>
+		private void Reload(float now)
+		{
+			if (!spawned || IsDead || shotsLeft >= Magazine)
+				return;
+
+			shotsLeft = Magazine;
+			int reloadingTime = WeaponValue("reloadingTime");
+			nextShotTime = now + reloadingTime / 1000f;
+			SFSObject response = new SFSObject();
+			response.PutInt("t", reloadingTime);
+			client.OnExtensionResponse("WeaponReload", response, room);
+			SendPlayerVariables("d");
 		}
 
 		private void GameOver()
@@ -362,7 +452,7 @@ namespace GameServer
 			defaultWeaponType = data.GetInt("defaultWeaponType");
 			boostWeaponType = data.GetInt("boostWeaponType");
 			perkIds = data.GetIntArray("perkIds") ?? new int[0];
-			weaponType = defaultWeaponType;
+			weaponType = boostWeaponType > 0 ? boostWeaponType : defaultWeaponType;
 		}
 
 		private static SFSObject AddMapObject(SFSObject mapObjects, JsonElement entry, ref int lastMapId)
@@ -372,6 +462,17 @@ namespace GameServer
 			lastMapId = Math.Max(lastMapId, mapId);
 			mapObjects.PutSFSObject(mapId.ToString(), mapObject);
 			return mapObject;
+		}
+
+		private int Magazine
+		{
+			get { return WeaponValue("magazine"); }
+		}
+
+		private int WeaponValue(string key)
+		{
+			JsonElement value;
+			return map.Weapon.ValueKind == JsonValueKind.Object && map.Weapon.TryGetProperty(key, out value) ? value.GetInt32() : 0;
 		}
 
 		private SFSArray LeaderBoard()
@@ -451,11 +552,12 @@ namespace GameServer
 		#region Packing
 
 		/// <summary>
-		/// Health bits 0-6, armour 7-13 (none), weapon type 14-18, shots fired 19-26 (0: a full magazine).
+		/// Health bits 0-6, armour 7-13 (none), weapon type 14-18, rounds left 19-26 (0: a full magazine).
 		/// </summary>
 		private int PackData()
 		{
-			return (health & 0x7F) | ((weaponType & 0x1F) << 14);
+			int roundsLeft = shotsLeft < Magazine ? shotsLeft : 0;
+			return (health & 0x7F) | ((weaponType & 0x1F) << 14) | ((roundsLeft & 0xFF) << 19);
 		}
 
 		/// <summary>

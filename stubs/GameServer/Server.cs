@@ -20,6 +20,7 @@ namespace GameServer
 		private User user;
 		private Match match;
 		private int lastUserId;
+		private string accessToken;
 		private int lastRoomId;
 
 		public static Server Instance
@@ -33,6 +34,12 @@ namespace GameServer
 				return instance;
 			}
 		}
+
+		/// <summary>
+		/// A hung server: it keeps the connection but answers nothing the client sends (the client's
+		/// pending step times out); scripted responses still go out.
+		/// </summary>
+		public bool Hung { get; set; }
 
 		private MapData Map
 		{
@@ -70,6 +77,14 @@ namespace GameServer
 				return;
 			}
 
+			if (match != null)
+			{
+				match.Scripted(cmd, Time.time);
+			}
+			if (cmd == "go")
+			{
+				CreditExperience(data.GetInt("tsexp"));
+			}
 			client.OnExtensionResponse(cmd, data, match != null ? match.Room : null);
 		}
 
@@ -95,7 +110,10 @@ namespace GameServer
 			client = newClient;
 			user = null;
 			match = null;
-			client.OnConnection();
+			if (!Hung)
+			{
+				client.OnConnection();
+			}
 		}
 
 		internal void Disconnect(SmartFox from)
@@ -108,7 +126,7 @@ namespace GameServer
 
 		internal void InitUDP(SmartFox from)
 		{
-			if (from == client && user != null)
+			if (from == client && user != null && !Hung)
 			{
 				client.OnUdpInit(true);
 			}
@@ -119,7 +137,7 @@ namespace GameServer
 		/// </summary>
 		internal void Update(SmartFox from)
 		{
-			if (from == client && match != null)
+			if (from == client && match != null && !Hung)
 			{
 				match.Update(Time.time);
 			}
@@ -127,7 +145,7 @@ namespace GameServer
 
 		internal void Receive(SmartFox from, IRequest request)
 		{
-			if (from != client)
+			if (from != client || Hung)
 				return;
 
 			LoginRequest loginRequest = request as LoginRequest;
@@ -177,6 +195,7 @@ namespace GameServer
 				return;
 			}
 
+			this.accessToken = accessToken;
 			lastUserId++;
 			user = new User(lastUserId, "Player" + lastUserId);
 			client.OnLogin(user, request.ZoneName);
@@ -189,7 +208,7 @@ namespace GameServer
 				case "player.JoinGame":
 					lastRoomId++;
 					MMORoom room = new MMORoom(lastRoomId, "Game" + lastRoomId, new Vec3D(Map.AoiX, Map.AoiY, 0f));
-					match = new Match(client, user, Map, room, request.Params.GetInt("level"));
+					match = new Match(client, user, Map, room, request.Params.GetInt("level"), request.Params.GetUtfString("gameMode"));
 					client.OnRoomJoin(room);
 					client.OnExtensionResponse("JoinGame", new SFSObject(), null);
 					break;
@@ -204,6 +223,18 @@ namespace GameServer
 						match.Handle(request.Command, request.Params, Time.time);
 					}
 					break;
+			}
+		}
+
+		/// <summary>
+		/// The round's experience goes to the user's account on the REST backend, as the live servers share it.
+		/// </summary>
+		private void CreditExperience(int experience)
+		{
+			Backend.BackendServer backend = Backend.BackendServer.Current;
+			if (backend != null && experience > 0)
+			{
+				backend.AddExperience(accessToken, experience);
 			}
 		}
 

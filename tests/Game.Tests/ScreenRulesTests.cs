@@ -20,7 +20,7 @@ namespace Game.Tests
 				game.Wait(0.6f);
 				Assert.Equal(0f, screens.fadeWidget.color.a, 2);
 				Assert.True(screens.ActiveScreen.activeSelf);
-				Assert.False(GameObject.Find("Root/MainLobbyUI"));
+				Assert.False(GameObject.Find("MainLobbyUI"));
 
 				screens.PopScreen();
 				game.Wait(1.2f);

@@ -270,11 +270,11 @@ namespace TELBEVEX.Network
                 }
             }
 
-            // When handleResponseWithErrors is false, errors are reported to analytics only, and
-            // the callback, including the queue advance, is skipped.
+            // When handleResponseWithErrors is false, errors are reported to analytics only: the
+            // callback gets no error, so the queue still advances.
             if (!handleResponseWithErrors && error != null)
             {
-                return;
+                error = null;
             }
 
             if (Callback != null)

@@ -261,9 +261,11 @@ namespace UnityEngine
 			{
 				Time.s_FrameCount++;
 				Time.s_UnscaledDeltaTime = deltaTime;
-				Time.s_UnscaledTime += deltaTime;
+				Time.s_UnscaledTimeClock += deltaTime;
+				Time.s_UnscaledTime = (float)Time.s_UnscaledTimeClock;
 				Time.s_DeltaTime = Math.Min(deltaTime, Time.maximumDeltaTime) * Time.timeScale;
-				Time.s_Time += Time.s_DeltaTime;
+				Time.s_TimeClock += Time.s_DeltaTime;
+				Time.s_Time = (float)Time.s_TimeClock;
 
 				RunStarts();
 				float step = Time.fixedDeltaTime;

@@ -7,6 +7,9 @@ namespace UnityEngine
 		internal static float s_DeltaTime;
 		internal static float s_UnscaledTime;
 		internal static float s_UnscaledDeltaTime;
+		// The clocks run in double, as the engine's own clock does, so long waits do not drift.
+		internal static double s_TimeClock;
+		internal static double s_UnscaledTimeClock;
 		internal static float s_FixedTime;
 		internal static float s_LevelLoadTime;
 		internal static int s_FrameCount;
@@ -64,6 +67,8 @@ namespace UnityEngine
 			s_DeltaTime = 0f;
 			s_UnscaledTime = 0f;
 			s_UnscaledDeltaTime = 0f;
+			s_TimeClock = 0d;
+			s_UnscaledTimeClock = 0d;
 			s_FixedTime = 0f;
 			s_LevelLoadTime = 0f;
 			s_FrameCount = 0;
