@@ -45,32 +45,33 @@ namespace Host
 			ScreensManager screensManager = root.AddComponent<ScreensManager>();
 			foreach (string[] screen in Screens)
 			{
-				// A screen whose content a job needs (cell templates) is described in Resources/Scenes/Main/<screen>.
-				GameObject screenObject;
-				if (Resources.Load<TextAsset>(ScreensPath + screen[0]) != null)
-				{
-					screenObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(ScreensPath + screen[0]), cameraObject.transform);
-					screenObject.name = screen[0];
-				}
-				else
-				{
-					screenObject = AddChild(cameraObject, screen[0]);
-					AddComponent(screenObject, screen[1]);
-				}
-				screensManager.screens.Add(screenObject);
+				screensManager.screens.Add(AddSceneObject(cameraObject, screen[0], screen[1]));
 			}
 			screensManager.startScreen = screensManager.screens[0];
 
 			foreach (string typeName in RootChildren)
 			{
-				GameObject child = AddChild(typeName == "GameLogic" ? root : cameraObject, typeName);
-				AddComponent(child, typeName);
+				GameObject child = AddSceneObject(typeName == "GameLogic" ? root : cameraObject, typeName, typeName);
 				if (typeName == "GameLogic" || typeName.EndsWith("ModalWindowUIManager"))
 				{
 					// The game screen activates GameLogic when a match starts; the windows show themselves.
 					child.SetActive(false);
 				}
 			}
+		}
+
+		/// <summary>An object of the scene with its manager; one whose content a job needs (cell templates, panels) is described in Resources/Scenes/Main/<name>.</summary>
+		private static GameObject AddSceneObject(GameObject parent, string name, string typeName)
+		{
+			if (Resources.Load<TextAsset>(ScreensPath + name) != null)
+			{
+				GameObject described = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(ScreensPath + name), parent.transform);
+				described.name = name;
+				return described;
+			}
+			GameObject child = AddChild(parent, name);
+			AddComponent(child, typeName);
+			return child;
 		}
 
 		private static GameObject AddChild(GameObject parent, string name)

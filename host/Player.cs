@@ -178,7 +178,6 @@ namespace Host
 			Input.SetTouches(touches.ToArray());
 		}
 
-		/// <summary>The joystick's finger leaves the screen.</summary>
 		/// <summary>A finger pressed on the object, moved by the delta over a few frames, and lifted.</summary>
 		public void Drag(GameObject target, Vector2 delta)
 		{
@@ -192,6 +191,7 @@ namespace Host
 			UICamera.Press(target, false);
 		}
 
+		/// <summary>The joystick's finger leaves the screen.</summary>
 		public void Release(GameObject joystick)
 		{
 			int fingerId = joystick.GetInstanceID();

@@ -1201,9 +1201,10 @@ public class GameLogic : MonoBehaviour
 							int winningMoneyCount = 0;
 
 							// Leaderboard positions are 1-based, so position 1 reads index 0.
-							// Positions past the table add nothing. Example: multiplier 0.5 and 7
-							// enemy-team frags gives ceil(3.5) = 4.
-							if (playerPositionIndex - 1 < GameConstants.tdmSoftMoneyProfitPositions.Count)
+							// Positions past the table, and no position (-1: the user is not in the
+							// leaderboard), add nothing. Example: multiplier 0.5 and 7 enemy-team
+							// frags gives ceil(3.5) = 4.
+							if (playerPositionIndex >= 1 && playerPositionIndex - 1 < GameConstants.tdmSoftMoneyProfitPositions.Count)
 							{
 								float winningMultiplier = GameConstants.tdmSoftMoneyProfitPositions[playerPositionIndex - 1];
 								winningMoneyCount = Mathf.CeilToInt(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.UserFrags] * winningMultiplier);

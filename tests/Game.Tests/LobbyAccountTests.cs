@@ -353,6 +353,44 @@ namespace Game.Tests
 		}
 		#endregion
 
+		#region J14 lobby windows
+		[Fact]
+		public void StatsWindowShowsTheAccountAndTheLeaderboardWindowTheMatch()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				TutorialData.Instance.IsTrainingGameCompleted = true;
+				TutorialData.Instance.IsSandboxCompleted = true;
+				TutorialData.Instance.SetTutorialState(ETutorialType.FirstLaunchWeaponSelectType, ETutorialState.FINISHED);
+				TutorialData.Instance.SetTutorialState(ETutorialType.FirstLaunchSelectPerkType, ETutorialState.FINISHED);
+				TutorialData.Instance.SetTutorialState(ETutorialType.PlayFirstGameType, ETutorialState.FINISHED);
+				ScreensManager.Instance.ReloadScene();
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				string lobby = game.Screen();
+				Assert.Contains("UserStatsModalWindowUIManager/levelUICounter: Level 1", lobby);
+				Assert.Contains("UserStatsModalWindowUIManager/expUICounter: 0/100", lobby);
+				Assert.Contains("UserStatsModalWindowUIManager/healthUICounter: 100", lobby);
+
+				game.Run("send MainLobbyUI OnStartGameButton", "wait 1", "send UISuggestBoostAlertView/confirmationButton OnClick");
+				Assert.True(game.WaitForScreen("GameUI"));
+				Assert.Contains("leaderboardTimerWidget/firstRowUIAlignemt2D/userPositionUICounter: 1/1", game.Screen());
+				game.Run("send LeaderboardModalWindowUIManager OnCountersClicked", "wait 1");
+				Assert.True(LeaderboardModalWindowUIManager.Instance.IsLeaderboardTableVisible);
+				Assert.Contains("singleLeaderboardGridUIController/titleLabel: Leaderboard", game.Screen());
+
+				// The round's experience reaches the account: level 2, 50 of the next 100.
+				game.Run("server go {\"tsexp\":150}");
+				Assert.True(game.WaitForScreen("EndGameUI"));
+				game.Run("send EndGameUI OnContinueButton");
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				lobby = game.Screen();
+				Assert.Contains("UserStatsModalWindowUIManager/levelUICounter: Level 2", lobby);
+				Assert.Contains("UserStatsModalWindowUIManager/expUICounter: 50/100", lobby);
+			}
+		}
+		#endregion
+
 		#region REST errors
 		[Fact]
 		public void ExpiredTokenIsRefreshedAndTheRequestRetried()

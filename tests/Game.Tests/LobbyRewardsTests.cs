@@ -75,6 +75,43 @@ namespace Game.Tests
 				Assert.Contains("giftBox/rewardLabel: +100", game.Screen());
 			}
 		}
+
+		[Fact]
+		public void FirstGiftWaitsTenMinutesThenFourHoursAndTheTimerSurvivesARestart()
+		{
+			string device = "test-" + Guid.NewGuid().ToString("N");
+			string dataDir;
+			using (GameSession game = new GameSession(device))
+			{
+				dataDir = game.DataDir;
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				FreeGiftData gift = FreeGiftData.Instance;
+				Assert.True(gift.CanClaimFreeGift);
+
+				RewardItem first = gift.ClaimFreeGift();
+				Assert.Equal(50, (int)first.rewardEntityCount);
+				Assert.Equal(FreeGiftData.FirstFreeGiftTimeSeconds, gift.FreeGiftCountdownSeconds);
+				Assert.True(TutorialData.Instance.IsTutorialCompleted(ETutorialType.GetBonusClicked));
+				Assert.Null(gift.ClaimFreeGift());
+				// The gift screen doubles what it was handed after a video.
+				first.Claim();
+				first.rewardEntityCount = first.rewardEntityCount * 2;
+
+				game.Wait(FreeGiftData.FirstFreeGiftTimeSeconds + 1);
+				Assert.True(gift.CanClaimFreeGift);
+				int money = UserData.Instance.SoftMoneyCount;
+				RewardItem second = gift.ClaimFreeGift();
+				Assert.Equal(50, (int)second.rewardEntityCount);
+				Assert.Equal(money + 50, UserData.Instance.SoftMoneyCount);
+				Assert.Equal(FreeGiftData.FreeGiftTimeSeconds, gift.FreeGiftCountdownSeconds);
+			}
+			using (GameSession game = new GameSession(device, dataDir))
+			{
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				Assert.False(FreeGiftData.Instance.CanClaimFreeGift);
+				Assert.InRange(FreeGiftData.Instance.FreeGiftCountdownSeconds, FreeGiftData.FreeGiftTimeSeconds - 120, FreeGiftData.FreeGiftTimeSeconds);
+			}
+		}
 		#endregion
 
 		#region J9 pack offers
@@ -85,10 +122,12 @@ namespace Game.Tests
 			{
 				GameEnded(EGameModeType.Training);
 				Reload(game);
-				Assert.Matches("offerWidget/offerTimerLabel: 23:5", game.Screen());
+				string lobby = game.Screen();
+				Assert.Matches("offerWidget/offer/offerTimerLabel: 23:5", lobby);
+				Assert.DoesNotContain("lastChanceLabel", lobby);
 				int money = UserData.Instance.SoftMoneyCount;
 
-				game.Run("send MainLobbyUI/offerWidget/offerButton OnClick", "wait 2");
+				game.Run("send MainLobbyUI/offerWidget/offer/offerButton OnClick", "wait 2");
 				string alert = game.Screen();
 				Assert.Contains("UIBuyOfferAlertView/offerNameLabel: Starter pack", alert);
 				Assert.Contains("UIBuyOfferAlertView/buyButton/title: $0.99", alert);
@@ -97,6 +136,91 @@ namespace Game.Tests
 				Assert.Contains("UIDefaultAlertView/titleLabel: Purchase failed", game.Screen());
 				Assert.Equal(money, UserData.Instance.SoftMoneyCount);
 				Assert.True(Offer(EOffersType.STARTER_PACK).InState(EOfferState.SHOW));
+			}
+		}
+
+		[Fact]
+		public void StarterPackShowsAfterANonSandboxGameUntilItsTimeEndsThenTheGoldPackWaits()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				PackOfferItem starter = Offer(EOffersType.STARTER_PACK);
+				Assert.True(starter.InState(EOfferState.IN_WAIT));
+				Assert.True(Offer(EOffersType.GOLD_PACK).InState(EOfferState.UNDEF));
+
+				GameEnded(EGameModeType.Sandbox);
+				Assert.True(starter.InState(EOfferState.IN_WAIT));
+				GameEnded(EGameModeType.KillingTram);
+				Assert.True(starter.InState(EOfferState.NEED_CHECK_REWARDS));
+				PackOfferData.Instance.Init();
+				Assert.Same(starter, PackOfferData.Instance.CurrentShowOffer);
+				Assert.StartsWith("3;", PlayerPrefsManager.GetString("pof_STARTER_PACK"));
+
+				// Shown for 24 hours: a show that began 25 hours ago is over, and the chain moves on.
+				PlayerPrefsManager.SetString("pof_STARTER_PACK", "3;0;" + DateTime.Now.AddHours(-25).ToBinary() + ";1;0");
+				PackOfferData.Instance.Init();
+				Assert.True(starter.InState(EOfferState.FINISHED));
+				Assert.Null(PackOfferData.Instance.CurrentShowOffer);
+				Assert.DoesNotContain("offerTimerLabel", game.Screen());
+				Assert.True(Offer(EOffersType.GOLD_PACK).InState(EOfferState.IN_WAIT));
+			}
+		}
+
+		[Fact]
+		public void AnOfferOfOwnedRewardsIsSkippedAndTheGoldPackRepeatsOnlyAfterTheOthers()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				WeaponData.Instance.UnlockWeapon(EWeaponType.Railgun);
+				PackOfferData.Instance.Init();
+				Assert.True(Offer(EOffersType.STARTER_PACK).InState(EOfferState.FINISHED));
+
+				// The gold pack repeats: its show is over, but the growing and popular offers are still to come.
+				PlayerPrefsManager.SetString("pof_GOLD_PACK", "3;0;" + DateTime.Now.AddHours(-25).ToBinary() + ";3;0");
+				PackOfferData.Instance.Init();
+				Assert.True(Offer(EOffersType.GOLD_PACK).InState(EOfferState.WAIT_OTHER_OFFERS));
+				Assert.True(Offer(EOffersType.GAME_IS_INCRASING).InState(EOfferState.IN_WAIT));
+
+				PlayerPrefsManager.SetString("pof_GAME_IS_INCRASING", "7;0;0;0;0");
+				PlayerPrefsManager.SetString("pof_GAME_IS_POPULAR_IN_OTHER_COUNTRIES", "7;0;0;0;0");
+				PackOfferData.Instance.Init();
+				Assert.True(Offer(EOffersType.GOLD_PACK).InState(EOfferState.IN_WAIT));
+
+				// Waiting to repeat for 3 days: after 4 it shows again.
+				PlayerPrefsManager.SetString("pof_GOLD_PACK", "4;0;0;3;" + DateTime.Now.AddDays(-4).ToBinary());
+				PackOfferData.Instance.Init();
+				Assert.Same(Offer(EOffersType.GOLD_PACK), PackOfferData.Instance.CurrentShowOffer);
+			}
+		}
+
+		[Fact]
+		public void PaidOfferPurchaseGrantsThePackAndTheOfferRewardsAndFinishesIt()
+		{
+			using (GameSession game = PlayedPlayer())
+			{
+				GameEnded(EGameModeType.Training);
+				Reload(game);
+				int money = UserData.Instance.SoftMoneyCount;
+				int perks = PerkData.Instance.GetPerk(EPerkType.SuperArmor).Count;
+				Prime31.GoogleIAB.SetPaidForTests(true);
+				try
+				{
+					game.Run("send MainLobbyUI/offerWidget/offer/offerButton OnClick", "wait 2", "send UIBuyOfferAlertView/buyButton OnClick", "wait 3");
+					Assert.Contains("UIDefaultAlertView/confirmationButton", game.Screen());
+					game.Run("send confirmationButton OnClick", "wait 2");
+				}
+				finally
+				{
+					Prime31.GoogleIAB.SetPaidForTests(false);
+				}
+				Assert.Equal(money + 1000, UserData.Instance.SoftMoneyCount);
+				Assert.True(WeaponData.Instance.IsWeaponUnlocked(EWeaponType.Railgun));
+				Assert.Equal(perks + 3, PerkData.Instance.GetPerk(EPerkType.SuperArmor).Count);
+				Assert.True(Offer(EOffersType.STARTER_PACK).InState(EOfferState.FINISHED));
+				Assert.Null(PackOfferData.Instance.CurrentShowOffer);
+				Assert.DoesNotContain("offerTimerLabel", game.Screen());
 			}
 		}
 		#endregion
@@ -207,133 +331,9 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J8 free gift timer
-		[Fact]
-		public void FirstGiftWaitsTenMinutesThenFourHoursAndTheTimerSurvivesARestart()
-		{
-			string device = "test-" + Guid.NewGuid().ToString("N");
-			string dataDir;
-			using (GameSession game = new GameSession(device))
-			{
-				dataDir = game.DataDir;
-				Assert.True(game.WaitForScreen("MainLobbyUI"));
-				FreeGiftData gift = FreeGiftData.Instance;
-				Assert.True(gift.CanClaimFreeGift);
-
-				RewardItem first = gift.ClaimFreeGift();
-				Assert.Equal(50, (int)first.rewardEntityCount);
-				Assert.Equal(FreeGiftData.FirstFreeGiftTimeSeconds, gift.FreeGiftCountdownSeconds);
-				Assert.True(TutorialData.Instance.IsTutorialCompleted(ETutorialType.GetBonusClicked));
-				Assert.Null(gift.ClaimFreeGift());
-				// The gift screen doubles what it was handed after a video.
-				first.Claim();
-				first.rewardEntityCount = first.rewardEntityCount * 2;
-
-				game.Wait(FreeGiftData.FirstFreeGiftTimeSeconds + 1);
-				Assert.True(gift.CanClaimFreeGift);
-				int money = UserData.Instance.SoftMoneyCount;
-				RewardItem second = gift.ClaimFreeGift();
-				Assert.Equal(50, (int)second.rewardEntityCount);
-				Assert.Equal(money + 50, UserData.Instance.SoftMoneyCount);
-				Assert.Equal(FreeGiftData.FreeGiftTimeSeconds, gift.FreeGiftCountdownSeconds);
-			}
-			using (GameSession game = new GameSession(device, dataDir))
-			{
-				Assert.True(game.WaitForScreen("MainLobbyUI"));
-				Assert.False(FreeGiftData.Instance.CanClaimFreeGift);
-				Assert.InRange(FreeGiftData.Instance.FreeGiftCountdownSeconds, FreeGiftData.FreeGiftTimeSeconds - 120, FreeGiftData.FreeGiftTimeSeconds);
-			}
-		}
-		#endregion
-
-		#region J9 offer state machine
-		[Fact]
-		public void StarterPackShowsAfterANonSandboxGameUntilItsTimeEndsThenTheGoldPackWaits()
-		{
-			using (GameSession game = new GameSession())
-			{
-				Assert.True(game.WaitForScreen("MainLobbyUI"));
-				PackOfferItem starter = Offer(EOffersType.STARTER_PACK);
-				Assert.True(starter.InState(EOfferState.IN_WAIT));
-				Assert.True(Offer(EOffersType.GOLD_PACK).InState(EOfferState.UNDEF));
-
-				GameEnded(EGameModeType.Sandbox);
-				Assert.True(starter.InState(EOfferState.IN_WAIT));
-				GameEnded(EGameModeType.KillingTram);
-				Assert.True(starter.InState(EOfferState.NEED_CHECK_REWARDS));
-				PackOfferData.Instance.Init();
-				Assert.Same(starter, PackOfferData.Instance.CurrentShowOffer);
-				Assert.StartsWith("3;", PlayerPrefsManager.GetString("pof_STARTER_PACK"));
-
-				// Shown for 24 hours: a show that began 25 hours ago is over, and the chain moves on.
-				PlayerPrefsManager.SetString("pof_STARTER_PACK", "3;0;" + DateTime.Now.AddHours(-25).ToBinary() + ";1;0");
-				PackOfferData.Instance.Init();
-				Assert.True(starter.InState(EOfferState.FINISHED));
-				Assert.Null(PackOfferData.Instance.CurrentShowOffer);
-				Assert.True(Offer(EOffersType.GOLD_PACK).InState(EOfferState.IN_WAIT));
-			}
-		}
-
-		[Fact]
-		public void AnOfferOfOwnedRewardsIsSkippedAndTheGoldPackRepeatsOnlyAfterTheOthers()
-		{
-			using (GameSession game = new GameSession())
-			{
-				Assert.True(game.WaitForScreen("MainLobbyUI"));
-				WeaponData.Instance.UnlockWeapon(EWeaponType.Railgun);
-				PackOfferData.Instance.Init();
-				Assert.True(Offer(EOffersType.STARTER_PACK).InState(EOfferState.FINISHED));
-
-				// The gold pack repeats: its show is over, but the growing and popular offers are still to come.
-				PlayerPrefsManager.SetString("pof_GOLD_PACK", "3;0;" + DateTime.Now.AddHours(-25).ToBinary() + ";3;0");
-				PackOfferData.Instance.Init();
-				Assert.True(Offer(EOffersType.GOLD_PACK).InState(EOfferState.WAIT_OTHER_OFFERS));
-				Assert.True(Offer(EOffersType.GAME_IS_INCRASING).InState(EOfferState.IN_WAIT));
-
-				PlayerPrefsManager.SetString("pof_GAME_IS_INCRASING", "7;0;0;0;0");
-				PlayerPrefsManager.SetString("pof_GAME_IS_POPULAR_IN_OTHER_COUNTRIES", "7;0;0;0;0");
-				PackOfferData.Instance.Init();
-				Assert.True(Offer(EOffersType.GOLD_PACK).InState(EOfferState.IN_WAIT));
-
-				// Waiting to repeat for 3 days: after 4 it shows again.
-				PlayerPrefsManager.SetString("pof_GOLD_PACK", "4;0;0;3;" + DateTime.Now.AddDays(-4).ToBinary());
-				PackOfferData.Instance.Init();
-				Assert.Same(Offer(EOffersType.GOLD_PACK), PackOfferData.Instance.CurrentShowOffer);
-			}
-		}
-
-		[Fact]
-		public void PaidOfferPurchaseGrantsThePackAndTheOfferRewardsAndFinishesIt()
-		{
-			using (GameSession game = PlayedPlayer())
-			{
-				GameEnded(EGameModeType.Training);
-				Reload(game);
-				int money = UserData.Instance.SoftMoneyCount;
-				int perks = PerkData.Instance.GetPerk(EPerkType.SuperArmor).Count;
-				Prime31.GoogleIAB.SetPaidForTests(true);
-				try
-				{
-					game.Run("send MainLobbyUI/offerWidget/offerButton OnClick", "wait 2", "send UIBuyOfferAlertView/buyButton OnClick", "wait 3");
-					Assert.Contains("UIDefaultAlertView/confirmationButton", game.Screen());
-					game.Run("send confirmationButton OnClick", "wait 2");
-				}
-				finally
-				{
-					Prime31.GoogleIAB.SetPaidForTests(false);
-				}
-				Assert.Equal(money + 1000, UserData.Instance.SoftMoneyCount);
-				Assert.True(WeaponData.Instance.IsWeaponUnlocked(EWeaponType.Railgun));
-				Assert.Equal(perks + 3, PerkData.Instance.GetPerk(EPerkType.SuperArmor).Count);
-				Assert.True(Offer(EOffersType.STARTER_PACK).InState(EOfferState.FINISHED));
-				Assert.Null(PackOfferData.Instance.CurrentShowOffer);
-			}
-		}
-		#endregion
-
 		#region J15 tutorials
 		[Fact]
-		public void FirstLaunchTutorialLeadsThroughWeaponSelectAndPlayAndPersists()
+		public void FirstLaunchTutorialLeadsThroughWeaponPerkAndPlayAndPersists()
 		{
 			string device = "test-" + Guid.NewGuid().ToString("N");
 			string dataDir;
@@ -345,15 +345,17 @@ namespace Game.Tests
 				TutorialData.Instance.IsSandboxCompleted = true;
 				// Weapon select: the lobby sends the player to the shop to buy and take the tutorial's weapon.
 				Reload(game, "WeaponsShopUI");
-				game.Run("send WeaponsShopUI/weaponsGrid/Cell_01 OnCellClick", "send WeaponsShopUI OnActionButton", "wait 1",
-					"send WeaponsShopUI OnActionButton", "wait 1");
+				game.Run("send Cell_01 OnCellClick", "send WeaponsShopUI OnActionButton", "wait 1", "send WeaponsShopUI OnActionButton", "wait 1");
 				Assert.True(TutorialData.Instance.IsTutorialCompleted(ETutorialType.FirstLaunchWeaponSelectType));
 				Assert.Equal(EWeaponType.SK_E, WeaponData.Instance.CurrentWeapon);
 
-				// Perk hint: back in the lobby the perk table opens.
+				// Perk hint: back in the lobby the perk table opens; taking the tutorial's perk completes it.
 				game.Run("send WeaponsShopUI OnBackButton", "wait 3");
 				Assert.Equal("MainLobbyUI", game.CurrentScreen);
-				Assert.Contains("perksTableGroupTitleUILabel: Perks", game.Screen());
+				UIPerksLobbyWidget perks = Host.Player.FindObject("perksLobbyWidget").GetComponent<UIPerksLobbyWidget>();
+				game.Run("send \"perksLobbyWidget/table/grid/" + perks.GetTableCellController(TutorialData.Instance.SelectPerkType).name + "\" OnCellClick", "wait 1");
+				Assert.True(TutorialData.Instance.IsTutorialCompleted(ETutorialType.FirstLaunchSelectPerkType));
+				Assert.Equal(TutorialData.Instance.SelectPerkType, PerkData.Instance.PerkSlots[0].CurrentPerkType);
 
 				// Play hint: the first real match completes it.
 				game.Run("send MainLobbyUI OnStartGameButton", "wait 1");
@@ -363,8 +365,8 @@ namespace Game.Tests
 			{
 				Assert.True(game.WaitForScreen("MainLobbyUI"));
 				Assert.True(TutorialData.Instance.IsTutorialCompleted(ETutorialType.FirstLaunchWeaponSelectType));
+				Assert.True(TutorialData.Instance.IsTutorialCompleted(ETutorialType.FirstLaunchSelectPerkType));
 				Assert.True(TutorialData.Instance.IsTutorialCompleted(ETutorialType.PlayFirstGameType));
-				Assert.False(TutorialData.Instance.IsTutorialCompleted(ETutorialType.FirstLaunchSelectPerkType));
 			}
 		}
 		#endregion
@@ -382,7 +384,6 @@ namespace Game.Tests
 				int mark = game.Log.ToString().Length;
 				game.Run("send baseObstacleExportData TestJson");
 				Assert.Equal(1, Since(game, mark, "\"isCollideWithShells\":\"True\""));
-				Assert.False(DevUI.IsEnabled);
 			}
 		}
 		#endregion

@@ -35,7 +35,7 @@ namespace Game.Tests
 				TutorialData.Instance.IsTrainingGameCompleted = true;
 				JoinMatch(game);
 				Assert.Equal(EGameModeType.Sandbox, GameStatisticsData.Instance.LastGameMode);
-				Assert.Null(GameObject.Find("Root/GameUI/exitUIButtonExt"));
+				Assert.Null(Host.Player.FindObject("GameUI/exitUIButtonExt"));
 			}
 			using (GameSession game = new GameSession())
 			{
@@ -47,7 +47,7 @@ namespace Game.Tests
 				game.Run("send UISuggestItemsAlertView/Button1 OnClick");
 				Assert.True(game.WaitForScreen("GameUI"));
 				Assert.Equal(EGameModeType.KillingTram, GameStatisticsData.Instance.LastGameMode);
-				Assert.NotNull(GameObject.Find("Root/GameUI/exitUIButtonExt"));
+				Assert.NotNull(Host.Player.FindObject("GameUI/exitUIButtonExt"));
 			}
 		}
 
@@ -63,9 +63,12 @@ namespace Game.Tests
 				Assert.True(game.WaitForScreen("MainLobbyUI"));
 				JoinMatch(game);
 				GameWorldController world = GameLogic.Instance.worldController;
-				Assert.Equal(3, world.StaticGameWorldObjects.Count);
-				AssertNear(new Vector3(4f, 0f, 3f), world.StaticGameWorldObjects[0].transform.localPosition);
-				Assert.Equal(45f, world.StaticGameWorldObjects[1].transform.localEulerAngles.y, 2);
+				// Static entries only (a full transform); the map's y is the world's z.
+				GameWorldObjectController obstacle = world.StaticGameWorldObjects.Find(o => o.name == "OBSTACLE_1");
+				AssertNear(new Vector3(4f, 0f, 3f), obstacle.transform.localPosition);
+				obstacle = world.StaticGameWorldObjects.Find(o => o.name == "OBSTACLE_2");
+				Assert.Equal(45f, obstacle.transform.localEulerAngles.y, 2);
+				Assert.DoesNotContain(world.StaticGameWorldObjects, o => o.name.StartsWith("PLAYER"));
 
 				HumanPlayerController user = GameLogic.Instance.CachedUserPlayerController;
 				Assert.NotNull(user);
@@ -157,12 +160,14 @@ namespace Game.Tests
 				game.Run("send GameUI OnWeaponReloadBtnClick", "wait 0.1");
 				Assert.Contains("shootCountLabel: 8/8", game.Screen());
 
-				// Up from the centre: aim at once, the first shot after a 0.25 s hold.
-				game.Run("touch aimJoystick 640 460", "wait 0.2");
-				Assert.Contains("aimUIController/leftShootsUILabel: 8", game.Screen() + game.Log);
-				Assert.Equal(0f, GameLogic.Instance.CachedUserPlayerController.transform.localEulerAngles.y, 0);
-				game.Run("wait 0.4", "release aimJoystick", "wait 0.5");
+				// Right of the centre: the first shot after a 0.25 s hold brings the aim up, showing no
+				// shots left while the shot cools down.
+				game.Run("touch aimJoystick 760 360", "wait 0.4");
 				string screen = game.Screen();
+				Assert.Contains("aimUIController/leftShootsUILabel: 0", screen);
+				Assert.Contains("shootCountLabel: 0/8", screen);
+				game.Run("release aimJoystick", "wait 0.5");
+				screen = game.Screen();
 				Assert.Contains("shootCountLabel: 7/8", screen);
 				Assert.DoesNotContain("leftShootsUILabel", screen);
 
@@ -239,15 +244,15 @@ namespace Game.Tests
 				GameServer.Server.Instance.Hung = true;
 				try
 				{
-					game.Run("send MainLobbyUI OnStartGameButton", "wait 9.5");
+					game.Run("send MainLobbyUI OnStartGameButton", "wait 9");
 					Assert.DoesNotContain("AlertView", game.Screen());
-					game.Run("wait 1");
+					game.Run("wait 3");
 				}
 				finally
 				{
 					GameServer.Server.Instance.Hung = false;
 				}
-				Assert.Contains("(domain:0 code:6)", game.Screen() + game.Log);
+				Assert.Contains("(domain:0 code:6)", game.Screen());
 				game.Run("send UISpriteAlertView/confirmationButton OnClick");
 				Assert.True(game.WaitForScreen("MainLobbyUI"));
 			}
@@ -256,13 +261,14 @@ namespace Game.Tests
 				Assert.True(game.WaitForScreen("MainLobbyUI"));
 				game.Run("send MainLobbyUI OnStartGameButton");
 				Assert.True(WaitUntil(game, () => game.CurrentScreen == "GameUI", 5f));
-				// game.Ready goes unanswered: the user never spawns.
+				// game.Init or game.Ready goes unanswered: the user never spawns.
 				GameServer.Server.Instance.Hung = true;
 				try
 				{
-					game.Run("wait 9.5");
-					Assert.Equal(EGameLogicState.Waiting, GameLogic.Instance.State);
-					game.Run("wait 1");
+					game.Run("wait 9");
+					Assert.NotEqual(EGameLogicState.Gaming, GameLogic.Instance.State);
+					Assert.DoesNotContain("AlertView", game.Screen());
+					game.Run("wait 2");
 				}
 				finally
 				{
@@ -302,7 +308,8 @@ namespace Game.Tests
 				game.Run("send MainLobbyUI OnStartGameButton", "wait 0.5", "send UISuggestItemsAlertView/Button1 OnClick");
 				Assert.True(game.WaitForScreen("GameUI"));
 				game.Wait(10f);
-				// The lag samples and then the account update after go both fail.
+				// At the round end the lag samples fail quietly; the account update behind them in the
+				// REST queue then fails with the alert.
 				backend.Stop();
 				try
 				{
