@@ -51,7 +51,7 @@ namespace Host
 
 			foreach (string typeName in RootChildren)
 			{
-				GameObject child = AddSceneObject(typeName == "GameLogic" ? root : cameraObject, typeName, typeName);
+				GameObject child = AddSceneObject(cameraObject, typeName, typeName);
 				if (typeName == "GameLogic" || typeName.EndsWith("ModalWindowUIManager"))
 				{
 					// The game screen activates GameLogic when a match starts; the windows show themselves.

@@ -94,6 +94,12 @@ namespace Host
 					case "release":
 						Release(FindObject(rest));
 						break;
+					case "drop":
+						GameServer.Server.Instance.DropConnection();
+						break;
+					case "hang":
+						GameServer.Server.Instance.Hung = rest != "off";
+						break;
 					case "pause":
 						EngineHost.Pause(true);
 						break;

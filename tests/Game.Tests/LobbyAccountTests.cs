@@ -13,33 +13,6 @@ namespace Game.Tests
 	/// <summary>J2 nickname, J3 settings, J4 Facebook account, J12 analytics, J13 local notifications, J14 lobby windows; REST errors 13 and 1003.</summary>
 	public class LobbyAccountTests
 	{
-		[Fact]
-		public void Explore()
-		{
-			using (GameSession game = new GameSession())
-			{
-				Assert.True(game.WaitForScreen("MainLobbyUI"));
-				TutorialData.Instance.IsTrainingGameCompleted = true;
-				TutorialData.Instance.IsSandboxCompleted = true;
-				TutorialData.Instance.SetTutorialState(ETutorialType.FirstLaunchWeaponSelectType, ETutorialState.FINISHED);
-				TutorialData.Instance.SetTutorialState(ETutorialType.FirstLaunchSelectPerkType, ETutorialState.FINISHED);
-				TutorialData.Instance.SetTutorialState(ETutorialType.PlayFirstGameType, ETutorialState.FINISHED);
-				foreach (string line in File.ReadAllLines("/tmp/l1/script.txt"))
-				{
-					if (line == "reload")
-						ScreensManager.Instance.ReloadScene();
-					else if (line == "screen")
-						game.Log.WriteLine(game.Screen());
-					else
-					{
-						game.Log.WriteLine("> " + line);
-						game.Run(line);
-					}
-				}
-				File.WriteAllText("/tmp/l1/out.txt", game.Log.ToString());
-			}
-		}
-
 		#region helpers
 		private static string Since(GameSession game, int mark)
 		{
@@ -377,12 +350,17 @@ namespace Game.Tests
 				Assert.Contains("leaderboardTimerWidget/firstRowUIAlignemt2D/userPositionUICounter: 1/1", game.Screen());
 				game.Run("send LeaderboardModalWindowUIManager OnCountersClicked", "wait 1");
 				Assert.True(LeaderboardModalWindowUIManager.Instance.IsLeaderboardTableVisible);
-				Assert.Contains("singleLeaderboardGridUIController/titleLabel: Leaderboard", game.Screen());
+				string table = game.Screen();
+				Assert.Contains("singleLeaderboardGridUIController/grid/Cell/positionUILabel: 1", table);
+				Assert.Contains("singleLeaderboardGridUIController/grid/Cell/levelUILabel: 1", table);
+				Assert.Contains("singleLeaderboardGridUIController/grid/Cell/nicknameUILabel: " + UserData.Instance.Nickname, table);
+				game.Run("send LeaderboardModalWindowUIManager OnCountersClicked", "wait 1");
+				Assert.DoesNotContain("grid/Cell/nicknameUILabel", game.Screen());
 
 				// The round's experience reaches the account: level 2, 50 of the next 100.
 				game.Run("server go {\"tsexp\":150}");
 				Assert.True(game.WaitForScreen("EndGameUI"));
-				game.Run("send EndGameUI OnContinueButton");
+				game.Run("wait 3", "send EndGameUI OnContinueButton");
 				Assert.True(game.WaitForScreen("MainLobbyUI"));
 				lobby = game.Screen();
 				Assert.Contains("UserStatsModalWindowUIManager/levelUICounter: Level 2", lobby);
