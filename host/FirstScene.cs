@@ -8,7 +8,11 @@ namespace Host
 	public static class FirstScene
 	{
 		public const string Name = "Main";
+		public const string ToolsName = "Tools";
 		private const string ScreensPath = "Scenes/Main/";
+
+		/// <summary>The developer tools' scene, loaded over the game with `load Tools`.</summary>
+		private static readonly string[] Tools = { "TestRest", "TestOffers", "MapExportSettings" };
 
 		private static readonly string[][] Screens =
 		{
@@ -57,6 +61,14 @@ namespace Host
 					// The game screen activates GameLogic when a match starts; the windows show themselves.
 					child.SetActive(false);
 				}
+			}
+		}
+
+		public static void BuildTools()
+		{
+			foreach (string typeName in Tools)
+			{
+				AddComponent(new GameObject(typeName), typeName);
 			}
 		}
 

@@ -36,6 +36,7 @@ namespace Host
 				backend.Start(port);
 			}
 			SceneManager.RegisterSceneBuilder(FirstScene.Name, FirstScene.Build);
+			SceneManager.RegisterSceneBuilder(FirstScene.ToolsName, FirstScene.BuildTools);
 			SceneManager.LoadScene(0);
 		}
 
@@ -93,6 +94,9 @@ namespace Host
 						break;
 					case "release":
 						Release(FindObject(rest));
+						break;
+					case "load":
+						SceneManager.LoadScene(rest, LoadSceneMode.Additive);
 						break;
 					case "drop":
 						GameServer.Server.Instance.DropConnection();
