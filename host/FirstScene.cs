@@ -32,7 +32,6 @@ namespace Host
 		private static readonly string[] RootChildren =
 		{
 			"GameLogic", "TutorialUIManager", "LeaderboardModalWindowUIManager", "UserStatsModalWindowUIManager", "MoneyModalWindowUIManager",
-			"DefaultMessageUIManager", "OneKillAchievementMessageUIManager", "ComboAchievementMessageUIManager", "KillStrikeAchievementMessageUIManager",
 		};
 
 		public static void Build()

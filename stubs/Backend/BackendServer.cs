@@ -110,6 +110,19 @@ namespace Backend
 		}
 
 		/// <summary>
+		/// The nickname of the account of this access token (the game server stand-in names its user so); null for a token that is not valid.
+		/// </summary>
+		public string GetNickname(string accessToken)
+		{
+			int accountId;
+			if (store.CheckAccessToken(accessToken, out accountId) != ETokenState.Valid)
+			{
+				return null;
+			}
+			return (string)store.GetAccount(accountId)["nickname"];
+		}
+
+		/// <summary>
 		/// Adds a round's experience to the account of this access token (the game server stand-in's call).
 		/// </summary>
 		public void AddExperience(string accessToken, int experience)

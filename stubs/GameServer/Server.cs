@@ -197,7 +197,8 @@ namespace GameServer
 
 			this.accessToken = accessToken;
 			lastUserId++;
-			user = new User(lastUserId, "Player" + lastUserId);
+			string nickname = backend != null ? backend.GetNickname(accessToken) : null;
+			user = new User(lastUserId, nickname ?? "Player" + lastUserId);
 			client.OnLogin(user, request.ZoneName);
 		}
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Assets.SimpleAndroidNotifications;
 using TELBEVEX.Network;
 using Xunit;
 
@@ -20,10 +18,10 @@ namespace Game.Tests
 		}
 
 		/// <summary>A session with a Facebook test user of its own, so that the shared backend's bindings of other tests do not meet it.</summary>
-		private static GameSession WithFacebookUser(string fbId, string deviceId = null)
+		private static GameSession WithFacebookUser(string fbId)
 		{
 			Environment.SetEnvironmentVariable("GAME_FB_USER_ID", fbId);
-			GameSession game = new GameSession(deviceId);
+			GameSession game = new GameSession();
 			Assert.True(game.WaitForScreen("MainLobbyUI"));
 			game.Run("send MainLobbyUI OnSettingsButton", "wait 1");
 			return game;

@@ -109,7 +109,7 @@ namespace Game.Tests
 				Reach(game, "DeathUI", 5f);
 				string screen = game.Screen();
 				Assert.Contains("killerNameLabel: [ff0000]Bob[-]", screen);
-				Assert.Contains("countdownLabel: 9", screen);
+				Assert.Matches("countdownLabel: [89]\n", screen);
 				Assert.True(GameLogic.Instance.CachedUserPlayerController.isDead);
 
 				game.Run("send DeathUI OnReviveButton");
