@@ -257,6 +257,7 @@ public class AndroidInAppPurchasesManager : InAppPurchasesManager
                 }
                 else
                 {
+                    purchased.RemoveAll(purchase_ => purchase_.productId == purchase.productId);
                     purchased.Add(purchase);
                     CompleteSuccessfulPurchase(purchase.productId);
                 }

@@ -115,6 +115,9 @@ namespace Game.Tests
 					game.Run("send MainLobbyUI OnSettingsButton", "wait 1", "send SettingsUI OnRestorePurchasesButton", "wait 2");
 					Assert.Contains("RequestSucceed, {type=CommitAndroidInAppPurchase", game.Log.ToString());
 					Assert.False(AdsData.Instance.CanShowInterstitialOrBanner);
+					// A restored purchase stays once in the cache: a second restore commits it once more.
+					game.Run("send SettingsUI OnRestorePurchasesButton", "wait 2");
+					Assert.Equal(2, game.Log.ToString().Split("RequestSucceed, {type=CommitAndroidInAppPurchase").Length - 1);
 				}
 			}
 			finally
