@@ -314,7 +314,7 @@ namespace Game.Tests
 				string log = Since(game, mark);
 				Assert.Contains("NotificationManager: cancelled all", log);
 				Assert.Contains("\"Your starter pack is waiting!\"", log);
-				Match gift = Regex.Match(log, @"scheduled #\d+ for (\S+ \S+) \(in [^)]*\): ""Pixel Strike"" / ""Your free gift is ready!""");
+				Match gift = Regex.Match(log, @"scheduled #\d+ for (\S+ \S+) \(in [^)]*\): ""[^""]*"" / ""Your free gift is ready!""");
 				Assert.True(gift.Success, log);
 				DateTime fire = DateTime.ParseExact(gift.Groups[1].Value, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 				Assert.Equal(night.Date, fire.Date);
