@@ -320,8 +320,8 @@ public abstract class UITweener : MonoBehaviour
 
 	/// <summary>
 	/// The object's tween of type T (added when missing), set to run from the start over the
-	/// duration after the delay: forward, Once, linear curve, enabled. Method, values and
-	/// onFinished are kept.
+	/// duration after the delay: forward, Once, linear curve, enabled, onFinished cleared (also
+	/// while it runs). Method and values are kept.
 	/// </summary>
 	public static T Begin<T>(GameObject go, float duration, float delay = 0f) where T : UITweener
 	{
@@ -343,6 +343,11 @@ public abstract class UITweener : MonoBehaviour
 		comp.mAmountPerDelta = duration > 0f ? Mathf.Abs(1f / duration) : 1000f;
 		comp.style = Style.Once;
 		comp.animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
+		comp.onFinished.Clear();
+		if (comp.mTemp != null)
+		{
+			comp.mTemp.Clear();
+		}
 		comp.enabled = true;
 		return comp;
 	}
