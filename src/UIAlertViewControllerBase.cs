@@ -96,14 +96,6 @@ public class UIAlertViewControllerBase : UIManager
 			return rightMargin;
 		}
 	}
-
-	public bool IsDismissed
-	{
-		get
-		{
-			return isDismissed;
-		}
-	}
 	#endregion
 
 	#region API

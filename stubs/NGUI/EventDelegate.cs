@@ -39,30 +39,6 @@ public class EventDelegate
 
 	#endregion
 
-	#region Properties
-
-	public MonoBehaviour target
-	{
-		get { return mTarget; }
-		set
-		{
-			mTarget = value;
-			mCallback = null;
-		}
-	}
-
-	public string methodName
-	{
-		get { return mMethodName; }
-		set
-		{
-			mMethodName = value;
-			mCallback = null;
-		}
-	}
-
-	#endregion
-
 	#region Setting and running
 
 	public void Set(Callback call)
@@ -293,40 +269,6 @@ public class EventDelegate
 		}
 		ev.oneShot = oneShot;
 		list.Add(ev);
-	}
-
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null)
-		{
-			return false;
-		}
-		for (int i = 0; i < list.Count; ++i)
-		{
-			if (list[i] != null && list[i].Equals(callback))
-			{
-				list.RemoveAt(i);
-				return true;
-			}
-		}
-		return false;
-	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list == null || ev == null)
-		{
-			return false;
-		}
-		for (int i = 0; i < list.Count; ++i)
-		{
-			if (list[i] != null && list[i].Equals(ev))
-			{
-				list.RemoveAt(i);
-				return true;
-			}
-		}
-		return false;
 	}
 
 	#endregion

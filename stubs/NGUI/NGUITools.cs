@@ -218,7 +218,7 @@ public static class NGUITools
 	}
 
 	/// <summary>
-	/// Gives the object a trigger box collider that covers its widgets (a flat box).
+	/// Gives the object a box collider that covers its widgets (a flat box).
 	/// </summary>
 	public static BoxCollider AddWidgetCollider(GameObject go, bool considerInactive)
 	{
@@ -231,7 +231,6 @@ public static class NGUITools
 		{
 			box = go.AddComponent<BoxCollider>();
 		}
-		box.isTrigger = true;
 		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(go.transform, go.transform, considerInactive);
 		box.center = b.center;
 		box.size = new Vector3(b.size.x, b.size.y, 0f);

@@ -6,18 +6,12 @@ public abstract class UIBasicSprite : UIWidget
 	public enum Type
 	{
 		Simple,
-		Sliced,
-		Tiled,
 		Filled,
-		Advanced,
 	}
 
 	public enum Flip
 	{
 		Nothing,
-		Horizontally,
-		Vertically,
-		Both,
 	}
 
 	#region Serialized state

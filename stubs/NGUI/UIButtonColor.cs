@@ -127,14 +127,6 @@ public class UIButtonColor : MonoBehaviour
 
 	#region Events
 
-	protected virtual void OnHover(bool isOver)
-	{
-		if (isEnabled)
-		{
-			SetState(isOver ? State.Hover : State.Normal, false);
-		}
-	}
-
 	protected virtual void OnPress(bool isPressed)
 	{
 		if (isEnabled)

@@ -9,9 +9,7 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 delta;
-		public GameObject current;
 		public GameObject pressed;
-		public GameObject dragged;
 	}
 
 	#region Static state
@@ -20,13 +18,6 @@ public class UICamera : MonoBehaviour
 	/// The touch whose event is being delivered, null outside an event.
 	/// </summary>
 	public static MouseOrTouch currentTouch;
-
-	/// <summary>
-	/// Number of touches down.
-	/// </summary>
-	public static int touchCount;
-
-	public static GameObject hoveredObject;
 
 	static GameObject mSelected;
 
@@ -54,14 +45,6 @@ public class UICamera : MonoBehaviour
 				Notify(mSelected, "OnSelect", true);
 			}
 		}
-	}
-
-	/// <summary>
-	/// True while a touch is over an object of the UI.
-	/// </summary>
-	public static bool isOverUI
-	{
-		get { return currentTouch != null && currentTouch.current != null; }
 	}
 
 	#endregion
@@ -109,11 +92,8 @@ public class UICamera : MonoBehaviour
 		if (isPressed)
 		{
 			MouseOrTouch touch = new MouseOrTouch();
-			touch.current = go;
 			touch.pressed = go;
 			currentTouch = touch;
-			touchCount = 1;
-			hoveredObject = go;
 			Notify(go, "OnPress", true);
 			selectedObject = go;
 		}
@@ -122,25 +102,11 @@ public class UICamera : MonoBehaviour
 			if (currentTouch == null)
 			{
 				currentTouch = new MouseOrTouch();
-				currentTouch.current = go;
 				currentTouch.pressed = go;
 			}
 			Notify(go, "OnPress", false);
-			touchCount = 0;
 			currentTouch = null;
 		}
-	}
-
-	/// <summary>
-	/// A tap on the object: press, release and OnClick.
-	/// </summary>
-	public static void Click(GameObject go)
-	{
-		Press(go, true);
-		Notify(go, "OnPress", false);
-		Notify(go, "OnClick", null);
-		touchCount = 0;
-		currentTouch = null;
 	}
 
 	/// <summary>
@@ -153,7 +119,6 @@ public class UICamera : MonoBehaviour
 			Press(go, true);
 		}
 		currentTouch.delta = delta;
-		currentTouch.dragged = go;
 		Notify(go, "OnDrag", delta);
 	}
 

@@ -4,12 +4,6 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
 	public enum Sorting
 	{
 		None,
@@ -19,11 +13,6 @@ public class UIGrid : MonoBehaviour
 	}
 
 	#region Fields
-
-	/// <summary>
-	/// Horizontal fills rows left to right, Vertical fills columns top to bottom.
-	/// </summary>
-	public Arrangement arrangement = Arrangement.Horizontal;
 
 	public Sorting sorting = Sorting.None;
 
@@ -130,16 +119,7 @@ public class UIGrid : MonoBehaviour
 		int maxY = 0;
 		foreach (Transform t in list)
 		{
-			Vector3 pos = t.localPosition;
-			if (arrangement == Arrangement.Horizontal)
-			{
-				pos = new Vector3(cellWidth * x, -cellHeight * y, pos.z);
-			}
-			else
-			{
-				pos = new Vector3(cellWidth * y, -cellHeight * x, pos.z);
-			}
-			t.localPosition = pos;
+			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z);
 			maxX = Mathf.Max(maxX, x);
 			maxY = Mathf.Max(maxY, y);
 			if (++x >= maxPerLine && maxPerLine > 0)
@@ -154,18 +134,8 @@ public class UIGrid : MonoBehaviour
 			return;
 		}
 		Vector2 po = NGUIMath.GetPivotOffset(pivot);
-		float fx;
-		float fy;
-		if (arrangement == Arrangement.Horizontal)
-		{
-			fx = Mathf.Lerp(0f, maxX * cellWidth, po.x);
-			fy = Mathf.Lerp(-maxY * cellHeight, 0f, po.y);
-		}
-		else
-		{
-			fx = Mathf.Lerp(0f, maxY * cellWidth, po.x);
-			fy = Mathf.Lerp(-maxX * cellHeight, 0f, po.y);
-		}
+		float fx = Mathf.Lerp(0f, maxX * cellWidth, po.x);
+		float fy = Mathf.Lerp(-maxY * cellHeight, 0f, po.y);
 		foreach (Transform t in list)
 		{
 			Vector3 pos = t.localPosition;

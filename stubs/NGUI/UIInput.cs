@@ -9,11 +9,6 @@ public class UIInput : MonoBehaviour
 	public delegate char OnValidate(string text, int charIndex, char addedChar);
 
 	/// <summary>
-	/// The input whose onSubmit or onChange list is running, null otherwise.
-	/// </summary>
-	public static UIInput current;
-
-	/// <summary>
 	/// The input that has the focus, null when none.
 	/// </summary>
 	public static UIInput selection;
@@ -41,7 +36,6 @@ public class UIInput : MonoBehaviour
 	/// </summary>
 	public OnValidate onValidate;
 
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] protected string mValue = "";
@@ -191,39 +185,9 @@ public class UIInput : MonoBehaviour
 		value = result;
 	}
 
-	/// <summary>
-	/// Runs onSubmit with current set to this input, when the input is active and enabled.
-	/// </summary>
-	public void Submit()
-	{
-		if (!NGUITools.GetActive(this))
-		{
-			return;
-		}
-		UIInput before = current;
-		current = this;
-		try
-		{
-			EventDelegate.Execute(onSubmit);
-		}
-		finally
-		{
-			current = before;
-		}
-	}
-
 	protected void ExecuteOnChange()
 	{
-		UIInput before = current;
-		current = this;
-		try
-		{
-			EventDelegate.Execute(onChange);
-		}
-		finally
-		{
-			current = before;
-		}
+		EventDelegate.Execute(onChange);
 	}
 
 	/// <summary>

@@ -3,19 +3,10 @@ using UnityEngine;
 
 public class UIPanel : UIRect
 {
-	public enum Clipping
-	{
-		None,
-		TextureMask,
-		SoftClip,
-		ConstrainButDontClip,
-	}
-
 	#region Serialized state
 
 	[SerializeField] protected float mAlpha = 1f;
 	[SerializeField] protected int mDepth = 0;
-	[SerializeField] protected Clipping mClipping = Clipping.None;
 	[SerializeField] protected Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
 
 	#endregion
@@ -34,12 +25,6 @@ public class UIPanel : UIRect
 		set { mDepth = value; }
 	}
 
-	public Clipping clipping
-	{
-		get { return mClipping; }
-		set { mClipping = value; }
-	}
-
 	/// <summary>
 	/// The clip region: centre x, y and size x, y in the panel's space.
 	/// </summary>
@@ -47,14 +32,6 @@ public class UIPanel : UIRect
 	{
 		get { return mClipRange; }
 		set { mClipRange = value; }
-	}
-
-	/// <summary>
-	/// Width of the visible area: the clip region's, or the UI's when the panel does not clip.
-	/// </summary>
-	public float width
-	{
-		get { return GetViewSize().x; }
 	}
 
 	public float height
@@ -68,10 +45,6 @@ public class UIPanel : UIRect
 
 	public Vector2 GetViewSize()
 	{
-		if (mClipping != Clipping.None)
-		{
-			return new Vector2(mClipRange.z, mClipRange.w);
-		}
 		UIRoot root = NGUITools.FindInParents<UIRoot>(gameObject);
 		if (root != null)
 		{

@@ -3,32 +3,16 @@ using UnityEngine;
 
 public class UIRoot : MonoBehaviour
 {
-	public enum Scaling
-	{
-		Flexible,
-		Constrained,
-		ConstrainedOnMobiles,
-	}
-
-	public Scaling scalingStyle = Scaling.Flexible;
-	public int manualHeight = 720;
 	public int minimumHeight = 320;
 	public int maximumHeight = 1536;
 
 	/// <summary>
 	/// Height of the UI in virtual pixels: the screen height kept between minimumHeight and
-	/// maximumHeight when flexible, manualHeight when constrained (this is a mobile player).
+	/// maximumHeight.
 	/// </summary>
 	public int activeHeight
 	{
-		get
-		{
-			if (scalingStyle == Scaling.Flexible)
-			{
-				return Mathf.Clamp(Screen.height, minimumHeight, maximumHeight);
-			}
-			return manualHeight;
-		}
+		get { return Mathf.Clamp(Screen.height, minimumHeight, maximumHeight); }
 	}
 
 	protected virtual void Start()

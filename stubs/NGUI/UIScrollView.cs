@@ -10,7 +10,6 @@ public class UIScrollView : MonoBehaviour
 		Horizontal,
 		Vertical,
 		Unrestricted,
-		Custom,
 	}
 
 	#region Fields

@@ -4,12 +4,6 @@ using UnityEngine;
 
 public class UITable : MonoBehaviour
 {
-	public enum Direction
-	{
-		Down,
-		Up,
-	}
-
 	public enum Sorting
 	{
 		None,
@@ -24,8 +18,6 @@ public class UITable : MonoBehaviour
 	/// Cells per row, 0 for one row.
 	/// </summary>
 	public int columns = 0;
-
-	public Direction direction = Direction.Down;
 
 	public Sorting sorting = Sorting.None;
 
@@ -157,14 +149,7 @@ public class UITable : MonoBehaviour
 				Transform t = children[i];
 				Vector3 pos = t.localPosition;
 				pos.x = xOffset + padding.x - b.min.x;
-				if (direction == Direction.Down)
-				{
-					pos.y = -(yOffset + padding.y) - b.max.y;
-				}
-				else
-				{
-					pos.y = yOffset + padding.y - b.min.y;
-				}
+				pos.y = -(yOffset + padding.y) - b.max.y;
 				t.localPosition = pos;
 				xOffset += colWidths[c] + padding.x * 2f;
 			}
@@ -177,7 +162,7 @@ public class UITable : MonoBehaviour
 		}
 		Vector2 po = NGUIMath.GetPivotOffset(pivot);
 		float fx = Mathf.Lerp(0f, totalWidth, po.x);
-		float fy = direction == Direction.Down ? Mathf.Lerp(-totalHeight, 0f, po.y) : Mathf.Lerp(0f, totalHeight, po.y);
+		float fy = Mathf.Lerp(-totalHeight, 0f, po.y);
 		foreach (Transform t in children)
 		{
 			Vector3 pos = t.localPosition;

@@ -22,11 +22,6 @@ public abstract class UITweener : MonoBehaviour
 		PingPong,
 	}
 
-	/// <summary>
-	/// The tweener whose onFinished list is running, null otherwise.
-	/// </summary>
-	public static UITweener current;
-
 	#region Fields
 
 	public Method method = Method.Linear;
@@ -156,34 +151,25 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs onFinished with current set. The list is swapped out while it runs, so delegates set
+	/// Runs onFinished. The list is swapped out while it runs, so delegates set
 	/// during the run go to the fresh list; the ones that stay (not one-shot, not removed) are put
 	/// back after it.
 	/// </summary>
 	void Finish()
 	{
-		UITweener before = current;
-		current = this;
-		try
+		if (onFinished != null)
 		{
-			if (onFinished != null)
+			mTemp = onFinished;
+			onFinished = new List<EventDelegate>();
+			EventDelegate.Execute(mTemp);
+			foreach (EventDelegate ed in mTemp)
 			{
-				mTemp = onFinished;
-				onFinished = new List<EventDelegate>();
-				EventDelegate.Execute(mTemp);
-				foreach (EventDelegate ed in mTemp)
+				if (ed != null && !ed.oneShot)
 				{
-					if (ed != null && !ed.oneShot)
-					{
-						EventDelegate.Add(onFinished, ed, ed.oneShot);
-					}
+					EventDelegate.Add(onFinished, ed, ed.oneShot);
 				}
-				mTemp = null;
 			}
-		}
-		finally
-		{
-			current = before;
+			mTemp = null;
 		}
 	}
 

@@ -22,7 +22,6 @@ public class UIWidget : UIRect
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
-	[SerializeField] protected int mDepth = 0;
 
 	#endregion
 
@@ -38,12 +37,6 @@ public class UIWidget : UIRect
 	{
 		get { return mColor.a; }
 		set { mColor.a = value; }
-	}
-
-	public Pivot pivot
-	{
-		get { return mPivot; }
-		set { mPivot = value; }
 	}
 
 	public Vector2 pivotOffset
@@ -72,12 +65,6 @@ public class UIWidget : UIRect
 	public Vector2 localSize
 	{
 		get { return new Vector2(mWidth, mHeight); }
-	}
-
-	public int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; }
 	}
 
 	/// <summary>
@@ -119,14 +106,6 @@ public class UIWidget : UIRect
 	#endregion
 
 	#region Bounds and size
-
-	/// <summary>
-	/// Bounds in the widget's own space.
-	/// </summary>
-	public Bounds CalculateBounds()
-	{
-		return CalculateBounds(null);
-	}
 
 	/// <summary>
 	/// Bounds in the space of relativeParent (the widget's own space when null).

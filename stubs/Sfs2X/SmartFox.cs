@@ -21,7 +21,6 @@ namespace Sfs2X
 		// What the server has sent and the client has not processed yet, in order.
 		private readonly Queue<Action> incoming = new Queue<Action>();
 
-		private ConfigData config;
 		private bool sessionOpen;
 		private bool isConnected;
 		private bool udpInited;
@@ -76,7 +75,6 @@ namespace Sfs2X
 				return;
 			}
 
-			config = cfg;
 			sessionOpen = true;
 			GameServer.Server.Instance.Connect(this);
 		}

@@ -30,16 +30,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return value.hiddenValue;
 		}
 
-		public static ObscuredInt operator ++(ObscuredInt input)
-		{
-			return new ObscuredInt(input.hiddenValue + 1);
-		}
-
-		public static ObscuredInt operator --(ObscuredInt input)
-		{
-			return new ObscuredInt(input.hiddenValue - 1);
-		}
-
 		public static bool operator ==(ObscuredInt a, ObscuredInt b)
 		{
 			return a.hiddenValue == b.hiddenValue;

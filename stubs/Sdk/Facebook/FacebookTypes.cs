@@ -10,14 +10,10 @@ namespace Facebook.Unity
 	public enum HttpMethod
 	{
 		GET,
-		POST,
-		DELETE,
 	}
 
 	public enum OGActionType
 	{
 		SEND,
-		ASKFOR,
-		TURN,
 	}
 }

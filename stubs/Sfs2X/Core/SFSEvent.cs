@@ -21,9 +21,5 @@ namespace Sfs2X.Core
 		public SFSEvent(string type, IDictionary args) : base(type, args)
 		{
 		}
-
-		public SFSEvent(string type) : base(type)
-		{
-		}
 	}
 }

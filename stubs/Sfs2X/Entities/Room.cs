@@ -17,11 +17,6 @@ namespace Sfs2X.Entities
 			get { return id; }
 		}
 
-		public string Name
-		{
-			get { return name; }
-		}
-
 		public override string ToString()
 		{
 			return "[Room: " + name + ", Id: " + id + "]";

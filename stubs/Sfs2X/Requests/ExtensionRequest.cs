@@ -9,7 +9,6 @@ namespace Sfs2X.Requests
 		internal readonly string Command;
 		internal readonly ISFSObject Params;
 		internal readonly Room Room;
-		internal readonly bool UseUDP;
 
 		public ExtensionRequest(string extCmd, ISFSObject parameters) : this(extCmd, parameters, null, false)
 		{
@@ -24,7 +23,6 @@ namespace Sfs2X.Requests
 			Command = extCmd;
 			Params = parameters ?? new SFSObject();
 			Room = room;
-			UseUDP = useUDP;
 		}
 	}
 }

@@ -5,15 +5,11 @@ namespace Sfs2X.Requests
 {
 	public class LoginRequest : IRequest
 	{
-		internal readonly string UserName;
-		internal readonly string Password;
 		internal readonly string ZoneName;
 		internal readonly ISFSObject Params;
 
 		public LoginRequest(string userName, string password, string zoneName, ISFSObject parameters)
 		{
-			UserName = userName;
-			Password = password;
 			ZoneName = zoneName;
 			Params = parameters;
 		}

@@ -4,15 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags
-	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
-	}
-
 	public class Camera : Behaviour
 	{
 		float m_Aspect = -1f;
@@ -23,12 +14,7 @@ namespace UnityEngine
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; } = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0f);
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-		public Texture targetTexture { get; set; }
-		public bool useOcclusionCulling { get; set; } = true;
 
 		#region Cameras in the scene
 
@@ -48,11 +34,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Camera current
-		{
-			get { return null; }
-		}
-
 		/// <summary>The enabled cameras of active objects, by depth.</summary>
 		public static Camera[] allCameras
 		{
@@ -69,11 +50,6 @@ namespace UnityEngine
 				cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
 				return cameras.ToArray();
 			}
-		}
-
-		public static int allCamerasCount
-		{
-			get { return allCameras.Length; }
 		}
 
 		#endregion
@@ -106,11 +82,6 @@ namespace UnityEngine
 			set { m_Aspect = value; }
 		}
 
-		public void ResetAspect()
-		{
-			m_Aspect = -1f;
-		}
-
 		#endregion
 
 		#region Matrices
@@ -123,11 +94,6 @@ namespace UnityEngine
 				Matrix4x4 view = Matrix4x4.Inverse(Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one));
 				return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * view;
 			}
-		}
-
-		public Matrix4x4 cameraToWorldMatrix
-		{
-			get { return Matrix4x4.Inverse(worldToCameraMatrix); }
 		}
 
 		public Matrix4x4 projectionMatrix
@@ -227,10 +193,6 @@ namespace UnityEngine
 		}
 
 		#endregion
-
-		public void Render()
-		{
-		}
 
 		public void RemoveAllCommandBuffers()
 		{

@@ -10,8 +10,6 @@ namespace UnityEngine
 
 		public static event LogCallback logMessageReceived;
 
-		internal static bool s_QuitRequested;
-
 		#region Platform
 
 		public static RuntimePlatform platform
@@ -67,28 +65,15 @@ namespace UnityEngine
 			}
 		}
 
-		public static string dataPath
-		{
-			get { return AppContext.BaseDirectory; }
-		}
-
 		#endregion
 
 		#region Player
 
 		public static int targetFrameRate { get; set; } = -1;
 
-		public static bool runInBackground { get; set; }
-
 		public static void OpenURL(string url)
 		{
 			Debug.Log("Application.OpenURL: " + url);
-		}
-
-		public static void Quit()
-		{
-			Debug.Log("Application.Quit");
-			s_QuitRequested = true;
 		}
 
 		#endregion
@@ -106,7 +91,6 @@ namespace UnityEngine
 	public enum LogType
 	{
 		Error = 0,
-		Assert = 1,
 		Warning = 2,
 		Log = 3,
 		Exception = 4
@@ -129,14 +113,12 @@ namespace UnityEngine
 		Russian = 30,
 		Spanish = 34,
 		Thai = 36,
-		Ukrainian = 38,
-		Unknown = 42
+		Ukrainian = 38
 	}
 
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
 		ReachableViaLocalAreaNetwork = 2
 	}
 }

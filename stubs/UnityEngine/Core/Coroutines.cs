@@ -48,11 +48,6 @@ namespace UnityEngine
 		{
 			get { return true; }
 		}
-
-		public virtual float progress
-		{
-			get { return isDone ? 1f : 0f; }
-		}
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -304,18 +299,6 @@ namespace UnityEngine
 				if (!c.m_Done && !c.m_Running && c.m_Wait == CoroutineWait.Coroutine && c.m_WaitOn == finished)
 				{
 					Step(c);
-				}
-			}
-		}
-
-		/// <summary>Stops the coroutines of the behaviours of a GameObject that was deactivated or destroyed.</summary>
-		internal static void StopAllOf(GameObject go)
-		{
-			foreach (Coroutine c in s_Running)
-			{
-				if (c.m_Owner.m_GameObject == (object)go)
-				{
-					c.m_Done = true;
 				}
 			}
 		}

@@ -25,9 +25,6 @@ namespace UnityEngine
 			Interlocked.Decrement(ref s_PendingWebRequests);
 		}
 
-		/// <summary>True once the code has called Application.Quit (OnApplicationQuit has then been sent).</summary>
-		public static bool QuitRequested { get; private set; }
-
 		/// <summary>Runs one frame of the given length: Start, FixedUpdate, Update, coroutines, LateUpdate, destroys.</summary>
 		public static void Frame(float deltaTime)
 		{
@@ -42,8 +39,6 @@ namespace UnityEngine
 			Resources.Clear();
 			PlayerPrefs.Unload();
 			Time.Reset();
-			Application.s_QuitRequested = false;
-			QuitRequested = false;
 		}
 
 		/// <summary>Sends OnApplicationPause(paused) to every script, as the player does when the app goes to the background.</summary>
@@ -59,7 +54,6 @@ namespace UnityEngine
 		/// <summary>Sends OnApplicationQuit to every script and saves PlayerPrefs.</summary>
 		public static void Quit()
 		{
-			QuitRequested = true;
 			EngineLoop.SendToAll("OnApplicationQuit", null, false);
 			PlayerPrefs.Save();
 		}

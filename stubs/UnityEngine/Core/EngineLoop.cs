@@ -297,11 +297,6 @@ namespace UnityEngine
 			}
 			s_Behaviours.RemoveAll(mb => mb.m_Destroyed);
 			SceneManager.RunPendingLoad();
-			if (Application.s_QuitRequested)
-			{
-				Application.s_QuitRequested = false;
-				EngineHost.Quit();
-			}
 		}
 
 		internal static void Reset()
@@ -561,19 +556,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		internal static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> result = new List<GameObject>();
-			foreach (GameObject go in s_Objects)
-			{
-				if (!go.m_Destroyed && go.activeInHierarchy && go.CompareTag(tag))
-				{
-					result.Add(go);
-				}
-			}
-			return result.ToArray();
 		}
 
 		#endregion

@@ -35,14 +35,6 @@ namespace UnityEngine
 			EngineLoop.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type type in components)
-			{
-				AddComponent(type);
-			}
-		}
-
 		#endregion
 
 		#region Properties
@@ -145,12 +137,6 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component GetComponent(string type)
-		{
-			Type t = TypeLookup.Find(type);
-			return t == null ? null : GetComponent(t);
-		}
-
 		internal void CollectComponents(Type type, List<Component> result)
 		{
 			foreach (Component c in m_Components)
@@ -162,25 +148,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> result = new List<Component>();
-			CollectComponents(type, result);
-			return result.ToArray();
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return ToTyped<T>(GetComponentsList(typeof(T)));
-		}
-
-		List<Component> GetComponentsList(Type type)
-		{
-			List<Component> result = new List<Component>();
-			CollectComponents(type, result);
-			return result;
-		}
-
 		internal static T[] ToTyped<T>(List<Component> list)
 		{
 			T[] result = new T[list.Count];
@@ -189,11 +156,6 @@ namespace UnityEngine
 				result[i] = (T)(object)list[i];
 			}
 			return result;
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentInChildren(type, false);
 		}
 
 		public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -211,18 +173,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		}
-
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> result = new List<Component>();
-			CollectInChildren(type, includeInactive, result, false);
-			return result.ToArray();
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -258,11 +208,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Component GetComponentInParent(Type type)
-		{
-			return GetComponentInParent(type, false);
-		}
-
 		public Component GetComponentInParent(Type type, bool includeInactive)
 		{
 			for (Transform t = m_Transform; t != null; t = t.m_Parent)
@@ -283,34 +228,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>()
 		{
 			return (T)(object)GetComponentInParent(typeof(T), false);
-		}
-
-		public T GetComponentInParent<T>(bool includeInactive)
-		{
-			return (T)(object)GetComponentInParent(typeof(T), includeInactive);
-		}
-
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-		{
-			List<Component> result = new List<Component>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (includeInactive || t.m_GameObject.activeInHierarchy)
-				{
-					t.m_GameObject.CollectComponents(type, result);
-				}
-			}
-			return result.ToArray();
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return GetComponentsInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			return ToTyped<T>(new List<Component>(GetComponentsInParent(typeof(T), includeInactive)));
 		}
 
 		#endregion
@@ -342,41 +259,6 @@ namespace UnityEngine
 			Messaging.Broadcast(this, methodName, null, false, SendMessageOptions.RequireReceiver);
 		}
 
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			Messaging.Broadcast(this, methodName, parameter, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			Messaging.Broadcast(this, methodName, null, false, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			Messaging.Broadcast(this, methodName, parameter, true, options);
-		}
-
-		public void SendMessageUpwards(string methodName)
-		{
-			Messaging.Upwards(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			Messaging.Upwards(this, methodName, value, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			Messaging.Upwards(this, methodName, null, false, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			Messaging.Upwards(this, methodName, value, true, options);
-		}
-
 		#endregion
 
 		#region Find
@@ -384,22 +266,6 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			return EngineLoop.FindGameObject(name);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] found = FindGameObjectsWithTag(tag);
-			return found.Length > 0 ? found[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return EngineLoop.FindGameObjectsWithTag(tag);
 		}
 
 		#endregion

@@ -32,18 +32,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static bool IsInvoking(MonoBehaviour target, string methodName)
-		{
-			foreach (Entry e in s_Entries)
-			{
-				if (!e.cancelled && e.target == (object)target && (methodName == null || e.methodName == methodName))
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		internal static void Clear()
 		{
 			s_Entries.Clear();

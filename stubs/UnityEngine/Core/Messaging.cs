@@ -227,19 +227,6 @@ namespace UnityEngine
 			return received;
 		}
 
-		internal static void Upwards(GameObject go, string name, object value, bool hasValue, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = go.m_Transform; t != null; t = t.m_Parent)
-			{
-				received |= SendTo(t.m_GameObject, name, value, hasValue);
-			}
-			if (!received)
-			{
-				NoReceiver(go, name, options);
-			}
-		}
-
 		#endregion
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: MonoBehaviour with coroutines and Invoke.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -13,13 +12,6 @@ namespace UnityEngine
 		internal bool m_Started;
 
 		#endregion
-
-		public bool useGUILayout { get; set; } = true;
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 
 		#region Coroutines
 
@@ -58,11 +50,6 @@ namespace UnityEngine
 			CoroutineScheduler.Stop(this, methodName);
 		}
 
-		public void StopAllCoroutines()
-		{
-			CoroutineScheduler.StopAll(this);
-		}
-
 		#endregion
 
 		#region Invoke
@@ -70,11 +57,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time)
 		{
 			InvokeScheduler.Add(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			InvokeScheduler.Add(this, methodName, time, repeatRate);
 		}
 
 		public void CancelInvoke()
@@ -85,16 +67,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			InvokeScheduler.Cancel(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return InvokeScheduler.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return InvokeScheduler.IsInvoking(this, methodName);
 		}
 
 		#endregion

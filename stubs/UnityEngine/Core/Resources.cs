@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -74,11 +73,6 @@ namespace UnityEngine
 				}
 			}
 			return result.ToArray();
-		}
-
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			return new AsyncOperation();
 		}
 
 		internal static void Clear()
@@ -179,11 +173,6 @@ namespace UnityEngine
 				int start = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
 				return Encoding.UTF8.GetString(m_Bytes, start, m_Bytes.Length - start);
 			}
-		}
-
-		public byte[] bytes
-		{
-			get { return m_Bytes; }
 		}
 
 		public override string ToString()

@@ -7,32 +7,15 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		readonly string m_Name;
-		readonly int m_BuildIndex;
 
-		internal Scene(string name, int buildIndex)
+		internal Scene(string name)
 		{
 			m_Name = name;
-			m_BuildIndex = buildIndex;
 		}
 
 		public string name
 		{
 			get { return m_Name; }
-		}
-
-		public int buildIndex
-		{
-			get { return m_Name == null ? -1 : m_BuildIndex; }
-		}
-
-		public bool isLoaded
-		{
-			get { return m_Name != null; }
-		}
-
-		public bool IsValid()
-		{
-			return m_Name != null;
 		}
 	}
 
@@ -134,7 +117,7 @@ namespace UnityEngine.SceneManagement
 			if (mode == LoadSceneMode.Single)
 			{
 				EngineLoop.UnloadScene();
-				s_Active = new Scene(s_Builders[index].Key, index);
+				s_Active = new Scene(s_Builders[index].Key);
 				Time.s_LevelLoadTime = Time.s_Time;
 			}
 			int serial = EngineLoop.Serial;

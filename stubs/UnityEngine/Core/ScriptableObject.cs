@@ -14,12 +14,6 @@ namespace UnityEngine
 			return instance;
 		}
 
-		public static ScriptableObject CreateInstance(string className)
-		{
-			Type type = TypeLookup.Find(className);
-			return type == null ? null : CreateInstance(type);
-		}
-
 		public static T CreateInstance<T>() where T : ScriptableObject
 		{
 			return (T)CreateInstance(typeof(T));

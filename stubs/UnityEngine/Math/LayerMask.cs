@@ -35,15 +35,6 @@ namespace UnityEngine
 			return mask;
 		}
 
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= layerNames.Length)
-			{
-				return string.Empty;
-			}
-			return layerNames[layer];
-		}
-
 		/// <summary>-1 for a name that is not a layer of the project.</summary>
 		public static int NameToLayer(string layerName)
 		{

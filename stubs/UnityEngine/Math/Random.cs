@@ -23,13 +23,6 @@ namespace UnityEngine
 			w = z * 1812433253u + 1u;
 		}
 
-		[Obsolete("Use Random.InitState")]
-		public static int seed
-		{
-			get { return (int)x; }
-			set { InitState(value); }
-		}
-
 		static uint Next()
 		{
 			uint t = x ^ (x << 11);
@@ -62,37 +55,6 @@ namespace UnityEngine
 				return min - (int)(Next() % (uint)(min - max));
 			}
 			return min;
-		}
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float angle = Range(0f, 2f * Mathf.PI);
-				float radius = (float)Math.Sqrt(value);
-				return new Vector2((float)Math.Cos(angle) * radius, (float)Math.Sin(angle) * radius);
-			}
-		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				float zz = Range(-1f, 1f);
-				float angle = Range(0f, 2f * Mathf.PI);
-				float r = (float)Math.Sqrt(1f - zz * zz);
-				return new Vector3((float)Math.Cos(angle) * r, (float)Math.Sin(angle) * r, zz);
-			}
-		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get { return onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0); }
-		}
-
-		public static Quaternion rotation
-		{
-			get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
 		}
 	}
 }

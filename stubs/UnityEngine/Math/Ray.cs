@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: Ray and Plane.
-using System;
-
 namespace UnityEngine
 {
 	public struct Ray
@@ -33,12 +31,6 @@ namespace UnityEngine
 		Vector3 m_Normal;
 		float m_Distance;
 
-		public Plane(Vector3 inNormal, Vector3 inPoint)
-		{
-			m_Normal = inNormal.normalized;
-			m_Distance = -Vector3.Dot(m_Normal, inPoint);
-		}
-
 		public Plane(Vector3 inNormal, float d)
 		{
 			m_Normal = inNormal.normalized;
@@ -53,16 +45,6 @@ namespace UnityEngine
 
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-
-		public float GetDistanceToPoint(Vector3 point)
-		{
-			return Vector3.Dot(m_Normal, point) + m_Distance;
-		}
-
-		public bool GetSide(Vector3 point)
-		{
-			return GetDistanceToPoint(point) > 0f;
-		}
 
 		public bool Raycast(Ray ray, out float enter)
 		{

@@ -7,29 +7,9 @@ namespace UnityEngine
 		{
 		}
 
-		public static AssetBundle LoadFromFile(string path)
-		{
-			return null;
-		}
-
 		public Object LoadAsset(string name)
 		{
 			return null;
-		}
-
-		public Object LoadAsset(string name, System.Type type)
-		{
-			return null;
-		}
-
-		public T LoadAsset<T>(string name) where T : Object
-		{
-			return null;
-		}
-
-		public bool Contains(string name)
-		{
-			return false;
 		}
 
 		public string[] GetAllAssetNames()
@@ -45,12 +25,5 @@ namespace UnityEngine
 	public static class Caching
 	{
 		public static bool ready { get { return true; } }
-
-		public static long spaceOccupied { get { return 0; } }
-
-		public static bool ClearCache()
-		{
-			return true;
-		}
 	}
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 	{
 		public static int antiAliasing { get; set; }
 		public static int particleRaycastBudget { get; set; } = 4096;
-		public static int vSyncCount { get; set; } = 1;
 	}
 
 	public static class Gizmos
@@ -34,10 +33,6 @@ namespace UnityEngine
 		}
 
 		public static void DrawWireCube(Vector3 center, Vector3 size)
-		{
-		}
-
-		public static void DrawCube(Vector3 center, Vector3 size)
 		{
 		}
 	}

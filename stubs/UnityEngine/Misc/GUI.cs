@@ -1,49 +1,18 @@
 // Stand-in for the Unity engine: the immediate-mode GUI of the dev tools (nothing is drawn; controls return their input).
-using System;
-
 namespace UnityEngine
 {
 	public class GUIStyle
 	{
-		public GUIStyle()
-		{
-			name = string.Empty;
-		}
-
-		public GUIStyle(GUIStyle other)
-		{
-			name = other.name;
-			fontSize = other.fontSize;
-		}
-
-		public string name { get; set; }
-		public int fontSize { get; set; }
-		public bool wordWrap { get; set; }
 	}
 
 	public class GUIContent
 	{
-		public GUIContent()
-		{
-			text = string.Empty;
-		}
-
-		public GUIContent(string text)
-		{
-			this.text = text;
-		}
-
-		public string text { get; set; }
-		public string tooltip { get; set; }
 	}
 
 	public class GUISkin : ScriptableObject
 	{
-		public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
-		public GUIStyle button { get; set; } = new GUIStyle { name = "button" };
-		public GUIStyle toggle { get; set; } = new GUIStyle { name = "toggle" };
-		public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
-		public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
+		public GUIStyle box { get; set; } = new GUIStyle();
+		public GUIStyle toggle { get; set; } = new GUIStyle();
 	}
 
 	public sealed class GUILayoutOption
@@ -58,9 +27,7 @@ namespace UnityEngine
 		static GUISkin s_Skin;
 
 		public static bool enabled { get; set; } = true;
-		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 
 		public static GUISkin skin
 		{
@@ -133,10 +100,6 @@ namespace UnityEngine
 		{
 		}
 
-		public static void BeginVertical(params GUILayoutOption[] options)
-		{
-		}
-
 		public static void BeginVertical(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
 		{
 		}
@@ -172,17 +135,8 @@ namespace UnityEngine
 
 	public enum EventType
 	{
-		MouseDown = 0,
-		MouseUp = 1,
-		MouseMove = 2,
-		MouseDrag = 3,
-		KeyDown = 4,
-		KeyUp = 5,
-		ScrollWheel = 6,
 		Repaint = 7,
-		Layout = 8,
-		Used = 12,
-		Ignore = 11
+		Layout = 8
 	}
 
 	public class Event
@@ -192,12 +146,5 @@ namespace UnityEngine
 		public static Event current { get { return s_Current; } }
 
 		public EventType type { get; set; } = EventType.Layout;
-		public KeyCode keyCode { get; set; }
-		public Vector2 mousePosition { get; set; }
-
-		public void Use()
-		{
-			type = EventType.Used;
-		}
 	}
 }

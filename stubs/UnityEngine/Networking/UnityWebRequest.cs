@@ -33,11 +33,6 @@ namespace UnityEngine.Networking
 	public class DownloadHandler : IDisposable
 	{
 		internal byte[] m_Data;
-		internal bool m_Done;
-
-		public bool isDone { get { return m_Done; } }
-
-		public byte[] data { get { return m_Data; } }
 
 		public string text { get { return m_Data != null ? WebTransport.DecodeText(m_Data) : null; } }
 
@@ -62,10 +57,7 @@ namespace UnityEngine.Networking
 	public class UnityWebRequest : IDisposable
 	{
 		public const string kHttpVerbGET = "GET";
-		public const string kHttpVerbPOST = "POST";
-		public const string kHttpVerbPUT = "PUT";
 
-		readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
 		CancellationTokenSource m_Cancel;
 		Task<WebResult> m_Task;
 		WebResult m_Result;
@@ -78,48 +70,10 @@ namespace UnityEngine.Networking
 			method = kHttpVerbGET;
 		}
 
-		public UnityWebRequest(string url)
-		{
-			this.url = url;
-			method = kHttpVerbGET;
-		}
-
 		public UnityWebRequest(string url, string method)
 		{
 			this.url = url;
 			this.method = method;
-		}
-
-		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
-		{
-			this.url = url;
-			this.method = method;
-			this.downloadHandler = downloadHandler;
-			this.uploadHandler = uploadHandler;
-		}
-
-		public static UnityWebRequest Get(string uri)
-		{
-			return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-		}
-
-		public static UnityWebRequest Post(string uri, string postData)
-		{
-			byte[] body = string.IsNullOrEmpty(postData) ? null : System.Text.Encoding.UTF8.GetBytes(WWWForm.Escape(postData));
-			UnityWebRequest request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), body != null ? new UploadHandlerRaw(body) : null);
-			request.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
-			return request;
-		}
-
-		public static UnityWebRequest Post(string uri, WWWForm formData)
-		{
-			byte[] body = formData.data;
-			UnityWebRequest request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), body.Length > 0 ? new UploadHandlerRaw(body) : null);
-			foreach (KeyValuePair<string, string> header in formData.headers)
-			{
-				request.SetRequestHeader(header.Key, header.Value);
-			}
-			return request;
 		}
 
 		#endregion
@@ -134,20 +88,6 @@ namespace UnityEngine.Networking
 
 		public UploadHandler uploadHandler { get; set; }
 		public DownloadHandler downloadHandler { get; set; }
-		public bool chunkedTransfer { get; set; }
-		public bool useHttpContinue { get; set; } = true;
-		public int redirectLimit { get; set; } = 32;
-
-		public void SetRequestHeader(string name, string value)
-		{
-			m_Headers[name] = value;
-		}
-
-		public string GetRequestHeader(string name)
-		{
-			string value;
-			return m_Headers.TryGetValue(name, out value) ? value : null;
-		}
 
 		#endregion
 
@@ -163,10 +103,6 @@ namespace UnityEngine.Networking
 				{
 					body = uploadHandler.data;
 					headers["Content-Type"] = uploadHandler.contentType ?? "application/octet-stream";
-				}
-				foreach (KeyValuePair<string, string> header in m_Headers)
-				{
-					headers[header.Key] = header.Value;
 				}
 				m_Cancel = new CancellationTokenSource();
 				m_Task = WebTransport.Send(method, url, body, headers, timeout, m_Cancel);
@@ -217,7 +153,6 @@ namespace UnityEngine.Networking
 			if (downloadHandler != null)
 			{
 				downloadHandler.m_Data = m_Result.body;
-				downloadHandler.m_Done = true;
 			}
 			return true;
 		}
@@ -231,10 +166,6 @@ namespace UnityEngine.Networking
 		public bool isNetworkError { get { return Poll() && m_Result.transportError != null; } }
 
 		public bool isError { get { return isNetworkError; } }
-
-		public bool isHttpError { get { return Poll() && m_Result.responseCode >= 400; } }
-
-		public bool isModifiable { get { return m_Task == null; } }
 
 		public long responseCode { get { return Poll() ? m_Result.responseCode : -1; } }
 
@@ -252,33 +183,6 @@ namespace UnityEngine.Networking
 				}
 				return m_Result.responseCode >= 400 ? m_Result.statusLine : null;
 			}
-		}
-
-		public float downloadProgress { get { return Poll() ? 1f : (m_Task == null ? -1f : 0f); } }
-
-		public float uploadProgress { get { return Poll() ? 1f : (m_Task == null ? -1f : 0f); } }
-
-		public ulong downloadedBytes { get { return Poll() ? (ulong)m_Result.body.Length : 0UL; } }
-
-		public string GetResponseHeader(string name)
-		{
-			if (!Poll())
-			{
-				return null;
-			}
-			foreach (KeyValuePair<string, string> header in m_Result.headers)
-			{
-				if (string.Equals(header.Key, name, StringComparison.OrdinalIgnoreCase))
-				{
-					return header.Value;
-				}
-			}
-			return null;
-		}
-
-		public Dictionary<string, string> GetResponseHeaders()
-		{
-			return Poll() && m_Result.responseCode > 0 ? new Dictionary<string, string>(m_Result.headers) : null;
 		}
 
 		#endregion

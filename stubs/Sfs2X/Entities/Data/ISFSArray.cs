@@ -13,19 +13,11 @@ namespace Sfs2X.Entities.Data
 
 		ISFSObject GetSFSObject(int index);
 
-		void AddNull();
-
-		void AddBool(bool val);
-
 		void AddInt(int val);
-
-		void AddFloat(float val);
 
 		void AddUtfString(string val);
 
 		void AddIntArray(int[] val);
-
-		void AddSFSArray(ISFSArray val);
 
 		void AddSFSObject(ISFSObject val);
 	}

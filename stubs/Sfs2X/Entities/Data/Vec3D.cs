@@ -24,11 +24,6 @@ namespace Sfs2X.Entities.Data
 			get { return fy; }
 		}
 
-		public float FloatZ
-		{
-			get { return fz; }
-		}
-
 		public override string ToString()
 		{
 			return "(" + fx + ", " + fy + ", " + fz + ")";

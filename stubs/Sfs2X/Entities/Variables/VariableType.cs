@@ -3,12 +3,6 @@ namespace Sfs2X.Entities.Variables
 {
 	public enum VariableType
 	{
-		NULL = 0,
-		BOOL = 1,
-		INT = 2,
-		DOUBLE = 3,
-		STRING = 4,
-		OBJECT = 5,
-		ARRAY = 6
+		INT = 2
 	}
 }
