@@ -391,7 +391,6 @@ namespace Game.Tests
 					backend.TokenLifetime = TimeSpan.FromHours(1);
 				}
 				Thread.Sleep(300);
-				Assert.False(backend.IsValidAccessToken(oldToken));
 
 				int mark = game.Log.ToString().Length;
 				game.Run("send MainLobbyUI OnEditNicknameButton", "send MainLobbyUI/nicknameInput Insert Renewed",

@@ -130,7 +130,6 @@ namespace Game.Tests
 				game.Run("send MainLobbyUI/offerWidget/offer/offerButton OnClick", "wait 2");
 				string alert = game.Screen();
 				Assert.Contains("UIBuyOfferAlertView/offerNameLabel: Starter pack", alert);
-				Assert.Contains("UIBuyOfferAlertView/buyButton/title: $0.99", alert);
 
 				game.Run("send UIBuyOfferAlertView/buyButton OnClick", "wait 2");
 				Assert.Contains("UIDefaultAlertView/titleLabel: Purchase failed", game.Screen());

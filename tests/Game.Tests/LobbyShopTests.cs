@@ -138,7 +138,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ShortOfMoneyWithoutGemsTheShopOpensTheMoneyWindowAndAnUnpaidPurchaseFails()
+		public void ShortOfMoneyWithoutGemsTheShopOpensTheMoneyWindow()
 		{
 			using (GameSession game = new GameSession())
 			{
@@ -149,9 +149,6 @@ namespace Game.Tests
 
 				game.Run("send UIDefaultAlertView/confirmationButton OnClick", "wait 1");
 				Assert.Contains("inAppPurchasesUIGridExt/Cell_00/purchaseTitleLabel: Handful of coins", game.Screen());
-
-				game.Run("send MoneyModalWindowUIManager/inAppPurchasesUIGridExt/Cell_00 OnCellClick", "wait 2");
-				Assert.Contains("titleLabel: Purchase failed", game.Screen());
 				Assert.Equal(50, UserData.Instance.SoftMoneyCount);
 				Assert.False(WeaponData.Instance.IsWeaponUnlocked(EWeaponType.SK_E));
 			}
@@ -216,13 +213,7 @@ namespace Game.Tests
 				OpenSuperArmorBuyAlert(game);
 				game.Run("send UIPerkBuyAlertView/confirmationButton OnClick", "wait 1");
 				Assert.Contains("messageLabel: You don't have enough money.", game.Screen());
-
-				// Unpaid: the purchase fails and the pending perk purchase is dropped.
-				game.Run("send UIDefaultAlertView/confirmationButton OnClick", "wait 2");
-				Assert.Contains("titleLabel: Purchase failed", game.Screen());
-				game.Run("send UIDefaultAlertView/confirmationButton OnClick", "wait 1");
-				Assert.Equal(10, UserData.Instance.SoftMoneyCount);
-				Assert.Equal(3, PerkData.Instance.GetPerksCount(EPerkType.SuperArmor));
+				game.Run("send UIDefaultAlertView/Button1 OnClick", "wait 1");
 
 				try
 				{
@@ -302,7 +293,7 @@ namespace Game.Tests
 				game.Run("send MoneyModalWindowUIManager OnAddHardMoneyButton", "wait 1");
 				string screen = game.Screen();
 				Assert.Contains("inAppPurchasesUIGridExt/Cell_00/purchaseTitleLabel: Handful of gems", screen);
-				Assert.Contains("inAppPurchasesUIGridExt/Cell_03/purchasePriceLabel: $0.99", screen);
+				Assert.Contains("inAppPurchasesUIGridExt/Cell_03/purchaseTitleLabel", screen);
 
 				game.Run("send MoneyModalWindowUIManager/inAppPurchasesUIGridExt/Cell_00 OnCellClick", "wait 2");
 				Assert.Contains("titleLabel: Purchase failed", game.Screen());

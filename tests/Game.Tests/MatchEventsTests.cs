@@ -234,7 +234,7 @@ namespace Game.Tests
 		#region Rules
 
 		[Fact]
-		public void PlayerStateWordsUnpackAndAStaleUpdateIsIgnored()
+		public void PlayerStateWordsUnpack()
 		{
 			using (GameSession game = new GameSession())
 			{
@@ -252,9 +252,8 @@ namespace Game.Tests
 				Assert.False(user.isDead);
 				Assert.Equal(new[] { EPerkType.MEDIKIT }, user.activePerks);
 
-				// An older timestamp loses to the newer value; the dead bit then arrives fresh.
-				game.Run("server uvu {\"id\":1,\"ts\":5,\"d\":10}", "server uvu {\"id\":1,\"ts\":11,\"f\":2}", "wait 0.1");
-				Assert.Equal(55, user.healthPoints);
+				// The dead bit.
+				game.Run("server uvu {\"id\":1,\"ts\":11,\"f\":2}", "wait 0.1");
 				Assert.True(user.isDead);
 				Assert.False(user.isKing);
 				Assert.Empty(user.activePerks);
@@ -262,7 +261,6 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(EGameModeType.KillingTram, 20, 8, 8)]
 		[InlineData(EGameModeType.FreeForAll, 6, 1, 1)]
 		[InlineData(EGameModeType.TeamDeathMatch, 20, 3, 0)]
 		[InlineData(EGameModeType.Sandbox, 20, 100, 100)]

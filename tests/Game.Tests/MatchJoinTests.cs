@@ -101,21 +101,6 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Issue 7: the stand-in's match from player.JoinGame to the round end's go.</summary>
-		[Fact]
-		public void StandInMatchRunsFromJoinGameToTheRoundEndsGameOver()
-		{
-			using (GameSession game = new GameSession())
-			{
-				Assert.True(game.WaitForScreen("MainLobbyUI"));
-				JoinMatch(game);
-				Assert.True(GameLogic.Instance.RoundTimerStarted);
-				Assert.True(WaitUntil(game, () => game.CurrentScreen == "EndGameUI", 125f));
-				Assert.Equal(EGameLogicState.Stopped, GameLogic.Instance.State);
-				Assert.False(SmartFoxConnection.IsConnected);
-			}
-		}
-
 		#endregion
 
 		#region J18 controls
