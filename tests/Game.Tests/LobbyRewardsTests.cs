@@ -382,8 +382,8 @@ namespace Game.Tests
 				Assert.True(game.WaitForScreen("GameUI"));
 				game.Wait(3);
 				int mark = game.Log.ToString().Length;
-				game.Run("send baseObstacleExportData TestJson");
-				Assert.Equal(1, Since(game, mark, "\"isCollideWithShells\":\"True\""));
+				game.Run("send OBSTACLE_2 TestJson");
+				Assert.Equal(1, Since(game, mark, "{\"type\":\"4\",\"modelId\":\"2\",\"colliders\":[{\"vertices\""));
 			}
 		}
 		#endregion
