@@ -37,9 +37,10 @@ namespace UnityEngine
 			get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
 		}
 
+		/// <summary>The build's version: GAME_APP_VERSION, else "1.0".</summary>
 		public static string version
 		{
-			get { return "1.0"; }
+			get { return Environment.GetEnvironmentVariable("GAME_APP_VERSION") ?? "1.0"; }
 		}
 
 		public static string identifier
