@@ -95,6 +95,9 @@ namespace Host
 					case "release":
 						Release(FindObject(rest));
 						break;
+					case "click":
+						GUILayout.Click(Unquote(rest));
+						break;
 					case "load":
 						SceneManager.LoadScene(rest, LoadSceneMode.Additive);
 						break;
@@ -255,8 +258,18 @@ namespace Host
 			return args.ToArray();
 		}
 
+		/// <summary>The text without its quotes when it is quoted ("" is the empty string).</summary>
+		private static string Unquote(string text)
+		{
+			return text.Length > 1 && text.StartsWith("\"") && text.EndsWith("\"") ? text.Substring(1, text.Length - 2) : text;
+		}
+
 		private static object ParseArgument(GameObject target, string arg)
 		{
+			if (Unquote(arg) != arg)
+			{
+				return Unquote(arg);
+			}
 			foreach (Transform child in target.GetComponentsInChildren<Transform>(true))
 			{
 				if (child != target.transform && (child.name == arg || PathOf(child).EndsWith("/" + arg)))

@@ -23,7 +23,7 @@ namespace Host
 			};
 			Player player = new Player();
 			player.Start();
-			Console.WriteLine("> started; commands: wait <s>, send <object> <method> [arg], screen, server <cmd> <json>, touch <object> <x> <y>, release <object>, drag <object> <dx> <dy>, drop, hang on|off, load <scene>, pause, resume, quit");
+			Console.WriteLine("> started; commands: wait <s>, send <object> <method> [arg], screen, server <cmd> <json>, touch <object> <x> <y>, release <object>, drag <object> <dx> <dy>, click <text>, drop, hang on|off, load <scene>, pause, resume, quit");
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{

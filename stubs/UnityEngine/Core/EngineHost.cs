@@ -25,7 +25,7 @@ namespace UnityEngine
 			Interlocked.Decrement(ref s_PendingWebRequests);
 		}
 
-		/// <summary>Runs one frame of the given length: Start, FixedUpdate, Update, coroutines, LateUpdate, destroys.</summary>
+		/// <summary>Runs one frame of the given length: Start, FixedUpdate, Update, coroutines, LateUpdate, OnGUI, destroys.</summary>
 		public static void Frame(float deltaTime)
 		{
 			EngineLoop.Frame(deltaTime);

@@ -288,6 +288,7 @@ namespace UnityEngine
 				InvokeScheduler.Run();
 				CoroutineScheduler.RunUpdatePhase();
 				CallAll("LateUpdate");
+				CallAll("OnGUI");
 				CoroutineScheduler.RunEndOfFramePhase();
 				ProcessDestroys();
 			}

@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine: the immediate-mode GUI of the dev tools (nothing is drawn; controls return their input).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public class GUIStyle
@@ -45,6 +47,14 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
+		static readonly HashSet<string> s_PendingClicks = new HashSet<string>();
+
+		/// <summary>Called by the host: the next Button with this text returns true, once.</summary>
+		public static void Click(string text)
+		{
+			s_PendingClicks.Add(text);
+		}
+
 		public static GUILayoutOption Width(float width)
 		{
 			return new GUILayoutOption();
@@ -61,7 +71,7 @@ namespace UnityEngine
 
 		public static bool Button(string text, params GUILayoutOption[] options)
 		{
-			return false;
+			return s_PendingClicks.Remove(text);
 		}
 
 		public static string TextField(string text, params GUILayoutOption[] options)
