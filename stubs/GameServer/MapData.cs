@@ -31,7 +31,7 @@ namespace GameServer
 		/// <summary>The user's player entry (no transform: the player is not static).</summary>
 		internal JsonElement Player;
 
-		/// <summary>The weapon entry given for each weapon the user brings; "modelId" and "mapId" are set by the server.</summary>
+		/// <summary>The weapon entry given for each weapon of the game; "modelId" and "mapId" are set by the server.</summary>
 		internal JsonElement Weapon;
 
 		internal List<JsonElement> Objects = new List<JsonElement>();

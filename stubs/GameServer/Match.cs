@@ -41,8 +41,6 @@ namespace GameServer
 		private float roundStartTime = -1f;
 		private bool over;
 
-		private int defaultWeaponType;
-		private int boostWeaponType;
 		private int[] perkIds = new int[0];
 
 		private bool spawned;
@@ -180,7 +178,8 @@ namespace GameServer
 			}
 			if (map.Weapon.ValueKind == JsonValueKind.Object)
 			{
-				foreach (int type in new HashSet<int> { defaultWeaponType, boostWeaponType })
+				// Every weapon: the client reads a weapon's magazine and times from here when it is picked later in the match.
+				foreach (int type in Enum.GetValues(typeof(EWeaponType)))
 				{
 					if (type > 0)
 					{
@@ -449,8 +448,8 @@ namespace GameServer
 
 		private void TakeWeapons(ISFSObject data)
 		{
-			defaultWeaponType = data.GetInt("defaultWeaponType");
-			boostWeaponType = data.GetInt("boostWeaponType");
+			int defaultWeaponType = data.GetInt("defaultWeaponType");
+			int boostWeaponType = data.GetInt("boostWeaponType");
 			perkIds = data.GetIntArray("perkIds") ?? new int[0];
 			weaponType = boostWeaponType > 0 ? boostWeaponType : defaultWeaponType;
 		}
