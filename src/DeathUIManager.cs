@@ -671,12 +671,14 @@ public class DeathUIManager : ScreenUIManager
 		if (keyPressed == 0)
 		{
 			TryPurchasePerks(buyPerkType, countPerksPacks);
-			countPerksPacks = 1;
 		}
 		else
 		{
 			Revive();
 		}
+		// The pack count goes back to 1 after each answer, so the next popup starts at a single
+		// pack.
+		countPerksPacks = 1;
 		this.buyPerkType = EPerkType.UNDEFINED;
 	}
 

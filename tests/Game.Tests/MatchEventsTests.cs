@@ -180,6 +180,32 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void APackCountLeftByAReviveIsNotChargedByTheNextPerkBuy()
+		{
+			using (GameSession game = new GameSession())
+			{
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				PerkData.Instance.ActivatePerk(PerkData.Instance.PerkSlots[0].Id, EPerkType.SuperArmor);
+				// The spawn uses up the last one.
+				PerkData.Instance.GetPerk(EPerkType.SuperArmor).Count = 1;
+				UserData.Instance.SoftMoneyCount = 200;
+				JoinMultiplayer(game);
+				game.Run("send GameLogic PlayerSuicide");
+				Reach(game, "DeathUI", 5f);
+				game.Run("send DeathUI OnReviveButton", "wait 0.5", "send UIPerkBuyAlertView/perksForBuyingGroup/plusPackButton OnClick", "send UIPerkBuyAlertView/Button1 OnClick");
+				Reach(game, "GameUI", 3f);
+
+				game.Run("send GameLogic PlayerSuicide");
+				Reach(game, "DeathUI", 5f);
+				// The alert comes every other time.
+				AdsData.Instance.ResetAdViews(EAdType.AfterAllPerksAreUsedUpBeforeRespawn);
+				game.Run("send DeathUI OnReviveButton", "wait 0.5", "send UIPerkBuyAlertView/confirmationButton OnClick");
+				Reach(game, "GameUI", 3f);
+				Assert.Equal(140, UserData.Instance.SoftMoneyCount);
+			}
+		}
+
 		#endregion
 
 		#region J21 end of match
