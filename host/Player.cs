@@ -50,7 +50,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>Runs frames for that much game time; a frame waits for the web requests in flight, as a fast network would answer.</summary>
+		/// <summary>Runs frames for that much game time; a frame waits for the web requests in flight, as a fast network would answer (not while the servers hang).</summary>
 		public void Wait(float seconds)
 		{
 			int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameLength));
@@ -103,6 +103,7 @@ namespace Host
 						break;
 					case "hang":
 						GameServer.Server.Instance.Hung = rest != "off";
+						Backend.BackendServer.Current.Hung = rest != "off";
 						break;
 					case "pause":
 						EngineHost.Pause(true);
@@ -234,7 +235,7 @@ namespace Host
 		private static void WaitForIO()
 		{
 			int waited = 0;
-			while (EngineHost.PendingWebRequests > 0 && waited < MaxIOWaitMs)
+			while (EngineHost.PendingWebRequests > 0 && waited < MaxIOWaitMs && Backend.BackendServer.Current?.Hung != true)
 			{
 				Thread.Sleep(2);
 				waited += 2;

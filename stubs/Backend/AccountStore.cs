@@ -1,7 +1,9 @@
-// Stand-in for the REST backend: the accounts and their tokens, kept in memory for the life of the server.
+// Stand-in for the REST backend: the accounts, kept in a file of the data folder, and their tokens, kept in memory.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Security.Cryptography;
+using System.Text.Json;
 
 namespace Backend
 {
@@ -52,7 +54,8 @@ namespace Backend
 
 	/// <summary>
 	/// Accounts by device id and Facebook id, with the access tokens (which expire) and refresh tokens
-	/// issued for them. Every member locks, since the server thread and the game server stand-in both call in.
+	/// issued for them. The accounts are read from the file when the store is made and written to it on each change.
+	/// Every member locks, since the server thread and the game server stand-in both call in.
 	/// </summary>
 	public class AccountStore
 	{
@@ -62,12 +65,28 @@ namespace Backend
 			public DateTime ExpiresAt;
 		}
 
+		private static readonly JsonSerializerOptions fileOptions = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+
 		private readonly object sync = new object();
+		private readonly string filePath;
 		private readonly Dictionary<int, Account> accounts = new Dictionary<int, Account>();
 		private readonly Dictionary<string, AccessGrant> accessTokens = new Dictionary<string, AccessGrant>();
 		private readonly Dictionary<string, int> refreshTokens = new Dictionary<string, int>();
 		private int lastAccountId = 0;
 		private TimeSpan tokenLifetime = TimeSpan.FromHours(1);
+
+		public AccountStore(string filePath)
+		{
+			this.filePath = filePath;
+			if (File.Exists(filePath))
+			{
+				foreach (Account account in JsonSerializer.Deserialize<List<Account>>(File.ReadAllText(filePath), fileOptions))
+				{
+					accounts[account.Id] = account;
+					lastAccountId = Math.Max(lastAccountId, account.Id);
+				}
+			}
+		}
 
 		public TimeSpan TokenLifetime
 		{
@@ -89,6 +108,7 @@ namespace Backend
 				{
 					account = Create();
 					account.DeviceId = deviceId;
+					Save();
 				}
 				return IssueTokens(account.Id, NewToken());
 			}
@@ -106,6 +126,7 @@ namespace Backend
 				{
 					account = Create();
 					account.FacebookId = facebookId;
+					Save();
 				}
 				return IssueTokens(account.Id, NewToken());
 			}
@@ -195,6 +216,7 @@ namespace Backend
 					account.NextLevelExperience += levelExperience;
 					account.Level++;
 				}
+				Save();
 			}
 		}
 
@@ -204,6 +226,7 @@ namespace Backend
 			{
 				Account account = accounts[accountId];
 				account.Nickname = nickname;
+				Save();
 				return account.ToReply();
 			}
 		}
@@ -229,6 +252,7 @@ namespace Backend
 					holder.FacebookId = string.Empty;
 				}
 				account.FacebookId = facebookId;
+				Save();
 				return account.ToReply();
 			}
 		}
@@ -251,6 +275,11 @@ namespace Backend
 			Account account = new Account { Id = lastAccountId, Nickname = "Player" + lastAccountId };
 			accounts[account.Id] = account;
 			return account;
+		}
+
+		private void Save()
+		{
+			File.WriteAllText(filePath, JsonSerializer.Serialize(accounts.Values, fileOptions));
 		}
 
 		private static string NewToken()

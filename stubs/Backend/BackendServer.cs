@@ -42,7 +42,7 @@ namespace Backend
 
 		private static BackendServer current;
 
-		private readonly AccountStore store = new AccountStore();
+		private readonly AccountStore store = new AccountStore(Path.Combine(UnityEngine.Application.persistentDataPath, "backend.json"));
 		private HttpListener listener;
 		private Thread thread;
 
@@ -52,6 +52,11 @@ namespace Backend
 		}
 
 		public int Port { get; private set; }
+
+		/// <summary>
+		/// A hung server: the requests it takes meanwhile get no answer (the client's own timeout fires).
+		/// </summary>
+		public bool Hung { get; set; }
 
 		/// <summary>
 		/// How long an access token stays valid (default 1 hour); a test may shorten it.
@@ -157,6 +162,11 @@ namespace Backend
 				catch (InvalidOperationException)
 				{
 					return;
+				}
+
+				if (Hung)
+				{
+					continue;
 				}
 
 				try
