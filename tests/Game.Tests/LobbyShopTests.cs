@@ -150,7 +150,7 @@ namespace Game.Tests
 				game.Run("send UIDefaultAlertView/confirmationButton OnClick", "wait 1");
 				Assert.Contains("inAppPurchasesUIGridExt/Cell_00/purchaseTitleLabel: Handful of coins", game.Screen());
 
-				game.Run("send MoneyModalWindowUIManager/inAppPurchasesUIGridExt/Cell_00 OnCellClick", "wait 2");
+				game.Run("send MoneyModalWindowUIManager/inAppPurchasesPanel/inAppPurchasesUIGridExt/Cell_00 OnCellClick", "wait 2");
 				Assert.Contains("titleLabel: Purchase failed", game.Screen());
 				Assert.Equal(50, UserData.Instance.SoftMoneyCount);
 				Assert.False(WeaponData.Instance.IsWeaponUnlocked(EWeaponType.SK_E));
@@ -304,7 +304,7 @@ namespace Game.Tests
 				Assert.Contains("inAppPurchasesUIGridExt/Cell_00/purchaseTitleLabel: Handful of gems", screen);
 				Assert.Contains("inAppPurchasesUIGridExt/Cell_03/purchasePriceLabel: $0.99", screen);
 
-				game.Run("send MoneyModalWindowUIManager/inAppPurchasesUIGridExt/Cell_00 OnCellClick", "wait 2");
+				game.Run("send MoneyModalWindowUIManager/inAppPurchasesPanel/inAppPurchasesUIGridExt/Cell_00 OnCellClick", "wait 2");
 				Assert.Contains("titleLabel: Purchase failed", game.Screen());
 				Assert.Equal(1, UserData.Instance.HardMoneyCount);
 			}
@@ -324,7 +324,7 @@ namespace Game.Tests
 					// A consumable: committed, consumed and rewarded, so it can be bought again.
 					for (int i = 1; i <= 2; i++)
 					{
-						game.Run("send MoneyModalWindowUIManager/inAppPurchasesUIGridExt/Cell_00 OnCellClick", "wait 2");
+						game.Run("send MoneyModalWindowUIManager/inAppPurchasesPanel/inAppPurchasesUIGridExt/Cell_00 OnCellClick", "wait 2");
 						Assert.Contains("titleLabel: Thank you!", game.Screen());
 						Assert.Equal(100 + i * 500, UserData.Instance.SoftMoneyCount);
 						game.Run("send UIDefaultAlertView/confirmationButton OnClick", "wait 1");

@@ -8,8 +8,8 @@ namespace UnityEngine
 	{
 		float m_Aspect = -1f;
 
-		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 5f;
+		public bool orthographic;
+		public float orthographicSize = 5f;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
