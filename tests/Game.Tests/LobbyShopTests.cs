@@ -36,6 +36,7 @@ namespace Game.Tests
 		{
 			game.Run("send WeaponsShopUI/weaponsGrid/Cell_01 OnCellClick", "wait 0.5");
 			Assert.Contains("actionButton/title: Buy", game.Screen());
+			Assert.DoesNotContain("No ads", game.Screen());
 			game.Run("send WeaponsShopUI OnActionButton", "wait 1");
 		}
 
@@ -266,6 +267,7 @@ namespace Game.Tests
 
 				DragCarouselTo(game, "Skin 2");
 				Assert.Contains("purchaseButton/title: 80", game.Screen());
+				Assert.DoesNotContain("No ads", game.Screen());
 				game.Run("send SkinsShopUI OnPurchaseButton", "wait 1");
 				Assert.Equal(20, UserData.Instance.SoftMoneyCount);
 				Assert.Contains("unlockedSkinsLabel: 2/17", game.Screen());
