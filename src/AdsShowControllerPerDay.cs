@@ -43,6 +43,7 @@ public class AdsShowControllerPerDay : AdsShowControllerBase
 
 	public override void ResetViews ()
 	{
+		showedTimes = 0;
 		PlayerPrefsManager.SetInt (ShowTimesPrefsKey + uniqPrefsKey, 0, false, true);
 	}
 }
