@@ -336,6 +336,7 @@ public class AdvertiseManager : MonoBehaviour
     public void onInterstitialClosed(string adUnitId)
     {
         UILoadingIndicatorFactory.Hide();
+        interstitialAdLoaded = false;
 
         // Restores the states saved when the ad was shown; if no show call preceded this, the
         // defaults leave music and effects unmuted.
