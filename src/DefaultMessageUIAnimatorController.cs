@@ -40,9 +40,9 @@ public  class DefaultMessageUIAnimatorController : BaseAchievmentUIAnimatorContr
             UIMultiAlphaTween alpha = gameObject.GetComponent<UIMultiAlphaTween>();
             if(alpha)
             {
-                // Sampling the alpha tween at its end value makes the pop-up visible again if an
+                // Sampling the alpha tween at its start value makes the pop-up visible again if an
                 // earlier fade-out left it transparent.
-                alpha.Sample(1f, false);  
+                alpha.Sample(0f, false);  
             }
 
             TweenPosition positionTween = UITweener.Begin<TweenPosition>(gameObject, MoveUpDuration);
