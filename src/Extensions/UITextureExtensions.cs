@@ -23,6 +23,7 @@ namespace Extensions
 			}
 			
 			texture.uvRect = atlas.GetRect(imageName);
+			NGUITools.SetActive(texture.gameObject, true);
 		}
 
         public static void SetMaterialWithUVRect(this UITexture texture, Material material, Rect uvrect)
