@@ -68,9 +68,9 @@ public class FacebookStatisticsManagerCore : StatisticsManagerCoreBase
 		{
 			base.TrackPurchase(productId, productPrice, productCurrencyCode);
 			
-			// Throws on a price string that is not a float in the current culture, e.g. "0.99" in
-			// a comma-decimal locale.
-			float mProductPrice = float.Parse(productPrice);
+			// Parsed with the invariant culture, so a price such as "0.99" reads the same in
+			// every locale.
+			float mProductPrice = float.Parse(productPrice, System.Globalization.CultureInfo.InvariantCulture);
 			
 			// Empty currency and product id are passed to the SDK as null rather than empty
 			// values.

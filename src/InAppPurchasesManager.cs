@@ -293,7 +293,7 @@ public class InAppPurchasesManager : MonoBehaviour {
 			foreach (var product in ProductsList){
 				if (product.StoreProductId.Equals(productId)){
 					if (!string.IsNullOrEmpty(product.storeTitle)){
-						StatisticsManager.Instance.TrackPurchase(productId, product.storePrice.ToString(), product.storeCurrencyCode);
+						StatisticsManager.Instance.TrackPurchase(productId, product.storePrice.ToString(System.Globalization.CultureInfo.InvariantCulture), product.storeCurrencyCode);
 						var customizedMessage = GameStrings.GetLocalizedString(GameStrings.InAppPurchase_PurchaseCompletedNotificationAV_SpecifiedMessage);
 						message = string.Format(customizedMessage, product.storeTitle);
 					}
