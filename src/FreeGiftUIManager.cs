@@ -252,6 +252,8 @@ public class FreeGiftUIManager : ScreenUIManager
 			NGUITools.SetActive(doubleButton.gameObject, false);
 			
 			MoneyModalWindowUIManager.Instance.UpdateMoneyCount(true, (EMoneyType)currentReward.rewardEntityType, 1);
+			
+			currentReward = null;
 		}
 	}
 	

@@ -73,6 +73,12 @@ namespace Game.Tests
 				game.Run("send FreeGiftUI OnDoubleButtonClick", "wait 1", "send confirmationButton OnClick", "wait 3");
 				Assert.Equal(money + 100, UserData.Instance.SoftMoneyCount);
 				Assert.Contains("giftBox/rewardLabel: +100", game.Screen());
+
+				// A gift is doubled once: back in the lobby and in again, another video pays nothing.
+				game.Run("send FreeGiftUI OnBackButton", "wait 1");
+				ScreensManager.Instance.PushFreeGiftScreen();
+				game.Run("wait 1", "send FreeGiftUI OnDoubleButtonClick", "wait 1", "send confirmationButton OnClick", "wait 3");
+				Assert.Equal(money + 100, UserData.Instance.SoftMoneyCount);
 			}
 		}
 
