@@ -1346,6 +1346,7 @@ public class GameLogic : MonoBehaviour
 
 		RoundTimeSeconds = 0f;
 		RoundHurryTimeSeconds = 0f;
+		RoundInterruptedByUser = false;
 
 		GameStatisticsData.Instance.ClearRoundStatistics();
 		GameStatisticsData.Instance.ClearLifeStatistics();
