@@ -233,8 +233,8 @@ public class GameUsersManager
             string nickname = userSFSObject.GetUtfString("nn");
             int level = userSFSObject.GetInt("lvl");
 
-            // A repeated uid replaces the earlier record; if its team changed, the old team still
-            // lists the user id.
+            // A repeated uid replaces the earlier record and is first taken out of its old team.
+            RemoveUser(userId);
             usersData[userId] = new GameUserRecord(userId, teamId, nickname, level);
 
             if (false == teamsData.ContainsKey(teamId))
