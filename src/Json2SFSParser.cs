@@ -97,7 +97,8 @@ public class Json2SFSParser
                         result = JSONObject.Type.NUMBER;
                         break;
                     }                                          
-                // A nested array is kept only when its last typed element was a number; it is then
+                // A nested array is kept only when its last typed element was a number and every
+                // element is an int; it is then
                 // flattened into an int array, so [[1,2],[3]] becomes two int arrays, while nested
                 // string or object arrays are dropped.
                 case JSONObject.Type.ARRAY:
@@ -106,7 +107,12 @@ public class Json2SFSParser
                             // This call overwrites result, so the caller sees the inner array's
                             // element type rather than ARRAY.
                             tmpArr = parseArray(jObject, tmpArr, out result);
-                            if(result == JSONObject.Type.NUMBER)
+                            bool allInt = result == JSONObject.Type.NUMBER;
+                            for (int j = 0; allInt && j < tmpArr.Size(); j++)
+                            {
+                                allInt = tmpArr.GetElementAt(j) is int;
+                            }
+                            if(allInt)
                             {
                                 int[] tmpI = new int[tmpArr.Size()];
                                 for (int j = 0; j < tmpArr.Size(); j++)

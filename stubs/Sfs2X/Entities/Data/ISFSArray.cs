@@ -9,6 +9,8 @@ namespace Sfs2X.Entities.Data
 
 		int Size();
 
+		object GetElementAt(int index);
+
 		int GetInt(int index);
 
 		ISFSObject GetSFSObject(int index);

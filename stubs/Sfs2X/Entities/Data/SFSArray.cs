@@ -18,6 +18,11 @@ namespace Sfs2X.Entities.Data
 			return dataHolder.Count;
 		}
 
+		public object GetElementAt(int index)
+		{
+			return dataHolder[index].Data;
+		}
+
 		public int GetInt(int index)
 		{
 			return SFSValues.ToInt(dataHolder[index].Data);
