@@ -192,18 +192,22 @@ public class BaseWeaponAnimatorController : MonoBehaviour
 			{
 				if (null != Renderers[i].materials)
 				{
-					for (int j=0; j<Renderers[i].materials.Length; ++j)
+					Material[] materials = Renderers[i].materials;
+					for (int j=0; j<materials.Length; ++j)
 					{
 						// Only materials with a main texture get the shader; each is copied first
 						// so the shared material is not changed.
-						if ((true == Renderers[i].materials[j]) && (null != Renderers[i].materials[j].mainTexture))
+						if ((true == materials[j]) && (null != materials[j].mainTexture))
 						{
-							// Renderer.materials returns a copy of the array, so setting an
-							// element of it may not change what the renderer uses.
-							Renderers[i].materials[j] = new Material(Renderers[i].materials[j]);
-							Renderers[i].materials[j].shader = shader;
+							// Renderer.materials returns a copy of the array, so the copies are
+							// set back on the renderer below.
+							Material original = materials[j];
+							materials[j] = new Material(original);
+							Destroy(original);
+							materials[j].shader = shader;
 						}
 					}
+					Renderers[i].materials = materials;
 				}
 			}
 		}

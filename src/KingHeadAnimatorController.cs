@@ -48,7 +48,7 @@ public class KingHeadAnimatorController : CachedMonoBehaviour
                         {
                             // Forces full opacity so a crown that faded before it went back to the
                             // pool shows solid.
-                            renderer.materials[j].color = new Color(renderer.material.color.r, renderer.material.color.g, renderer.material.color.b, 1.0f);
+                            renderer.materials[j].color = new Color(renderer.materials[j].color.r, renderer.materials[j].color.g, renderer.materials[j].color.b, 1.0f);
                         } 
                     }
                 }
@@ -79,16 +79,20 @@ public class KingHeadAnimatorController : CachedMonoBehaviour
         {
             if (Renderers[i] && Renderers[i].materials != null)
             {
-                for (int j = 0; j < Renderers[i].materials.Length; j++)
+                Material[] materials = Renderers[i].materials;
+                for (int j = 0; j < materials.Length; j++)
                 {
-                    if (Renderers[i].materials[j] && Renderers[i].materials[j].mainTexture)
+                    if (materials[j] && materials[j].mainTexture)
                     {
                         // Each textured material is copied before its shader is swapped.
-                        Renderers[i].materials[j] = new Material(Renderers[i].materials[j]);
+                        Material original = materials[j];
+                        materials[j] = new Material(original);
+                        Object.Destroy(original);
 
-                        Renderers[i].materials[j].shader = shader;
+                        materials[j].shader = shader;
                     }
                 }
+                Renderers[i].materials = materials;
             }
         }
     }

@@ -53,16 +53,20 @@ public class PlayerAnimatorController : CachedMonoBehaviour
 		{
 			if (Renderers[i] && Renderers[i].materials != null)
 			{
-				for (int j = 0; j < Renderers[i].materials.Length; j++)
+				Material[] materials = Renderers[i].materials;
+				for (int j = 0; j < materials.Length; j++)
 				{
-					if (Renderers[i].materials[j] && Renderers[i].materials[j].mainTexture)
+					if (materials[j] && materials[j].mainTexture)
 					{
 						// Each textured material gets its own copy before the shader swap, so the
 						// change stays on this character.
-						Renderers[i].materials[j] = new Material(Renderers[i].materials[j]);
-						Renderers[i].materials[j].shader = shader;
+						Material original = materials[j];
+						materials[j] = new Material(original);
+						Object.Destroy(original);
+						materials[j].shader = shader;
 					}
 				}
+				Renderers[i].materials = materials;
 			}
 		}
 	}
