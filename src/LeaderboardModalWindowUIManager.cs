@@ -44,6 +44,9 @@ public class LeaderboardModalWindowUIManager : ModalWindowUIManager
     
     public void Hide()
     {
+        if (IsLeaderboardTableVisible) {
+            HideLeaderboardTables();
+        }
         NGUITools.SetActive(gameObject, false);
         leaderboardTimerWidget.Hide();
     }
