@@ -41,12 +41,12 @@ public class OneKillMessageUIAnimatorController : BaseAchievmentUIAnimatorContro
             // Zeroed so the banner is hidden during the 0.01 second delay before the pop begins.
             this.CachedTransform.localScale = Vector3.zero;
 
-            // Sampling at 1 sets full opacity at once, in case a previous fade-out left the banner
-            // transparent.
+            // Sampling at the end that holds the higher alpha sets full opacity at once, in case a
+            // previous fade-out left the banner transparent.
             var alphaTween = this.gameObject.GetComponent<UIMultiAlphaTween>();
             if (alphaTween)
             {
-                alphaTween.Sample(1.0f, false);
+                alphaTween.Sample(alphaTween.from >= alphaTween.to ? 0.0f : 1.0f, false);
             }
 
             var hideMessagePositionTweener = UITweener.Begin<TweenPosition>(this.gameObject, this.MoveUpDuration);
