@@ -105,9 +105,10 @@ public static class PlayerPrefsManager
 		
 		if( !P31Prefs.hasKey( "PlayerPrefsManagerVersion" ) )
 		{
-			// Removes every key of every user, then records the current version.
+			// Removes every key of every user, then records the current version and the sync flag.
 			P31Prefs.removeAll();
 			P31Prefs.setString( "PlayerPrefsManagerVersion", version );
+			P31Prefs.setBool( "synced", true );
 			Save();
 		}
 	}	

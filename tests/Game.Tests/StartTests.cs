@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xunit;
 
 namespace Game.Tests
@@ -30,6 +32,25 @@ namespace Game.Tests
 				Assert.Contains("Player", screen);
 				Assert.Contains("Level 1", screen);
 				Assert.Contains("250", screen);
+			}
+		}
+
+		[Fact]
+		public void AnEarlierVersionsPrefsAreTakenOverOnceSoLaterProgressStays()
+		{
+			string device = "test-" + Guid.NewGuid().ToString("N");
+			string dataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dataDir);
+			File.WriteAllText(Path.Combine(dataDir, "ObscuredPrefs.json"), "{\"_mCnt\": 500}");
+			using (GameSession game = new GameSession(device, dataDir))
+			{
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				UserData.Instance.SoftMoneyCount = 250;
+			}
+			using (GameSession game = new GameSession(device, dataDir))
+			{
+				Assert.True(game.WaitForScreen("MainLobbyUI"));
+				Assert.Equal(250, UserData.Instance.SoftMoneyCount);
 			}
 		}
 	}
