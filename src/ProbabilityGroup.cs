@@ -40,7 +40,7 @@ public class ProbabilityGroup<T>
 		}
 
 		// The ticket runs from 0.01 to 1.00 in steps of 0.01.
-		float ticket = new System.Random().Next(1, 101) / 100.0f;
+		float ticket = Random.Range(1, 101) / 100.0f;
 
 		foreach (KeyValuePair<float, float> key in dictionary.Keys)
 		{
