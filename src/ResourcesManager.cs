@@ -296,8 +296,8 @@ public class ResourcesManager : MonoBehaviour
     /// </summary>
     private IEnumerator LoadBundleCoroutine (string bundleLoadInfoKey, OnLoadBundleCompleted onCompleted, OnLoadBundleFailed onError)
     {
-        //wait for another download process
-        while (currentDownloadProcess != null)
+        //wait for another download process and for the cache system
+        while (currentDownloadProcess != null || !Caching.ready)
             yield return null;
 
         //bundle already loaded, call completed and finish
@@ -460,10 +460,10 @@ public class ResourcesManager : MonoBehaviour
 
             foreach(var pathVariant in variantsPath)
             {
-                // Bundle asset names are lower case, so the variant is lowered, and a substring
-                // match is used; the first asset that contains it wins, even if it belongs to a
-                // longer path.
-                string assetName  = allAssetNames.FirstOrDefault(s => { return s.Contains(pathVariant.ToLower()); });
+                // Bundle asset names are lower case, so the variant is lowered; the first asset
+                // whose name, with or without its extension, ends with the variant wins.
+                string lowerVariant = pathVariant.ToLower();
+                string assetName  = allAssetNames.FirstOrDefault(s => { return s.EndsWith(lowerVariant) || s.Substring(0, s.Length - System.IO.Path.GetExtension(s).Length).EndsWith(lowerVariant); });
 
                 if(!string.IsNullOrEmpty(assetName))
                 {
