@@ -250,7 +250,7 @@ public class ScreensManager : MonoBehaviour
 			{
 				screensStack.RemoveRange(screensStack.Count - 1, 1);
 			}
-			PushScreen(screenName, popParams, null, null, fadeLength);
+			PushScreen(screenName, popParams, null, null, fadeDelay, fadeLength, manualFadeout);
 		}
 		else
 		{
