@@ -191,15 +191,15 @@ public class SkinsShopUIManager : ScreenUIManager
                 }
             }
 
-            // Skins marked hide-if-not-obtained are removed straight from the SkinData list.
+            // Skins marked hide-if-not-obtained are removed from the copy that SkinItems returns.
             // Removal is done after the loop so indexing is not upset while iterating.
             skinItemsToRemove.ForEach(si => skinsList.Remove(si));
         }
 
         // Fifteen NONE placeholders are inserted at indices 4, 8 and so on, clamped to the list
         // length. Each insert changes the count, so later positions count the placeholders already
-        // added, and once the list runs out the placeholders gather at the end. This also writes
-        // into the SkinData list.
+        // added, and once the list runs out the placeholders gather at the end. This writes
+        // only into the local copy.
         for (int i = 1; i <= 15; i++)
         {
             var index = Mathf.Clamp(i * 4, 0, skinsList.Count);
