@@ -878,6 +878,7 @@ public class SocialManager : MonoBehaviour
             case ESocialTarget.Vkontakte:
                 if (vkManager != null && vkManager.IsLoggedIn)
                 {
+                    vkManager.SendGift(objectID);
                     return true;
                 }
                 break;
