@@ -129,7 +129,13 @@ namespace SyvaNix.Common
 			for( int i = 0; i < delegatesArray.Length; i++ )
 			{
 				if( delegatesArray[i] != null )
-					( delegatesArray[i] as MessageHandlerDelegate<T> )( message );
+				{
+					MessageHandlerDelegate<T> typedHandler = delegatesArray[i] as MessageHandlerDelegate<T>;
+					if( typedHandler != null )
+						typedHandler( message );
+					else
+						delegatesArray[i].DynamicInvoke( message );
+				}
 			}
 			
 			return true;
