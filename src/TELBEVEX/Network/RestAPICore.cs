@@ -207,7 +207,7 @@ namespace TELBEVEX.Network
                 }
 
                 // The failed request is kept at the head of the queue and executed again once
-                // OnRefreshToken succeeds; a failed refresh leaves the queue waiting.
+                // OnRefreshToken succeeds; a failed refresh drops it and the queue moves on.
                 if (error.code == InvalidAccessTokenCode)
                 {
                     // The refresh runs outside the queue so that it does not take the place of the
@@ -248,6 +248,11 @@ namespace TELBEVEX.Network
                 {
                     RequestQueue.First.Value.Execute();
                 }
+            }
+            else
+            {
+                // The rejected request is dropped so that the rest of the queue can run.
+                RequestCallback(null, null);
             }
 
             if (error != null && onRequestError != null)
