@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace TELBEVEX.Network
@@ -43,9 +44,9 @@ namespace TELBEVEX.Network
                 access_token = GetAccessToken();
             }
 
-            // Doubles are formatted with the current culture, so on some devices the decimal
-            // separator may be a comma.
-            return string.Format("access_token={0}&testHash={1}&m={2}&d={3}&cv={4}&min={5}&max={6}", access_token, testHash, m, d, cv, min, max);
+            // Doubles are formatted with the invariant culture, so the decimal
+            // separator is always a period.
+            return string.Format(CultureInfo.InvariantCulture, "access_token={0}&testHash={1}&m={2}&d={3}&cv={4}&min={5}&max={6}", access_token, testHash, m, d, cv, min, max);
         }
     }
 }
