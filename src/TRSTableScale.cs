@@ -54,10 +54,10 @@ public class TRSTableScale : MonoBehaviour {
 
 	public void Refresh(float newValue, bool isAnimated = false, float delay = 0f, float duration = 0f)
 	{
-		isAnimate = isAnimated;
+		isAnimate = false;
 		
 		// A non-animated call also cancels any pending delayed animation start.
-		if(!isAnimate)
+		if(!isAnimated)
 		{
 			animationOldValue = 0f;
 			animationNewValue = 0f;
@@ -108,7 +108,7 @@ public class TRSTableScale : MonoBehaviour {
 	void AnimatedRefreshValue()
 	{
 		// Linear progress. Example: going from 0.2 to 0.8 with duration 2 moves 0.3 per second.
-		value += (animationNewValue - animationOldValue) * Time.deltaTime / animationDuration;
+		value = animationDuration > 0f ? value + (animationNewValue - animationOldValue) * Time.deltaTime / animationDuration : animationNewValue;
 		// Clamping lands exactly on the target, so the equality check below ends the animation.
 		value = animationNewValue > animationOldValue ? Mathf.Clamp(value, 0, animationNewValue) : Mathf.Clamp(value, animationNewValue, 1f);
 		
@@ -161,9 +161,9 @@ public class TRSTableScale : MonoBehaviour {
 			
 			if(min.scale != max.scale)
 			{
-				return transform.parent.TransformPoint(Vector3.Lerp(min.scale, max.scale, lerpValue));
+				return Vector3.Scale(transform.parent.lossyScale, Vector3.Lerp(min.scale, max.scale, lerpValue));
 			}
-			return transform.parent.TransformPoint(min.scale);
+			return Vector3.Scale(transform.parent.lossyScale, min.scale);
 		}
 		return Vector3.zero;
 	}
