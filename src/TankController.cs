@@ -62,7 +62,7 @@ public class TankController : BaseWeaponController
 			targetAngleLocomotion = Vector3.Angle(xzLookDirection, xzTracksDirection);
 
 			this.TankAnimatorController.UpdateShootParticleSystemGroupDirection(xzLookDirection);
-			UpdateTracksGroupDirection(new Vector3(moveDirection.x, 0, moveDirection.y));
+			UpdateTracksGroupDirection(xzTracksDirection);
 		}
 	}
 }
