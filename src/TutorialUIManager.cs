@@ -227,10 +227,14 @@ public class TutorialUIManager : UIManager
                 Transform transform = sceneObjectsTransforms[i];
                 if (transform)
                 {
-                    // An object's render camera is the nearest Camera up its hierarchy. A null
-                    // camera from objects with no camera parent is grouped under a single key.
+                    // An object's render camera is the nearest Camera up its hierarchy. Objects
+                    // with no camera parent get a null camera and no camera group.
                     Camera currentCamera = transform.GetComponentInParent<Camera>();
                     objectCameras[transform] = currentCamera;
+                    if (currentCamera == null)
+                    {
+                        continue;
+                    }
                     if (!cameraObjects.ContainsKey(currentCamera))
                     {
                         cameraObjects[currentCamera] = new List<Transform>();
@@ -256,9 +260,9 @@ public class TutorialUIManager : UIManager
             for (int i = 0; i < sceneObjectsTransforms.Count; i++)
             {
                 Transform sceneObject = sceneObjectsTransforms[i];
-                // The index of the object in transformLayers selects its tutorial panel. This
-                // relies on the dictionary's key order matching insertion order.
-                int idxPanel = transformLayers.Keys.ToList<Transform>().IndexOf(sceneObject);
+                // The index of the object's camera in cameras selects its tutorial panel, matching
+                // its tutorial layer.
+                int idxPanel = sceneObject ? cameras.IndexOf(objectCameras[sceneObject]) : -1;
 
                 if (sceneObject)
                 {
@@ -267,7 +271,7 @@ public class TutorialUIManager : UIManager
                     {
                         //Store object parent to allow to recover uiitems
                         sceneObjectsOriginalParents[sceneObject] = parentTransform;
-                        if (objectCameras[sceneObject])
+                        if (objectCameras[sceneObject] && transformLayers.ContainsKey(sceneObject))
                         {
                             Vector3 sceneObjectOldPosition = sceneObject.position;
                             oldSceneObjectsPositions[sceneObject] = sceneObjectOldPosition;
