@@ -254,7 +254,7 @@ public class UIGiftBox : CachedMonoBehaviour
 
 	/// <summary>
 	/// Stops every tween and resets the box and shadow to scale 1, the box to its resting height
-	/// and the shadow to alpha 1, with all three objects active. Null checks cover tweens that have
+	/// and the shadow to alpha 1, with the box and shadow active and the reward hidden. Null checks cover tweens that have
 	/// not been created yet.
 	/// </summary>
 	private void TurnOffAnimation()
@@ -264,7 +264,7 @@ public class UIGiftBox : CachedMonoBehaviour
 
 		NGUITools.SetActive( boxTransform.gameObject, true );
 		NGUITools.SetActive( boxShadowWidget.gameObject, true );
-		NGUITools.SetActive( rewardTransform.gameObject, true );
+		NGUITools.SetActive( rewardTransform.gameObject, false );
 
 		if ( tsRewardIdle1 != null )
 		{
