@@ -225,6 +225,7 @@ public class UIJoystick : CachedMonoBehaviour
 
 	public void ActivateJoystick()
 	{
+		HideCoroutineShowDynamicJoystick();
 		UIMultiAlphaTween multiAlphaTween = UITweener.Begin<UIMultiAlphaTween>(alphaGroupObject, 0.2f);
         multiAlphaTween.delay = 0f;
         multiAlphaTween.from = multiAlphaTween.alpha;       
