@@ -85,6 +85,7 @@ public class UILeaderboardTimerWidget : CachedMonoBehaviour
             uiRoundTimerWidget.Hide();
         }
         HideLastSeconds();
+        resultRoundUILabel.cachedGameObject.transform.localScale = Vector3.zero;
 
         // Kept hidden until UpdateTeamsScoresCounters finds a leading team. In single modes it
         // stays hidden.
