@@ -97,6 +97,7 @@ public class UIOfferWidget : CachedMonoBehaviour
 	{
 		/// offer widget must be hidden always - and PackOfferItem must not be null 
 		NGUITools.SetActive(offerObject, false);
+		offerTimer = null;
 
 		if (PackOfferData.Instance != null)
 		{
