@@ -176,6 +176,12 @@ public class UIPerkSlotController : CachedMonoBehaviour
 			slotId = perkSlotId;
 
 			EventDelegate delegateObj = new EventDelegate(() => {
+				if (perkType == EPerkType.UNDEFINED)
+				{
+					ClearPerkCell();
+					return;
+				}
+
 				SwitchToNoEmptyCell();
 				SetupPerkCell(perkType, count);
 
