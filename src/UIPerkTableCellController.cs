@@ -104,6 +104,7 @@ public class UIPerkTableCellController : CachedMonoBehaviour
 					NGUITools.SetActive(plusUIButtonExt.gameObject, true);
 				}
 
+				NGUITools.SetActive(perkCountUILabel.cachedGameObject, true);
 				perkCountUILabel.InitializeLabelWithTextSafely(string.Format("x{0}", count));
 
 				if (count == 0)
@@ -118,8 +119,8 @@ public class UIPerkTableCellController : CachedMonoBehaviour
 			else
 			{
 				NGUITools.SetActive(plusUIButtonExt.gameObject, false);
-				// These elements are hidden here but never reactivated in the unlocked branch, so
-				// a reused cell keeps them hidden.
+				// These elements are hidden here and shown again by the unlocked branch as needed
+				// when a cell is reused.
 				NGUITools.SetActive(perkCountUILabel.cachedGameObject, false);
 				NGUITools.SetActive(unlockGroupTransform.gameObject, false);
 				NGUITools.SetActive(requiredLevelUILabel.cachedGameObject, true);
