@@ -24,7 +24,7 @@ public class UITasksWidget : CachedMonoBehaviour
     [SerializeField]
     protected List<ETaskType> tasksOrder = new List<ETaskType>();
 
-    private Dictionary<ETaskType, TaskUIController> tasksControllers;
+    private Dictionary<ETaskType, TaskUIController> tasksControllers = new Dictionary<ETaskType, TaskUIController>();
 
     #endregion Fields
 
@@ -126,8 +126,7 @@ public class UITasksWidget : CachedMonoBehaviour
 
     public void UpdateWithData(ETaskType taskType, int currentValue)
     {
-        // Needs Setup or AddLocalTask to have run first, because tasksControllers is null until
-        // then.
+        // Has no effect until Setup or AddLocalTask has registered a controller for the type.
         if (tasksControllers.ContainsKey(taskType))
         {
             TaskUIController taskUIController = tasksControllers[taskType];
