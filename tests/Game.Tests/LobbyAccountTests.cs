@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J2 nickname, J3 settings, J4 Facebook account, J12 analytics, J13 local notifications, J14 lobby windows; REST errors 13 and 1003.</summary>
+	/// <summary>Nickname, settings, Facebook account, analytics, local notifications, lobby windows; REST errors 13 and 1003.</summary>
 	public class LobbyAccountTests
 	{
 		#region helpers
@@ -33,7 +33,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J2 nickname
+		#region Nickname
 		[Fact]
 		public void NicknameSubmitShowsTheServersNameAndAnEmptyNameKeepsTheOldOne()
 		{
@@ -62,7 +62,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J3 settings
+		#region Settings
 		[Fact]
 		public void SettingsTogglesPersistAcrossARestart()
 		{
@@ -142,7 +142,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J4 Facebook
+		#region Facebook
 		[Fact]
 		public void FacebookButtonBindsAndLogoutSignsInByDeviceAgain()
 		{
@@ -222,7 +222,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J12 analytics
+		#region Analytics
 		[Fact]
 		public void EventsFanOutToTheServicesTheirFlagsAndTheBackendSettingsAllow()
 		{
@@ -299,7 +299,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J13 local notifications
+		#region Local notifications
 		[Fact]
 		public void PauseSchedulesGiftAndOfferNotificationsOutOfNightHours()
 		{
@@ -327,7 +327,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J14 lobby windows
+		#region Lobby windows
 		[Fact]
 		public void StatsWindowShowsTheAccountAndTheLeaderboardWindowTheMatch()
 		{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J8 free gift, J9 pack offers, J11 ads, J15 tutorials, J23 developer tools; the gift timer, the ad pacing
+	/// <summary>Free gift, pack offers, ads, tutorials, developer tools; the gift timer, the ad pacing
 	/// controllers and the offer state machine they rest on.</summary>
 	public class LobbyRewardsTests
 	{
@@ -51,7 +51,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J8 free gift
+		#region Free gift
 		[Fact]
 		public void FreeGiftClaimGrantsTheRewardStartsTheTimerAndAVideoDoublesIt()
 		{
@@ -120,7 +120,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J9 pack offers
+		#region Pack offers
 		[Fact]
 		public void OfferWidgetOpensTheStarterPackAndAnUnpaidPurchaseFailsCleanly()
 		{
@@ -230,7 +230,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J11 ads
+		#region Ads
 		[Fact]
 		public void LobbyPacesTheInterstitialShowsTheBannerAndAVideoGivesMoreMoney()
 		{
@@ -336,7 +336,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J15 tutorials
+		#region Tutorials
 		[Fact]
 		public void FirstLaunchTutorialLeadsThroughWeaponPerkAndPlayAndPersists()
 		{
@@ -376,7 +376,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J23 developer tools
+		#region Developer tools
 		[Fact]
 		public void ObstacleExportDataWritesItsJsonWhenSent()
 		{

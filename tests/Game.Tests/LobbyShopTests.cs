@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J5 perks, J6 skins shop, J7 weapons shop, J10 money window and in-app purchases.</summary>
+	/// <summary>Perks, skins shop, weapons shop, money window and in-app purchases.</summary>
 	public class LobbyShopTests
 	{
 		/// <summary>Until the host's scene builds these screens' cell templates (src/Resources/Scenes/Main), their tests wait.</summary>
@@ -58,7 +58,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J7 weapons shop
+		#region Weapons shop
 		[Fact]
 		public void WeaponsShopBuysAndSelectsALockedWeaponAndKeepsItAcrossARestart()
 		{
@@ -114,7 +114,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region Short of money (J5, J7, J10; issue 10: an alert's answer reaches the screen)
+		#region Short of money (perks, weapons, money window: an alert's answer reaches the screen)
 		[Fact]
 		public void ShortOfSoftMoneyTheHardMoneyOfferAnswersTheShopAndTheWeaponIsBought()
 		{
@@ -156,7 +156,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J5 perk slots and buying perks
+		#region Perk slots and buying perks
 		[Fact]
 		public void PerksFromTheTableFillASlotAndBoughtPacksAreChargedCountedAndKept()
 		{
@@ -235,7 +235,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J6 skins shop
+		#region Skins shop
 		/// <summary>A finger dragging the carousel to the left until the skin's title shows.</summary>
 		private static void DragCarouselTo(GameSession game, string skinTitle)
 		{
@@ -285,7 +285,7 @@ namespace Game.Tests
 		}
 		#endregion
 
-		#region J10 money window and in-app purchases
+		#region Money window and in-app purchases
 		[Fact]
 		public void AddMoneyButtonListsTheStoreProductsAndAnUnpaidPurchaseFails()
 		{

@@ -6,10 +6,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J19 match events, J20 death and revive, J21 end of match; the rules they rest on.</summary>
+	/// <summary>Match events, death and revive, end of match; the rules they rest on.</summary>
 	public class MatchEventsTests
 	{
-		#region J19 match events
+		#region Match events
 
 		[Fact]
 		public void ServerEventsShowKillAndComboBannersTheLeaderboardTheKingAndTheExplosion()
@@ -97,7 +97,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region J20 death and revive
+		#region Death and revive
 
 		[Fact]
 		public void AKillByAPlayerShowsTheKillerAndReviveReturnsToTheGameAlive()
@@ -208,7 +208,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region J21 end of match
+		#region End of match
 
 		[Fact]
 		public void TheRoundEndPaysTheWinnerShowsTheLevelUpAndReturnsToTheLobby()

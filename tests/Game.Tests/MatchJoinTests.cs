@@ -4,10 +4,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J16 join, J17 match world, J18 controls, J22 connection and server errors; the stand-in match (issues 4 and 7).</summary>
+	/// <summary>Join, match world, controls, connection and server errors; the stand-in match.</summary>
 	public class MatchJoinTests
 	{
-		#region J16 join
+		#region Join
 
 		[Fact]
 		public void PlayConnectsThroughTheLoadingScreenIntoTheTrainingMatch()
@@ -53,7 +53,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region J17 match world
+		#region Match world
 
 		[Fact]
 		public void InitAndReadyBuildTheMapAndSpawnTheUserAndTheOtherItem()
@@ -80,7 +80,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Issue 4: "p" packs signed hundredths, x low and y high; a stale "ts" is dropped per variable.</summary>
+		/// <summary>"p" packs signed hundredths, x low and y high; a stale "ts" is dropped per variable.</summary>
 		[Fact]
 		public void ServerUpdateMovesAnItemToANegativePackedPositionAndDropsAStaleOne()
 		{
@@ -103,7 +103,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region J18 controls
+		#region Controls
 
 		[Fact]
 		public void MovementJoystickMovesThePlayerAndSprintSpeedsItUp()
@@ -165,7 +165,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region J22 connection and server errors
+		#region Connection and server errors
 
 		[Fact]
 		public void LostConnectionInAMatchShowsItsAlertAndContinueReloadsToTheLobby()

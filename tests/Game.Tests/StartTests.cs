@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J1: start-up to the lobby, and the screen switching it rests on.</summary>
+	/// <summary>Start-up to the lobby, and the screen switching it rests on.</summary>
 	public class StartTests
 	{
 		[Fact]

@@ -5,10 +5,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>J15: the joystick tutorial — the guided training sequence, then the movement and aiming hints of the next match.</summary>
+	/// <summary>The joystick tutorial — the guided training sequence, then the movement and aiming hints of the next match.</summary>
 	public class TrainingTutorialTests
 	{
-		#region J15 joystick tutorial
+		#region Joystick tutorial
 
 		[Fact]
 		public void JoystickTutorialGuidesTheTrainingThenTheSticksCompleteItsHintsWhichPersist()
