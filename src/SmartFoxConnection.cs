@@ -1817,9 +1817,9 @@ public class SmartFoxConnection : MonoBehaviour
 
 
 
-			// Re-attaches listeners saved from a previous SmartFox object, so Disconnect followed
-			// by Initialize keeps game subscriptions. The copy protects the iteration from changes
-			// made by AddEventListener below.
+			// Attaches the listeners recorded before this SmartFox object existed (AddEventListener
+			// only records them then). Disconnect destroys this object with its records. The copy
+			// protects the iteration from changes made by AddEventListener below.
 			Dictionary<string, List<EventListenerDelegate>> eventListnersRestoreDictionary_ = new Dictionary<string, List<EventListenerDelegate>>(EventListnersRestoreDictionary);
 
 		

@@ -435,8 +435,9 @@ namespace TELBEVEX.Network
 
         public static void GetHostUrlFromRouter(object target,  Action<RouterResponse, ErrorResponse> callback = null)
         {
-            // The router request has no RequestCallback attached, so once it is queued nothing
-            // removes it from the queue and later requests never start.
+            // The router request has no RequestCallback attached: it stays queued until the
+            // RestAPICore.Init of ConnectionConfigManager.Setup clears the queue, and its error is
+            // left to the caller rather than raised through onRequestError.
             RouterRequest handler = new RouterRequest(MakeUrl(ERestMethodType.Router),
                                                            HTTPMethodNames[EHttpMethod.POST],
                                                            10.0f,
