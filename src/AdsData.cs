@@ -50,7 +50,7 @@ public class AdsData : PrefabSingletone<AdsData>, IUserData
 	{
 		get
 		{
-			return (AdsData)PrefabSingletone<AdsData>.GetInstance("Prefabs/GameData/AdsData");
+			return PrefabSingletone<AdsData>.GetInstance("Prefabs/GameData/AdsData");
 		}
 	}
 

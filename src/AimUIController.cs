@@ -306,9 +306,7 @@ public class AimUIController : CachedMonoBehaviour
 		// Viewport z is cleared so both projections land on the UI camera's near plane and differ
 		// only on screen.
 		humanLocalViewportPosition.z = 0.0f;
-		Vector3 humanUILocalPosition = CachedTransform.parent.InverseTransformPoint(gameUICamera.ViewportToWorldPoint(humanLocalViewportPosition));
-
-		return humanUILocalPosition;
+		return CachedTransform.parent.InverseTransformPoint(gameUICamera.ViewportToWorldPoint(humanLocalViewportPosition));
 	}
 
 

@@ -268,8 +268,7 @@ public class BaseWeaponController : GameObjectController
 		get
 		{
 			// With no timer yet, the weapon counts as fully cooled down (1).
-			float progress = cooldownTimer != null ? cooldownTimer.GetNormalizeTime() : 1;
-			return progress;
+			return cooldownTimer != null ? cooldownTimer.GetNormalizeTime() : 1;
 		}
 	}
 

@@ -44,7 +44,7 @@ public class FreeGiftData : PrefabSingletone<FreeGiftData>, IUserData
 	{
 		get
 		{
-			return (FreeGiftData)PrefabSingletone<FreeGiftData>.GetInstance("Prefabs/GameData/FreeGiftData");
+			return PrefabSingletone<FreeGiftData>.GetInstance("Prefabs/GameData/FreeGiftData");
 		}
 	}
 

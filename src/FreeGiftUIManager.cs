@@ -30,8 +30,7 @@ public class FreeGiftUIManager : ScreenUIManager
 	{
 		get
 		{
-			string s = StringTools.FloatTimeTo24hTextFormat(FreeGiftData.Instance.FreeGiftCountdownSeconds, GameStrings.GetLocalizedString(GameStrings.TimeDays), GameStrings.GetLocalizedString(GameStrings.TimeHour), GameStrings.GetLocalizedString(GameStrings.TimeMinutes), GameStrings.GetLocalizedString(GameStrings.TimeSeconds));
-			return s;
+			return StringTools.FloatTimeTo24hTextFormat(FreeGiftData.Instance.FreeGiftCountdownSeconds, GameStrings.GetLocalizedString(GameStrings.TimeDays), GameStrings.GetLocalizedString(GameStrings.TimeHour), GameStrings.GetLocalizedString(GameStrings.TimeMinutes), GameStrings.GetLocalizedString(GameStrings.TimeSeconds));
 		}
 	}
 	

@@ -69,7 +69,7 @@ public class GameData : PrefabSingletone<GameData>
 	{
 		get
 		{
-			return (GameData)GameData.GetInstance("Prefabs/GameData/GameData");
+			return GameData.GetInstance("Prefabs/GameData/GameData");
 		}
 	}
 

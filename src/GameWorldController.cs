@@ -46,9 +46,7 @@ public class GameWorldController : MonoBehaviour, ISFSSetupable
 
     public GameWorldObjectController PopFromPull(string prefabPath)
     {
-        GameWorldObjectController gameWorldObjectController = gameWorldObjectsPool.Pop(prefabPath, prefabPath);
-
-        return gameWorldObjectController;
+        return gameWorldObjectsPool.Pop(prefabPath, prefabPath);
     }
 
     private Dictionary<int, BaseSFSMapObjectStaticData> mapObjectsSFSStaticData = new Dictionary<int, BaseSFSMapObjectStaticData>();

@@ -139,7 +139,7 @@ public class HumanAnimatorController: PlayerAnimatorController
 			}
 			
 			currentWeaponController.PrepareToDestroy();
-			GameLogic.Instance.worldController.WeaponObjectsPool.Push(currentWeaponController.weaponType.ToString(), (BaseWeaponController)currentWeaponController, true );
+			GameLogic.Instance.worldController.WeaponObjectsPool.Push(currentWeaponController.weaponType.ToString(), currentWeaponController, true );
 			currentWeaponController = null;
 		}
 

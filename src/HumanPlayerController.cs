@@ -67,8 +67,7 @@ public class HumanPlayerController: PlayerController
     {
 		get
         {
-			bool result = (CurrentWeaponController!=null) ? CurrentWeaponController.CanShoot : false;
-			return result;
+			return (CurrentWeaponController!=null) ? CurrentWeaponController.CanShoot : false;
 		}
 	}
 
@@ -76,8 +75,7 @@ public class HumanPlayerController: PlayerController
 	{
 		get
         {
-			float result = (CurrentWeaponController!=null) ? CurrentWeaponController.CooldownProgress : 1;
-			return result;
+			return (CurrentWeaponController!=null) ? CurrentWeaponController.CooldownProgress : 1;
 		}
 	}
 	

@@ -16,7 +16,7 @@ public class InAppPurchaseShopData : PrefabSingletone<InAppPurchaseShopData>
 	{
 		get
 		{
-			return (InAppPurchaseShopData)InAppPurchaseShopData.GetInstance("Prefabs/GameData/InAppPurchaseShopData");
+			return InAppPurchaseShopData.GetInstance("Prefabs/GameData/InAppPurchaseShopData");
 		}
 	}
 

@@ -172,8 +172,7 @@ public class InAppPurchasesManager : MonoBehaviour {
 
 	public static InAppPurchaseProduct GetSufficientProduct(int price, EMoneyType moneyType)
 	{
-		var sufficientProduct = GetSufficientProduct(ERewardType.MONEY, (int)moneyType, price - UserData.Instance.GetMoneyCount(moneyType));
-		return sufficientProduct;
+		return GetSufficientProduct(ERewardType.MONEY, (int)moneyType, price - UserData.Instance.GetMoneyCount(moneyType));
 	}
 	
 	public static InAppPurchaseProduct GetProduct(string storeProductId){

@@ -32,8 +32,8 @@ public class Json2SFSParser
                         // nothing is copied.
                         if ((obj.keys).Count != 0)
                         {
-                            string key = (string)obj.keys[i];
-                            JSONObject jObject = (JSONObject)obj.list[i];
+                            string key = obj.keys[i];
+                            JSONObject jObject = obj.list[i];
 
                             switch (jObject.type)
                             {       
@@ -81,7 +81,7 @@ public class Json2SFSParser
 
         for (int i = 0; i < obj.list.Count; i++)
         {
-            JSONObject jObject = (JSONObject)obj.list[i];
+            JSONObject jObject = obj.list[i];
 
             switch (jObject.type)
             {            

@@ -203,8 +203,7 @@ public class LeaderboardGridUIController : CachedMonoBehaviour
 
         // A grid no taller than the panel cannot scroll, and this guard also avoids dividing by
         // zero when the heights are equal.
-        float targetDragAmount = (gridHeight <= panelHeight) ? 0 : Mathf.Clamp01((targetHeight - panelHeight * 0.5f) / (gridHeight - panelHeight));
-        return targetDragAmount;
+        return (gridHeight <= panelHeight) ? 0 : Mathf.Clamp01((targetHeight - panelHeight * 0.5f) / (gridHeight - panelHeight));
     }
 
     /// <summary>

@@ -54,8 +54,7 @@ public partial class MovingObjectController : GameWorldObjectController
 		int posX = (int)x;
 		int posY = (int)y;
 
-		int variable = MovingObjectController.posXBitMask.PackVariable(posX) | MovingObjectController.posYBitMask.PackVariable(posY);
-		return variable;
+		return MovingObjectController.posXBitMask.PackVariable(posX) | MovingObjectController.posYBitMask.PackVariable(posY);
 	}
 
 	protected void UnpackVecloityAndAngleVariable(int variable, ref Vector2 velocity, ref float angle)

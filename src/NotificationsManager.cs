@@ -15,7 +15,7 @@ public class NotificationsManager : MonoBehaviour
 		get {
 			if (instance == null && !isShuttingDown) {
 				GameObject instanceHolder = new GameObject("_NotificationsManager");
-				instance = instanceHolder.AddComponent<NotificationsManager>() as NotificationsManager;
+				instance = instanceHolder.AddComponent<NotificationsManager>();
 				DontDestroyOnLoad(instanceHolder);
 			}
 			return instance;

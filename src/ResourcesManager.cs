@@ -467,8 +467,7 @@ public class ResourcesManager : MonoBehaviour
 
                 if(!string.IsNullOrEmpty(assetName))
                 {
-                    UnityEngine.Object loaded = bundle_.LoadAsset(assetName);
-                    return loaded;
+                    return bundle_.LoadAsset(assetName);
                 }
             }
         }

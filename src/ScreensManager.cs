@@ -462,9 +462,7 @@ public class ScreensManager : MonoBehaviour
 	
 	public void PushEndGameScreen(float fadeDelay = 0f)
 	{
-		string screenName = EndGameUIScreenName;
-		float delay = fadeDelay;
-		PushScreen(screenName, null, null, null, delay, DEFAULT_FADE_LENGTH, true);
+		PushScreen(EndGameUIScreenName, null, null, null, fadeDelay, DEFAULT_FADE_LENGTH, true);
 	}
 	
 	public void PushSettingsScreen()

@@ -374,8 +374,7 @@ namespace TELBEVEX.Network
             // IsInited back to false.
             if (response != null)
             {
-                AuthResponse judge = response as AuthResponse;
-                CurrentSession.UpdateSession(judge);
+                CurrentSession.UpdateSession(response);
             }
         }
 
