@@ -750,22 +750,22 @@ public class DeathUIManager : ScreenUIManager
 		} 
 		else
 		{
-			List<KeyValuePair<string, string>> randomValuesList = new List<KeyValuePair<string, string>>();
+			List<KeyValuePair<string, string>> iconTitlePairs = new List<KeyValuePair<string, string>>();
 			
 			if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.SoftMoneyProfit] != 0)
 			{
-				randomValuesList.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.SoftMoneyProfit].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.SOFT)));
+				iconTitlePairs.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.SoftMoneyProfit].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.SOFT)));
 			}
 			
 			if (GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.HardMoneyProfit] != 0)
 			{
-				randomValuesList.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.HardMoneyProfit].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.HARD)));
+				iconTitlePairs.Add(new KeyValuePair<string, string>(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.HardMoneyProfit].ToString(), ResourcesStrings.GetMoneyIconPrefabPath(EMoneyType.HARD)));
 			}
 			
 			string topLabelTitle = GameStrings.GetLocalizedString(GameStrings.WarningLoseProfitValueTopAV_Message);
 			string botLabelTitle = GameStrings.GetLocalizedString(GameStrings.WarningLoseProfitValueBotAV_Message);
 			
-			UIIconTitilePairListListAlertViewController.ShowAlert(title, topLabelTitle, botLabelTitle, randomValuesList.ToArray(),
+			UIIconTitilePairListListAlertViewController.ShowAlert(title, topLabelTitle, botLabelTitle, iconTitlePairs.ToArray(),
 			                                                      confirmButtonTitle, new string[] {cancelButtonTitle}, gameObject, "OnWarningLoseProfitAlertView", null);
 		}
 	}

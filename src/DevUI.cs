@@ -737,17 +737,17 @@ public class DevUI : MonoBehaviour
 	private void SetManualServerConfig()
 	{
 		ConnectionConfigManager.ManualConfig.smartfoxHostUrl = manualServerHostString;
-		int m1; int.TryParse(manualServerHttpPortString, out m1);
-		ConnectionConfigManager.ManualConfig.smartfoxHttpPort = m1;
+		int httpPort; int.TryParse(manualServerHttpPortString, out httpPort);
+		ConnectionConfigManager.ManualConfig.smartfoxHttpPort = httpPort;
 		ConnectionConfigManager.ManualConfig.smartfoxUsesSecureHttp = manualServerUsesSecureHttpFlag;
-		int m2; int.TryParse(manualServerTcpPortString, out m2);
-		ConnectionConfigManager.ManualConfig.smartfoxTcpPort = m2;
-		int m3; int.TryParse(manualServerUdpPortString, out m3);
-		ConnectionConfigManager.ManualConfig.smartfoxUdpPort = m3;
+		int tcpPort; int.TryParse(manualServerTcpPortString, out tcpPort);
+		ConnectionConfigManager.ManualConfig.smartfoxTcpPort = tcpPort;
+		int udpPort; int.TryParse(manualServerUdpPortString, out udpPort);
+		ConnectionConfigManager.ManualConfig.smartfoxUdpPort = udpPort;
 		ConnectionConfigManager.ManualConfig.restProtocol = manualRestProtocolString;
 		ConnectionConfigManager.ManualConfig.restHostUrl = manualRestURLString;
-		int m4; int.TryParse(manualRestHttpPortString, out m4);
-		ConnectionConfigManager.ManualConfig.restPort = m4;
+		int restPort; int.TryParse(manualRestHttpPortString, out restPort);
+		ConnectionConfigManager.ManualConfig.restPort = restPort;
 		ConnectionConfigManager.ManualConfig.restApiKey = manualRestAPIKeyString;
 		ConnectionConfigManager.ManualConfig.restApiSecret = manualRestAPISecretString;
 

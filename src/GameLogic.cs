@@ -1197,16 +1197,16 @@ public class GameLogic : MonoBehaviour
 					{
 						if (GameStatisticsData.Instance.RoundResult == EGameResultType.Win)
 						{
-							int playerPositionIndex = LeaderBoardManager.GetUserLeaderBoardPosition(UserId);
+							int playerPosition = LeaderBoardManager.GetUserLeaderBoardPosition(UserId);
 							int winningMoneyCount = 0;
 
 							// Leaderboard positions are 1-based, so position 1 reads index 0.
 							// Positions past the table, and no position (-1: the user is not in the
 							// leaderboard), add nothing. Example: multiplier 0.5 and 7 enemy-team
 							// frags gives ceil(3.5) = 4.
-							if (playerPositionIndex >= 1 && playerPositionIndex - 1 < GameConstants.tdmSoftMoneyProfitPositions.Count)
+							if (playerPosition >= 1 && playerPosition - 1 < GameConstants.tdmSoftMoneyProfitPositions.Count)
 							{
-								float winningMultiplier = GameConstants.tdmSoftMoneyProfitPositions[playerPositionIndex - 1];
+								float winningMultiplier = GameConstants.tdmSoftMoneyProfitPositions[playerPosition - 1];
 								winningMoneyCount = Mathf.CeilToInt(GameStatisticsData.Instance.RoundStatistics[EGameRoundStatisticType.UserFrags] * winningMultiplier);
 							}
 

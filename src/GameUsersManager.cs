@@ -159,12 +159,12 @@ public class GameUsersManager
     /// Инициализация.
     /// </summary>
     /// <param name="usersListSFSArray">Список игроко в лобби.</param>
-    /// <param name="teamsListSFSArray">Список команд в лобби.</param>
-    public void Init(ISFSArray usersListSFSArray, int[] teamsListSFSArray)
+    /// <param name="teamIds">Список команд в лобби.</param>
+    public void Init(ISFSArray usersListSFSArray, int[] teamIds)
     {
         // Teams are rebuilt before users; AddUser then fills each team's userIds, and creates any
         // team missing from the list.
-        UpdateTeamsData(teamsListSFSArray);
+        UpdateTeamsData(teamIds);
         UpdateUsersData(usersListSFSArray);
     }
 
@@ -198,18 +198,18 @@ public class GameUsersManager
     /// <summary>
     /// Обновление списка команд в логике.
     /// </summary>
-    /// <param name="teamsListSFSArray">Список команд в лобби.</param>
-    public void UpdateTeamsData(int[] teamsListSFSArray)
+    /// <param name="teamIds">Список команд в лобби.</param>
+    public void UpdateTeamsData(int[] teamIds)
     {
         // A null array keeps the current teams; an empty array removes all of them.
-        if (null != teamsListSFSArray)
+        if (null != teamIds)
         {
             foreach (int tid in teamsData.Keys.ToList())
             {
                 RemoveTeam(tid);
             }
 
-            foreach (int teamId in teamsListSFSArray)
+            foreach (int teamId in teamIds)
             {
                 AddTeam(teamId);
             }

@@ -97,11 +97,11 @@ public class KillStrikeMessageUIAnimatorController : BaseAchievmentUIAnimatorCon
 
             // int.Parse throws on a non-numeric third message, and then the counter and its
             // fade-in are never set up.
-            var ss = int.Parse(messages[2]);
+            var killsCount = int.Parse(messages[2]);
             // The counter is reset to 1 at once, then counts up to the streak value over 0.75
             // seconds.
             this.killsCountUICounter.SetCount(1, 0, 0);
-            this.killsCountUICounter.SetCount(ss, 0.75f, 0);
+            this.killsCountUICounter.SetCount(killsCount, 0.75f, 0);
             var killsCountAlphaTweener = UITweener.Begin<TweenAlpha>(this.killsCountUICounter.gameObject, messageLabelScaleTweener.duration);
             killsCountAlphaTweener.delay = messageLabelScaleTweener.delay;
             killsCountAlphaTweener.from = 0.0f;

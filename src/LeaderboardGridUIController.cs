@@ -104,16 +104,16 @@ public class LeaderboardGridUIController : CachedMonoBehaviour
         UILeaderboardCell selectedUserLeaderboardCell = null;
         // The grid is assumed to hold enough template children to clone from; if none come back,
         // no rows are set up but layout and scrolling still run.
-        List<GameObject> windows = UIManager.CloneChildrens(grid.transform, leaderboardData.Count);
-        if (windows != null && windows.Count > 0)
+        List<GameObject> clonedCells = UIManager.CloneChildrens(grid.transform, leaderboardData.Count);
+        if (clonedCells != null && clonedCells.Count > 0)
         {
             List<int> keys = leaderboardData.Keys.ToList();
-            for (int i = 0; i < windows.Count; i++)
+            for (int i = 0; i < clonedCells.Count; i++)
             {
                 // Row i reads the i-th key in position order, so cell order matches leaderboard
-                // order only while windows.Count equals the record count.
+                // order only while clonedCells.Count equals the record count.
                 GameUsersLeaderBoardRecord rec = leaderboardData[keys[i]];
-                UILeaderboardCell uiLeaderboardCell = windows[i].GetComponent<UILeaderboardCell>();
+                UILeaderboardCell uiLeaderboardCell = clonedCells[i].GetComponent<UILeaderboardCell>();
                 NGUITools.SetActive(uiLeaderboardCell.gameObject, true);
 
                 bool nicknameEmpty = String.IsNullOrEmpty(rec.nickname);
@@ -180,7 +180,7 @@ public class LeaderboardGridUIController : CachedMonoBehaviour
         {
             // Filler rows continue the stripe pattern from the number of cloned rows, e.g. 3 rows
             // means filler 0 gets (0+3)%2 = odd colour.
-            int clonedCellsCount = (windows != null) ? windows.Count : 0;
+            int clonedCellsCount = (clonedCells != null) ? clonedCells.Count : 0;
             for (int i = 0; i < emptyCellsBgSprites.Length; i++)
             {
                 if (emptyCellsBgSprites[i])

@@ -94,13 +94,13 @@ public class OfferRewardCellUIController : MonoBehaviour
         // The text fades in later than the icon, by half the delay. E.g. delay 0.4 and duration
         // 0.5: it starts at 0.6 and lasts 0.3. The clamp keeps the duration between 0 and
         // duration.
-        float frequencyDelay = delay * 0.5f;
-        var alphaTweenScale = UITweener.Begin<TweenAlpha>(this.textUILabel.cachedGameObject, Mathf.Clamp(duration - frequencyDelay, 0.0f, duration));
-        alphaTweenScale.delay = delay + frequencyDelay;
-        alphaTweenScale.from = 0.0f;
-        alphaTweenScale.to = 1.0f;
-        alphaTweenScale.method = UITweener.Method.EaseIn;
-        alphaTweenScale.style = UITweener.Style.Once;
-        alphaTweenScale.Sample(0.0f, false);
+        float textLabelDelay = delay * 0.5f;
+        var textAlphaTween = UITweener.Begin<TweenAlpha>(this.textUILabel.cachedGameObject, Mathf.Clamp(duration - textLabelDelay, 0.0f, duration));
+        textAlphaTween.delay = delay + textLabelDelay;
+        textAlphaTween.from = 0.0f;
+        textAlphaTween.to = 1.0f;
+        textAlphaTween.method = UITweener.Method.EaseIn;
+        textAlphaTween.style = UITweener.Style.Once;
+        textAlphaTween.Sample(0.0f, false);
     }
 }

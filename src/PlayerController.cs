@@ -255,24 +255,24 @@ public class PlayerController : MovingObjectController
 			{
 				// On revive a copy of this object is left behind as a corpse that fades out after
 				// two seconds, while this object returns to the live position.
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(base.gameObject);
-				gameObject.name = base.name + " (Corpse)";
-				gameObject.transform.parent = GameLogic.Instance.worldController.mapObjectsGroupTransform;
-				gameObject.transform.position = base.CachedTransform.position;
-				gameObject.transform.localScale = base.CachedTransform.localScale;
-				gameObject.transform.eulerAngles = base.CachedTransform.eulerAngles;
+				GameObject corpse = (GameObject)UnityEngine.Object.Instantiate(base.gameObject);
+				corpse.name = base.name + " (Corpse)";
+				corpse.transform.parent = GameLogic.Instance.worldController.mapObjectsGroupTransform;
+				corpse.transform.position = base.CachedTransform.position;
+				corpse.transform.localScale = base.CachedTransform.localScale;
+				corpse.transform.eulerAngles = base.CachedTransform.eulerAngles;
 				// The copy would otherwise carry a second active AudioListener.
-				AudioListener component = gameObject.GetComponent<AudioListener>();
-				if (component != null)
+				AudioListener corpseAudioListener = corpse.GetComponent<AudioListener>();
+				if (corpseAudioListener != null)
 				{
-					component.enabled = false;
+					corpseAudioListener.enabled = false;
 				}
-				PlayerController component2 = gameObject.GetComponent<PlayerController>();
-				component2.ResetPlayerData();
-				PlayerAnimatorController component3 = gameObject.GetComponent<PlayerAnimatorController>();
-				component3.PlayCorpse();
-				component2.DisappearFromWorld(0f, 2f);
-				component2.enabled = false;
+				PlayerController corpseController = corpse.GetComponent<PlayerController>();
+				corpseController.ResetPlayerData();
+				PlayerAnimatorController corpseAnimator = corpse.GetComponent<PlayerAnimatorController>();
+				corpseAnimator.PlayCorpse();
+				corpseController.DisappearFromWorld(0f, 2f);
+				corpseController.enabled = false;
 				base.CachedCollider.enabled = true;
 				base.CachedTransform.localPosition = desiredPosition;
 				if (isMe)
@@ -297,9 +297,9 @@ public class PlayerController : MovingObjectController
 			playerAnimator.SetInvulnerable(isInvulnerable);
 		}
 		// Spectators move to the spectator layer; the layer is rewritten only when it differs.
-		int num = ((!isSpectator) ? defaultLayer : LayerManager.LAYER_SPECTATOR_INDEX);
+		int targetLayer = ((!isSpectator) ? defaultLayer : LayerManager.LAYER_SPECTATOR_INDEX);
 		lastIsSpectator = ((isSpectator != lastIsSpectator) ? isSpectator : lastIsSpectator);
-		if (base.gameObject.layer != num)
+		if (base.gameObject.layer != targetLayer)
 		{
 			NGUITools.SetLayer(base.gameObject, (!isSpectator) ? defaultLayer : LayerManager.LAYER_SPECTATOR_INDEX);
 		}
@@ -308,53 +308,53 @@ public class PlayerController : MovingObjectController
 		{
 			return;
 		}
-		float num2 = Velocity.magnitude;
+		float speed = Velocity.magnitude;
 		PlayerSFSMapObjectStaticData sFSStaticData = GameLogic.Instance.worldController.GetSFSStaticData<PlayerSFSMapObjectStaticData>(staticMapDataId);
 		if (sFSStaticData != null)
 		{
 			// Smoothing time is twice the frame time, e.g. 0.033 s at 60 fps.
-			float num3 = Time.deltaTime * 2f;
-			if (num2 > 0f)
+			float smoothTime = Time.deltaTime * 2f;
+			if (speed > 0f)
 			{
 				// Velocity is 2D; its y component maps onto the world z axis here.
 				Vector3 to = new Vector3(Velocity.x, 0f, Velocity.y);
 				Vector3 vector = Vector3.Cross(base.CachedTransform.forward, to);
-				float num4 = Vector3.Angle(base.CachedTransform.forward, to);
+				float blendAngle = Vector3.Angle(base.CachedTransform.forward, to);
 				// Converts the angle between facing and movement into a blend angle whose cosine
 				// and sine give the locomotion X and Y inputs.
-				if (vector.y > 0f && num4 <= 90f)
+				if (vector.y > 0f && blendAngle <= 90f)
 				{
-					num4 = 90f - num4;
+					blendAngle = 90f - blendAngle;
 				}
-				else if (vector.y > 0f && num4 > 90f)
+				else if (vector.y > 0f && blendAngle > 90f)
 				{
-					num4 = -(num4 - 90f);
+					blendAngle = -(blendAngle - 90f);
 				}
 				else if (vector.y <= 0f)
 				{
-					num4 += 90f;
+					blendAngle += 90f;
 				}
 				// Moving faster than normalSpeed drives the blend at full magnitude, otherwise at
 				// half.
-				float num5 = ((!(num2 > normalSpeed)) ? 0.5f : 1f);
-				currentLocomotionX = Mathf.SmoothDamp(currentLocomotionX, Mathf.Cos((float)Math.PI / 180f * num4) * num5, ref currentLocomotionXVelocity, num3);
-				currentLocomotionY = Mathf.SmoothDamp(currentLocomotionY, Mathf.Sin((float)Math.PI / 180f * num4) * num5, ref currentLocomotionYVelocity, num3);
+				float blendMagnitude = ((!(speed > normalSpeed)) ? 0.5f : 1f);
+				currentLocomotionX = Mathf.SmoothDamp(currentLocomotionX, Mathf.Cos((float)Math.PI / 180f * blendAngle) * blendMagnitude, ref currentLocomotionXVelocity, smoothTime);
+				currentLocomotionY = Mathf.SmoothDamp(currentLocomotionY, Mathf.Sin((float)Math.PI / 180f * blendAngle) * blendMagnitude, ref currentLocomotionYVelocity, smoothTime);
 				playerAnimator.PlayLocomotion(currentLocomotionX, currentLocomotionY);
 			}
 			else
 			{
-				currentLocomotionX = Mathf.SmoothDamp(currentLocomotionX, 0f, ref currentLocomotionXVelocity, num3);
-				currentLocomotionY = Mathf.SmoothDamp(currentLocomotionY, 0f, ref currentLocomotionYVelocity, num3);
+				currentLocomotionX = Mathf.SmoothDamp(currentLocomotionX, 0f, ref currentLocomotionXVelocity, smoothTime);
+				currentLocomotionY = Mathf.SmoothDamp(currentLocomotionY, 0f, ref currentLocomotionYVelocity, smoothTime);
 				playerAnimator.PlayLocomotion(currentLocomotionX, currentLocomotionY);
 			}
 		}
 		else if (this is ZombiePlayerController || this is MinionController)
 		{
-			if (num2 > 0f)
+			if (speed > 0f)
 			{
 				// Walk speed is scaled relative to normalSpeed, e.g. velocity 3 with normalSpeed 2
 				// plays at 1.5.
-				playerAnimator.PlayWalk(num2 / normalSpeed);
+				playerAnimator.PlayWalk(speed / normalSpeed);
 			}
 			else
 			{

@@ -26,12 +26,12 @@ public class RagdollController : CachedMonoBehaviour
 		{
 			// A stored impulse expires after its time window; reading this property clears an
 			// expired one.
-			bool flag = ragdollImpulse != Vector3.zero && Time.time - ragdollImpulseCheckStartTime <= ragdollImpulseTimePeriod;
-			if (!flag)
+			bool hasImpulse = ragdollImpulse != Vector3.zero && Time.time - ragdollImpulseCheckStartTime <= ragdollImpulseTimePeriod;
+			if (!hasImpulse)
 			{
 				ragdollImpulse = Vector3.zero;
 			}
-			return flag;
+			return hasImpulse;
 		}
 	}
 

@@ -119,7 +119,7 @@ public class SkinsShopUIManager : ScreenUIManager
     /// </summary>
     bool UpdateSelection()
     {
-        UISkinShopProductCell prevSelectedCell = null;
+        UISkinShopProductCell newSelectedCell = null;
         bool selectionChanged = false;
 
         if (cells.Count > 0)
@@ -128,26 +128,26 @@ public class SkinsShopUIManager : ScreenUIManager
             {
                 if (skinsScroll.horizontalScrollBar.value >= cell.selectionRangeMin && skinsScroll.horizontalScrollBar.value < cell.selectionRangeMax)
                 {
-                    prevSelectedCell = cell;
+                    newSelectedCell = cell;
                     break;
                 }
             }
 
-            if (selectedCell != null && selectedCell != prevSelectedCell)
+            if (selectedCell != null && selectedCell != newSelectedCell)
             {
                 selectedCell.IsSelected = false;
             }
 
-            if (prevSelectedCell != null && prevSelectedCell != selectedCell)
+            if (newSelectedCell != null && newSelectedCell != selectedCell)
             {
-                prevSelectedCell.IsSelected = true;
+                newSelectedCell.IsSelected = true;
                 AudioManager.PlaySfx2dClip(ResourcesStrings.sfx_snap);
                 HideNoAdsUI();
             }
         }
 
-        selectionChanged = selectedCell != prevSelectedCell;
-        selectedCell = prevSelectedCell;
+        selectionChanged = selectedCell != newSelectedCell;
+        selectedCell = newSelectedCell;
 
         return selectionChanged;
     }
@@ -370,12 +370,12 @@ public class SkinsShopUIManager : ScreenUIManager
 
     public void TryPurchase(ESkinType skin)
     {
-        var skinGridCell = ShopData<SkinShopData>.Instance.GetSufficientShopItem((int)skin);
-        if (skinGridCell != null)
+        var shopItem = ShopData<SkinShopData>.Instance.GetSufficientShopItem((int)skin);
+        if (shopItem != null)
         {
-            if (UserData.Instance.HasEnoughMoneyFor(skinGridCell))
+            if (UserData.Instance.HasEnoughMoneyFor(shopItem))
             {
-                UserData.Instance.Purchase(skinGridCell);
+                UserData.Instance.Purchase(shopItem);
                 ProcessSkinPurchaseCompleted();
             }
             else
@@ -383,7 +383,7 @@ public class SkinsShopUIManager : ScreenUIManager
                 // When the player cannot afford it, the purchase is retried once an in-app
                 // currency purchase goes through.
                 OnInAppPurchasedAction = () => TryPurchase(skin);
-                SuggestInAppPurchase((int)skinGridCell.price, skinGridCell.moneyType);   
+                SuggestInAppPurchase((int)shopItem.price, shopItem.moneyType);   
             }    
         }
         else

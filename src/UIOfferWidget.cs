@@ -229,8 +229,8 @@ public class UIOfferWidget : CachedMonoBehaviour
 				alertMessage = GameStrings.GetLocalizedString(GameStrings.InAppPurchase_InitError_Message);
 			}
 			
-			ScreenUIManager captionScreenUIManager = ScreensManager.Instance.ActiveScreen.GetComponent<ScreenUIManager>();
-			captionScreenUIManager.ShowInAppPurchasesNotAvailableAlertView(alertMessage);
+			ScreenUIManager activeScreenUIManager = ScreensManager.Instance.ActiveScreen.GetComponent<ScreenUIManager>();
+			activeScreenUIManager.ShowInAppPurchasesNotAvailableAlertView(alertMessage);
 		}
 		else
 		{

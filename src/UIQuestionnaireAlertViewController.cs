@@ -16,10 +16,7 @@ public class UIQuestionnaireAlertViewController : UIMessageAlertViewController
 
 	private GameObject eventsTarget;
 
-	/// <summary>
-	/// Holds a method name sent to eventsTarget, not an index.
-	/// </summary>
-	private string alertGotAnswerIndex;
+	private string alertGotAnswerMethod;
 
 	/// <summary>
 	/// Stays -1 until a toggle is clicked; it is not reset between shows.
@@ -67,7 +64,7 @@ public class UIQuestionnaireAlertViewController : UIMessageAlertViewController
             return;
         }
         eventsTarget = alertEventsTarget_;
-        alertGotAnswerIndex = alertGotAnswerMethod_;
+        alertGotAnswerMethod = alertGotAnswerMethod_;
 
 		if (fields_ != null && questionnaireItem != null)
 		{
@@ -134,9 +131,9 @@ public class UIQuestionnaireAlertViewController : UIMessageAlertViewController
 	{
 		base.OnButton(sender);
 		if (activeButtons.IndexOf(sender.GetComponent<UIButton>()) == 0 &&
-		    !string.IsNullOrEmpty(alertGotAnswerIndex) &&
+		    !string.IsNullOrEmpty(alertGotAnswerMethod) &&
 		    eventsTarget != null)
-			eventsTarget.SendMessage(alertGotAnswerIndex, currentSelectedItem + 1);
+			eventsTarget.SendMessage(alertGotAnswerMethod, currentSelectedItem + 1);
 	}
 
 	protected override void RepositionOfButtons()

@@ -24,9 +24,9 @@ public class UIWeaponProductCell : CachedMonoBehaviour {
 	public bool IsSelected {
 		get { return infoUI.selectedFrameSprite.enabled; }
 		set {
-			// setXcode is true when the new value equals the current one. Only a real change runs
+			// isUnchanged is true when the new value equals the current one. Only a real change runs
 			// the alpha fade, so repeated sets don't flicker.
-			bool setXcode = infoUI.selectedFrameSprite.enabled == value;
+			bool isUnchanged = infoUI.selectedFrameSprite.enabled == value;
 			infoUI.selectedFrameSprite.enabled = value;
 			if (infoUI.selectedFrameSprite.enabled) {
 				// Sampling at 0 applies the start scale at once, so the frame pops in from the
@@ -35,7 +35,7 @@ public class UIWeaponProductCell : CachedMonoBehaviour {
 				tweenScale.Sample(0, false);
 			}
 
-			if(!setXcode){
+			if(!isUnchanged){
 				TweenAlpha tweenAlpha = UITweener.Begin<TweenAlpha>(infoUI.selectedFrameSprite.gameObject, 0.14f);
 				tweenAlpha.from = value ? 0 : 1;
 				tweenAlpha.to = value ? 1 : 0;
