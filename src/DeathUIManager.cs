@@ -186,7 +186,7 @@ public class DeathUIManager : ScreenUIManager
 				killerCause = GameStrings.GetLocalizedString(GameStrings.Death_KilledByZombieText);
 				title = GameStrings.GetLocalizedString(GameStrings.Death_KilledByZombieTitle);
 
-				killerPrefabInstance.PrefabPath = ResourcesStrings.GetUnit3dIconPrefabPath(EPlayerRoleType.Zombie, (ESkinType)0);
+				killerPrefabInstance.PrefabPath = ResourcesStrings.GetUnit3dIconPrefabPath(EPlayerRoleType.Zombie, ESkinType.NONE);
 			}
 			else if (passedParams.ContainsKey("isKilledByEnvironment"))
 			{

@@ -5,6 +5,6 @@ public enum EErrorDomains
 {
 	APPLICATION_LOGIC = 0,
 	CLIENT = 1,
-	// REST errors; ScreenUIManager passes this domain as the literal 2.
+	// REST errors.
 	REST = 2
 }

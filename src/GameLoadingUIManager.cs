@@ -65,7 +65,7 @@ public class GameLoadingUIManager : ScreenUIManager
 		StatisticsManager.Instance.TrackEvent("CNSmartfoxStartConnect", statisticsEventParams, StatisticFlags.ALL & ~StatisticFlags.AppsFlyer);
 		
 		// Code 6 is not handled specially, so a timeout ends in the maintenance alert.
-		Error error = new Error(0, 6, "CONNECTION_TIMEOUT");
+		Error error = new Error((int)EErrorDomains.APPLICATION_LOGIC, (int)ESFSErrorCodes.ConnectionTimeOut, "CONNECTION_TIMEOUT");
 		StartConnectionTimeoutTimer(10f, error);
 		SmartFoxConnection.Connect();
 	}
@@ -148,7 +148,7 @@ public class GameLoadingUIManager : ScreenUIManager
 	private void OnConnectionError(Error error)
 	{
 		if (error == null)
-			error = new Error(0, 0, "UNKNOWN_ERROR");
+			error = new Error((int)EErrorDomains.APPLICATION_LOGIC, (int)ESFSErrorCodes.Undefined, "UNKNOWN_ERROR");
 		
 		Dictionary<string, object> statisticsEventParams = new Dictionary<string, object>();
 		statisticsEventParams.Add("errorDomain", error.domain);
@@ -164,7 +164,7 @@ public class GameLoadingUIManager : ScreenUIManager
 		
 		// Domain 0 with codes 1, 10 and 4 get their own alerts; every other code, including the
 		// timeouts, shows the maintenance alert.
-		if (error.domain == 0 && error.code == 1)
+		if (error.domain == (int)EErrorDomains.APPLICATION_LOGIC && error.code == (int)ESFSErrorCodes.BadAppVersion)
 		{
 			string title = GameStrings.GetLocalizedString(GameStrings.OopsAV_Title);
 			string message = GameStrings.GetLocalizedString(GameStrings.SFS_OldVersionErrorAV_Message);
@@ -172,14 +172,14 @@ public class GameLoadingUIManager : ScreenUIManager
 				
 			UIMessageAlertViewController.ShowTextButtonsAlert(title, message, button, null, gameObject, "OnUpgradeAlertView");
 		}
-		else if (error.domain == 0 && error.code == 10)
+		else if (error.domain == (int)EErrorDomains.APPLICATION_LOGIC && error.code == (int)ESFSErrorCodes.UdpInitFailed)
 		{
 			string title = GameStrings.GetLocalizedString(GameStrings.WarningAV_Title);
 			string message = GameStrings.GetLocalizedString(GameStrings.SFS_InitUDPErrorAV_Message);
 			string button = GameStrings.GetLocalizedString(GameStrings.Common_Continue);
 			DestroyConnectionAndAlertUser(title, message, button);
 		}
-		else if (error.domain == 0 && error.code == 4)
+		else if (error.domain == (int)EErrorDomains.APPLICATION_LOGIC && error.code == (int)ESFSErrorCodes.NoInternetConnection)
 		{
 			string title = GameStrings.GetLocalizedString(GameStrings.ErrorAV_Title);
 			string message = GameStrings.GetLocalizedString(GameStrings.Connection_CreateError);
@@ -223,7 +223,7 @@ public class GameLoadingUIManager : ScreenUIManager
 			statisticsEventParams.Add("devUI", DevUI.IsEnabled);
 			StatisticsManager.Instance.TrackEvent("CNSmartfoxConnected", statisticsEventParams, StatisticFlags.ALL & ~StatisticFlags.AppsFlyer);
 			
-			Error error = new Error(0, 9, "LOGIN_TIMEOUT");
+			Error error = new Error((int)EErrorDomains.APPLICATION_LOGIC, (int)ESFSErrorCodes.LoginTimeOut, "LOGIN_TIMEOUT");
 			StartConnectionTimeoutTimer(10f, error);
 			// Login gets its own timeout; it replaces the connect timeout started before.
 			SmartFoxConnection.Login(TELBEVEX.Network.RestAPICore.CurrentSession.AccessToken, TELBEVEX.Network.RestAPICore.CurrentSession.RefreshToken);
@@ -231,7 +231,7 @@ public class GameLoadingUIManager : ScreenUIManager
 		else
 		{
 			Error error = SmartFoxConnection.ErrorFromEvent(evt)
-				?? new Error(0, 5, "CONNECTION_FAILED");
+				?? new Error((int)EErrorDomains.APPLICATION_LOGIC, (int)ESFSErrorCodes.ConnectionFailed, "CONNECTION_FAILED");
 			OnConnectionError(error);
 		}
 	}
@@ -239,7 +239,7 @@ public class GameLoadingUIManager : ScreenUIManager
 	public void OnSFSEventConnectionLost(BaseEvent evt)
 	{
 		Error error = SmartFoxConnection.ErrorFromEvent(evt)
-			?? new Error(0, 7, "CONNECTION_LOST");
+			?? new Error((int)EErrorDomains.APPLICATION_LOGIC, (int)ESFSErrorCodes.ConnectionLost, "CONNECTION_LOST");
 		OnConnectionError(error);
 	}
 
@@ -260,7 +260,7 @@ public class GameLoadingUIManager : ScreenUIManager
 		else
 		{
 			Error error = SmartFoxConnection.ErrorFromEvent(evt)
-				?? new Error(0, 8, "LOGIN_FAILED");
+				?? new Error((int)EErrorDomains.APPLICATION_LOGIC, (int)ESFSErrorCodes.LoginFailed, "LOGIN_FAILED");
 			OnConnectionError(error);
 		}		
 	}
@@ -268,7 +268,7 @@ public class GameLoadingUIManager : ScreenUIManager
 	private void OnSFSEventLoginError(BaseEvent evt)
 	{
 		Error error = SmartFoxConnection.ErrorFromEvent(evt)
-			?? new Error(0, 8, "LOGIN_FAILED");
+			?? new Error((int)EErrorDomains.APPLICATION_LOGIC, (int)ESFSErrorCodes.LoginFailed, "LOGIN_FAILED");
 		OnConnectionError(error);
 	}
 
@@ -284,7 +284,7 @@ public class GameLoadingUIManager : ScreenUIManager
 			AddPercentToProgressBar(0.1f);
 			
 			// This timeout is only stopped by the JoinGame extension response or by an error.
-			Error error = new Error(0, 12, "JOIN_GAME_TIMEOUT");
+			Error error = new Error((int)EErrorDomains.APPLICATION_LOGIC, (int)ESFSErrorCodes.JoinGameTimeOut, "JOIN_GAME_TIMEOUT");
 			StartConnectionTimeoutTimer(10f, error);
 			
 			bool createNewGameMode = false;
@@ -298,7 +298,7 @@ public class GameLoadingUIManager : ScreenUIManager
 		else
 		{
 			Error error = SmartFoxConnection.ErrorFromEvent(evt)
-				?? new Error(0, 8, "UDP_INIT_FAILED");
+				?? new Error((int)EErrorDomains.APPLICATION_LOGIC, 8, "UDP_INIT_FAILED");
 			OnConnectionError(error);
 		}
 	}
@@ -319,7 +319,7 @@ public class GameLoadingUIManager : ScreenUIManager
 				if (string.IsNullOrEmpty(errorString))
 					errorString = "JOIN_GAME_FAILED";
 				
-				Error error = new Error(0, 11, errorString);
+				Error error = new Error((int)EErrorDomains.APPLICATION_LOGIC, (int)ESFSErrorCodes.JoinGameFailed, errorString);
 				OnConnectionError(error);
 			}
 			else

@@ -130,7 +130,7 @@ public class NotificationsManager : MonoBehaviour
 			return;
 		}
 
-        int postponeSeconds = FreeGiftData.Instance.FreeGiftCountdownSeconds < 3600 ? 3600 : FreeGiftData.Instance.FreeGiftCountdownSeconds;
+        int postponeSeconds = FreeGiftData.Instance.FreeGiftCountdownSeconds < FreeGiftData.ClaimGiftNotificationMinDelaySeconds ? FreeGiftData.ClaimGiftNotificationMinDelaySeconds : FreeGiftData.Instance.FreeGiftCountdownSeconds;
 
 		DateTime fireDate = DateTime.Now.AddSeconds(postponeSeconds);
 		AddSomeTimeToAvoidNight(ref fireDate);

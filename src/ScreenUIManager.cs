@@ -90,7 +90,7 @@ public class ScreenUIManager : UIManager
             default:
                 // Domain 2 and the REST code end up in the maintenance alert text as "(domain:2
                 // code:N)".
-                Error error = new Error(2, (int)erroCode, string.Empty);
+                Error error = new Error((int)EErrorDomains.REST, (int)erroCode, string.Empty);
                 DestroyConnectionAndShowMaintenanceWorkAlert(error);
                 break;
         }
@@ -342,8 +342,8 @@ public class ScreenUIManager : UIManager
 
             RewardItem reward = GameData.Instance.AgeQuestionnaireyReward;
             string rewardText = string.Format(GameStrings.GetLocalizedString(GameStrings.Common_ClaimWithNumber), reward.rewardEntityCount);
-            // Reward type 2 shows the hard-currency icon; any other type shows the soft one.
-            KeyValuePair<string, string> rewardPair = new KeyValuePair<string, string>(rewardText, reward.rewardEntityType == 2 ? ResourcesStrings.IngameHardCurrencyIcnSpriteName : ResourcesStrings.IngameSoftCurrencyIcnSpriteName);
+            // A HARD reward shows the hard-currency icon; any other type shows the soft one.
+            KeyValuePair<string, string> rewardPair = new KeyValuePair<string, string>(rewardText, reward.rewardEntityType == (int)EMoneyType.HARD ? ResourcesStrings.IngameHardCurrencyIcnSpriteName : ResourcesStrings.IngameSoftCurrencyIcnSpriteName);
             string title = GameStrings.GetLocalizedString(GameStrings.AgeQuestionnaireAlertTitle);
             string message = GameStrings.GetLocalizedString(GameStrings.AgeQuestionnaireAlertMessage);
 

@@ -288,7 +288,7 @@ public class SettingsUIManager  : ScreenUIManager
         RestAPICore.ConnectFBAccount(SocialManager.GetUserId(ESocialTarget.Facebook), false, this, (accountResponce, errorAccountResponce) =>
         {
             UILoadingIndicatorFactory.Hide();
-            if (errorAccountResponce != null && errorAccountResponce.code == 1003)
+            if (errorAccountResponce != null && errorAccountResponce.code == (long)ERestErrorCodes.FacebookIDAlreadyExistsError)
             {
                 var title = GameStrings.GetLocalizedString(GameStrings.Setting_FacebookExistingAccountTitle);
                 var message = string.Format(GameStrings.GetLocalizedString(GameStrings.Setting_FacebookExistingAccountMessage),

@@ -66,7 +66,7 @@ public class SmartFoxConnection : MonoBehaviour
 		int errorDomain			= evtParams.Contains("errorDomain")		?(int)evtParams["errorDomain"]		:(int)EErrorDomains.CLIENT;
 
 		// The errorCode parameter is unboxed as short, so a caller building a synthetic event must
-		// store a short, as Connect does with (short)3 and (short)4; a boxed int here throws
+		// store a short, as Connect does for ServerNotReachable and NoInternetConnection; a boxed int here throws
 		// InvalidCastException.
 		int errorCode			= evtParams.Contains("errorCode")		?(short)evtParams["errorCode"]		:	0;
 
@@ -389,9 +389,9 @@ public class SmartFoxConnection : MonoBehaviour
 
 					connectionFailedEvt.Params["success"] = false;
 
-					connectionFailedEvt.Params["errorDomain"] = 0;
+					connectionFailedEvt.Params["errorDomain"] = (int)EErrorDomains.APPLICATION_LOGIC;
 
-					connectionFailedEvt.Params["errorCode"] = (short)3;
+					connectionFailedEvt.Params["errorCode"] = (short)ESFSErrorCodes.ServerNotReachable;
 
 					connectionFailedEvt.Params["errorMessage"] = "SERVER_NOT_REACHABLE";
 
@@ -411,9 +411,9 @@ public class SmartFoxConnection : MonoBehaviour
 
 					connectionFailedEvt.Params["success"] = false;
 
-					connectionFailedEvt.Params["errorDomain"] = 0;
+					connectionFailedEvt.Params["errorDomain"] = (int)EErrorDomains.APPLICATION_LOGIC;
 
-					connectionFailedEvt.Params["errorCode"] = (short)4;
+					connectionFailedEvt.Params["errorCode"] = (short)ESFSErrorCodes.NoInternetConnection;
 
 					connectionFailedEvt.Params["errorMessage"] = "NO_INTERNET_CONNECTION";
 
@@ -1371,7 +1371,7 @@ public class SmartFoxConnection : MonoBehaviour
 
 
 
-            paramsSFS_.PutInt("cmd", 1);
+            paramsSFS_.PutInt("cmd", (int)EPublicMessageType.Smile);
 
             paramsSFS_.PutInt("smid", (int)type);
 			

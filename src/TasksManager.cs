@@ -81,7 +81,7 @@ public class TasksManager
 		int currentValue)
 	{
 		// Type 0 is ignored, and only the first task of the matching type is changed.
-		if ((tasks != null) && (tasks.Count > 0) && (taskType != 0)) {
+		if ((tasks != null) && (tasks.Count > 0) && (taskType != ETaskType.None)) {
             for (int i = 0; i < tasks.Count; i++) {
                 if (tasks[i].type == taskType) {
                     tasks[i].currentValue = currentValue;

@@ -122,7 +122,7 @@ public class TutorialData : PrefabSingletone<TutorialData>, IUserData
         int state = 0;
         state = (int)GetTutorialState(type);
 
-        if (state < 100)
+        if (state < (int)ETutorialState.FINISHED)
         {
             // E.g. with limit 3: state 2 becomes 3 and returns true; the next call at 3 completes
             // it.
