@@ -133,23 +133,23 @@ public class PlayerController : MovingObjectController
 		int _fVariable = fVariable;
 		if (changedVariables.Contains("uid"))
 		{
-			MMOItemVariable mMOItemVariable = (MMOItemVariable)dataVariables.Find((IMMOItemVariable v) => v.Name == "uid");
-			_userIdVariable = mMOItemVariable.GetIntValue();
+			MMOItemVariable uidMMOItemVariable = (MMOItemVariable)dataVariables.Find((IMMOItemVariable v) => v.Name == "uid");
+			_userIdVariable = uidMMOItemVariable.GetIntValue();
 		}
 		if (changedVariables.Contains("st"))
 		{
-			MMOItemVariable mMOItemVariable2 = (MMOItemVariable)dataVariables.Find((IMMOItemVariable v) => v.Name == "st");
-			_staminaVariable = mMOItemVariable2.GetIntValue();
+			MMOItemVariable staminaMMOItemVariable = (MMOItemVariable)dataVariables.Find((IMMOItemVariable v) => v.Name == "st");
+			_staminaVariable = staminaMMOItemVariable.GetIntValue();
 		}
 		if (changedVariables.Contains("d"))
 		{
-			MMOItemVariable mMOItemVariable3 = (MMOItemVariable)dataVariables.Find((IMMOItemVariable v) => v.Name == "d");
-			_dVariable = mMOItemVariable3.GetIntValue();
+			MMOItemVariable dMMOItemVariable = (MMOItemVariable)dataVariables.Find((IMMOItemVariable v) => v.Name == "d");
+			_dVariable = dMMOItemVariable.GetIntValue();
 		}
 		if (changedVariables.Contains("f"))
 		{
-			MMOItemVariable mMOItemVariable4 = (MMOItemVariable)dataVariables.Find((IMMOItemVariable v) => v.Name == "f");
-			_fVariable = mMOItemVariable4.GetIntValue();
+			MMOItemVariable fMMOItemVariable = (MMOItemVariable)dataVariables.Find((IMMOItemVariable v) => v.Name == "f");
+			_fVariable = fMMOItemVariable.GetIntValue();
 		}
 		UpdateWithVariables(_userIdVariable, _staminaVariable, _dVariable, _fVariable);
 		base.UpdateWithMMOItemVariables(dataVariables, changedVariables);
@@ -318,19 +318,19 @@ public class PlayerController : MovingObjectController
 			{
 				// Velocity is 2D; its y component maps onto the world z axis here.
 				Vector3 to = new Vector3(Velocity.x, 0f, Velocity.y);
-				Vector3 vector = Vector3.Cross(base.CachedTransform.forward, to);
+				Vector3 cross = Vector3.Cross(base.CachedTransform.forward, to);
 				float blendAngle = Vector3.Angle(base.CachedTransform.forward, to);
 				// Converts the angle between facing and movement into a blend angle whose cosine
 				// and sine give the locomotion X and Y inputs.
-				if (vector.y > 0f && blendAngle <= 90f)
+				if (cross.y > 0f && blendAngle <= 90f)
 				{
 					blendAngle = 90f - blendAngle;
 				}
-				else if (vector.y > 0f && blendAngle > 90f)
+				else if (cross.y > 0f && blendAngle > 90f)
 				{
 					blendAngle = -(blendAngle - 90f);
 				}
-				else if (vector.y <= 0f)
+				else if (cross.y <= 0f)
 				{
 					blendAngle += 90f;
 				}

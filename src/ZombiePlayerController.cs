@@ -34,7 +34,7 @@ public class ZombiePlayerController : PlayerController
 
 	private string GetRandomIdleSFX()
 	{
-		int num = Random.Range(0, ResourcesStrings.sfx_ZombieIdles.Length);
-		return ResourcesStrings.sfx_ZombieIdles[num];
+		int idleIndex = Random.Range(0, ResourcesStrings.sfx_ZombieIdles.Length);
+		return ResourcesStrings.sfx_ZombieIdles[idleIndex];
 	}
 }
