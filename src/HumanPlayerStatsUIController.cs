@@ -205,15 +205,15 @@ public class HumanPlayerStatsUIController : PlayerStatsUIController
 			{
 				if (humanPlayerController.activePerks != null && humanPlayerController.activePerks.Count > 0)
 				{
+					if (!NGUITools.GetActive(perksGrid.gameObject))
+					{
+						NGUITools.SetActive(perksGrid.gameObject, true);
+					}
+
 					// The cells are rebuilt only when the perk list changes in content or order. A
 					// copy is stored so later changes to the player's list are still detected.
 					if (!lastActivePerks.SequenceEqual(humanPlayerController.activePerks))
 					{
-						if (!NGUITools.GetActive(perksGrid.gameObject))
-						{
-							NGUITools.SetActive(perksGrid.gameObject, true);
-						}
-
 						lastActivePerks = new List<EPerkType>(humanPlayerController.activePerks);
 						perksControllers.Clear();
 

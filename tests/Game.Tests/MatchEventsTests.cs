@@ -278,8 +278,15 @@ namespace Game.Tests
 				Assert.False(user.isDead);
 				Assert.Equal(new[] { EPerkType.MEDIKIT }, user.activePerks);
 
+				// Perks that go and come back unchanged are shown again.
+				UIGridExt perksGrid = UnityEngine.Object.FindObjectsOfType<HumanPlayerStatsUIController>().Single(s => s.name != "pcStatsUIPrefab").GetComponentInChildren<UIGridExt>(true);
+				game.Run("server uvu {\"id\":1,\"ts\":11,\"f\":9}", "wait 0.1");
+				Assert.False(perksGrid.gameObject.activeSelf);
+				game.Run("server uvu {\"id\":1,\"ts\":12,\"f\":" + f + "}", "wait 0.1");
+				Assert.True(perksGrid.gameObject.activeSelf);
+
 				// The dead bit.
-				game.Run("server uvu {\"id\":1,\"ts\":11,\"f\":2}", "wait 0.1");
+				game.Run("server uvu {\"id\":1,\"ts\":13,\"f\":2}", "wait 0.1");
 				Assert.True(user.isDead);
 				Assert.False(user.isKing);
 				Assert.Empty(user.activePerks);
