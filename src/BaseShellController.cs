@@ -58,6 +58,9 @@ public class BaseShellController : MovingObjectController
                 ProcessCollision(raycastHit.collider, raycastHit.point, raycastHit.normal);
             }
         }
+        // The animator is turned off while the shell is still active: its OnDisable moves the
+        // effects out, which the engine refuses while the shell itself is being deactivated.
+        shellAnimator.enabled = false;
         base.PrepareForRemoveFromWorld(onFinished);
     }
 
@@ -118,6 +121,8 @@ public class BaseShellController : MovingObjectController
     public override void SetupWithSFSObject(SFSObject sfsObject)
     {
         base.SetupWithSFSObject(sfsObject);
+        // A reused shell turns its animator back on, which creates its effects again.
+        shellAnimator.enabled = true;
 
         int staticData = sfsObject.GetInt("p");
         int expandedStaticData = sfsObject.GetInt("w");
