@@ -33,17 +33,11 @@ namespace UnityEngine.Networking
 				cancel.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
 			}
 			EngineHost.WebRequestStarted();
-			return Task.Run(async () =>
-			{
-				try
-				{
-					return await Run(method, url, body, headers, cancel.Token);
-				}
-				finally
-				{
-					EngineHost.WebRequestFinished();
-				}
-			});
+			Task<WebResult> task = Task.Run(() => Run(method, url, body, headers, cancel.Token));
+			// Counted as finished only once the task shows as completed, so a frame that stops
+			// waiting always finds the answer.
+			task.ContinueWith(done => EngineHost.WebRequestFinished(), TaskContinuationOptions.ExecuteSynchronously);
+			return task;
 		}
 
 		static async Task<WebResult> Run(string method, string url, byte[] body, IDictionary<string, string> headers, CancellationToken token)
